@@ -1,0 +1,65 @@
+using UnityEngine;
+
+public class DoorBlock : Block
+{
+
+	protected string openSound;
+	protected string closeSound;
+
+	public DoorBlock()
+	{
+		this.openSound = "UseActions/open_door_wood";
+		this.closeSound = "UseActions/close_door_wood";
+	}
+
+	public override void OnBlockLoaded()
+	{
+		base.OnBlockLoaded();
+	}
+
+	public override void AssignOwner(World2 _world, int _clrIdx, Vector3i _blockPos, BlockValue _blockValue, Entity _ea)
+	{
+		// When the block below is a door, the owner goes on the lower half's tile entity, so both
+		// halves share one owner.
+		BlockValue block = _world.GetBlock(_clrIdx, _blockPos.x, _blockPos.y - 1, _blockPos.z);
+		if (Block.fd0085[block.prop0051].md0052(BlockTags.Door))
+		{
+			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
+		}
+		// The cast assumes any tile entity found here is a cl0043.
+		cl0043 tileEntity = (cl0043)_world.GetTileEntity(_blockPos);
+		if (tileEntity == null)
+		{
+			return;
+		}
+		tileEntity.SetOwner(SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_ea.EntityName));
+	}
+
+	public override string GetActivationText(World2 _world, BlockValue _blockValue, Vector3i _blockPos, Entity _entityFocusing)
+	{
+		// The top half of a door delegates to the bottom half. Each step moves down one block
+		// while a door is below.
+		BlockValue block = _world.GetBlock(_blockPos.x, _blockPos.y - 1, _blockPos.z);
+		if (Block.fd0085[block.prop0051].md0052(BlockTags.Door))
+		{
+			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
+			return this.GetActivationText(_world, _blockValue, _blockPos, _entityFocusing);
+		}
+		cl0044 tileEntity = (cl0044)_world.GetTileEntity(_blockPos);
+		if (tileEntity == null)
+		{
+			return string.Empty;
+		}
+		// Windows show no prompt, even for allowed users.
+		if (Block.fd0085[_blockValue.prop0051].md0052(BlockTags.Window))
+		{
+			return null;
+		}
+		if (tileEntity.IsUserAllowed(SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(_entityFocusing.EntityName)))
+		{
+			return "Press <{0}> to use";
+		}
+		// The prompt is shown only when the focusing player is allowed by the tile entity.
+		return "No Access";
+	}
+}

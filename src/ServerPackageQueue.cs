@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+public class ServerPackageQueue : BasePackageQueue
+{
+	private NetworkPlayer networkPlayer;
+
+	public ServerPackageQueue(NetworkView _rpcNetworkView, int _clientId, int _channel, NetworkPlayer _networkPlayer, BasePackageQueue.AddSingleTaskHandler _addSingleTask) : base(_rpcNetworkView, _clientId, _channel, _addSingleTask)
+	{
+		this.networkPlayer = _networkPlayer;
+		Thread thread = ThreadMaster.Create("thread_CommReader: cl=" + _clientId + ", ch=" + _channel, new ParameterizedThreadStart(this.mythread_CommReader));
+		MemoryStream memoryStream = new MemoryStream(new byte[3145728]);
+		memoryStream.SetLength(0L);
+		thread.Start(memoryStream);
+		Thread thread2 = ThreadMaster.Create("thread_CommWriter: cl=" + _clientId + ", ch=" + _channel, new ParameterizedThreadStart(this.mythread_CommWriter));
+		MemoryStream memoryStream2 = new MemoryStream(new byte[3145728]);
+		memoryStream2.SetLength(0L);
+		thread2.Start(memoryStream2);
+	}
+
+	protected void mythread_CommReader(object _stream)
+	{
+		this.thread_CommReader(_stream);
+		ThreadMaster.Remove(Thread.CurrentThread.Name);
+	}
+
+	protected void mythread_CommWriter(object _stream)
+	{
+		this.thread_CommWriter(_stream);
+		ThreadMaster.Remove(Thread.CurrentThread.Name);
+	}
+
+	protected void callRPC()
+	{
+		if (this.isClosed)
+		{
+			return;
+		}
+		int num = 0;
+		Queue<byte[]> queue = this.bufsToSend;
+		lock (queue)
+		{
+			while (this.bufsToSend.Count > 0)
+			{
+				if (this.channel == 1)
+				{
+					this.rpcNetworkView.RPC("RPC_RawData_Ch1", this.networkPlayer, new object[]
+					{
+						this.ClientId,
+						this.bufsToSend.Dequeue()
+					});
+				}
+				else
+				{
+					byte[] array = this.bufsToSend.Dequeue();
+					this.rpcNetworkView.RPC("RPC_RawData_Ch2", this.networkPlayer, new object[]
+					{
+						this.ClientId,
+						array
+					});
+					num += array.Length;
+					if (num > 3000)
+					{
+						break;
+					}
+				}
+			}
+		}
+	}
+
+	protected override void addToMainThread()
+	{
+		this.addSingleTask(new SingleTask(this.callRPC));
+	}
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SlowingBlock : Block
+{
+	public SlowingBlock()
+	{
+	}
+
+	public override void AddBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result)
+	{
+		// The box is inset 1/16 on the four sides and the top, so entities sink slightly into it.
+		float num = 0.0625f;
+		_result.Add(BoundsUtil.md0001((float)_x + num, (float)_y, (float)_z + num, (float)(_x + 1) - num, (float)(_y + 1) - num, (float)(_z + 1) - num));
+	}
+
+	public override IList<Bounds> GetBounds(BlockValue _blockValue, Vector3 _blockPos)
+	{
+		Block.staticList_IntersectRayWithBlockList.Clear();
+		this.AddBounds(_blockValue, (int)_blockPos.x, (int)_blockPos.y, (int)_blockPos.z, 0f, Block.staticList_IntersectRayWithBlockList);
+		return Block.staticList_IntersectRayWithBlockList;
+	}
+
+	public override bool SlowEntity(World2 _world, int _x, int _y, int _z, BlockValue _blockValue, EntityView _e)
+	{
+		// Each call takes 5 from fd00ad and clamps at 0, so it never goes negative.
+		_e.fd00ad = Mathf.Max(_e.fd00ad - 5f, 0f);
+		return true;
+	}
+}
