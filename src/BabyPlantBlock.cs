@@ -78,14 +78,14 @@ public class BabyPlantBlock : Block
 		int num2 = par0002.y - 1;
 		// The downward scan stops above y=1 and the upward scan stops below 256. A column of
 		// matching blocks at y=10..12, entered at y=11, ends with num2=9, num3=13 and num=3.
-		while (num2 > 1 && par0001.GetBlock(x, num2, z).prop0051 == BabyPlantBlock.fd0088)
+		while (num2 > 1 && par0001.GetBlock(x, num2, z).prop0051 == this.fd0088)
 		{
 			num2--;
 			num++;
 		}
 
 		int num3 = par0002.y + 1;
-		while (num3 < 256 && par0001.GetBlock(x, num3, z).prop0051 == BabyPlantBlock.fd0088)
+		while (num3 < 256 && par0001.GetBlock(x, num3, z).prop0051 == this.fd0088)
 		{
 			num3++;
 			num++;
@@ -112,7 +112,7 @@ public class BabyPlantBlock : Block
 
 			// This finds the lowest matching block in the column. The loop leaves num one below
 			// it, and the increment moves it back up.
-			while (num > 1 && par0001.GetBlock(par0002.x, num, par0002.z).prop0051 == BabyPlantBlock.fd0088)
+			while (num > 1 && par0001.GetBlock(par0002.x, num, par0002.z).prop0051 == this.fd0088)
 			{
 				num--;
 			}
@@ -126,7 +126,7 @@ public class BabyPlantBlock : Block
 			while (num < 256)
 			{
 				BlockValue cpy;
-				if ((cpy = par0001.GetBlock(par0002.x, num, par0002.z)).prop0051 != BabyPlantBlock.fd0088 && (cpy).prop0051 != cachPoint.prop0051)
+				if ((cpy = par0001.GetBlock(par0002.x, num, par0002.z)).prop0051 != this.fd0088 && (cpy).prop0051 != cachPoint.prop0051)
 					break;
 				par0001.SetBlockRPC(new Vector3i(par0002.x, num, par0002.z), BlockValue.fd0030);
 				num++;

@@ -7,6 +7,7 @@ public class BasePackageQueue : PackageQueue {
 
 	protected NetworkView rpcNetworkView;
 	public BasePackageQueue.AddSingleTaskHandler addSingleTask;
+	public BasePackageQueue.AddSingleTaskHandler AddSingleTask { get { return this.addSingleTask; } set { this.addSingleTask = value; } }
 	protected Queue<byte[]> bufsToSend = new  Queue<byte[]>();
 	protected byte[] buffer = new byte[4096];
 

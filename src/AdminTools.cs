@@ -1,0 +1,9 @@
+using System;
+
+public class AdminTools
+{
+	public string[] GetAllowedCommandsList(string _playerId)
+	{
+		throw new NotImplementedException("issue 6");
+	}
+}

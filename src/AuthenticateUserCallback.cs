@@ -1,0 +1,1 @@
+public delegate void AuthenticateUserCallback(string _userName, bool _bAllowed);

@@ -1,0 +1,4 @@
+public struct BiomeIntensity
+{
+	public float Temperature;
+}

@@ -1,0 +1,10 @@
+public enum BlockFace
+{
+	Top,
+	Bottom,
+	North,
+	South,
+	West,
+	East,
+	None
+}

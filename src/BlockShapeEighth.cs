@@ -1,0 +1,4 @@
+public class BlockShapeEighth : BlockShape
+{
+	protected float widthOfPlate;
+}

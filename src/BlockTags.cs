@@ -1,0 +1,6 @@
+public enum BlockTags
+{
+	Door,
+	Window,
+	GrowablePlant
+}

@@ -1,0 +1,54 @@
+/// <summary>
+/// One cell of the world: the block's type (an index into Block.list, 0 is air) and its data.
+/// </summary>
+public struct BlockValue
+{
+	public static BlockValue Air = default(BlockValue);
+
+	public static BlockValue fd0030 { get { return BlockValue.Air; } }
+
+	public int type { get; set; }
+
+	public int prop0051 { get { return this.type; } set { this.type = value; } }
+
+	public byte meta { get; set; }
+
+	public byte prop0052 { get { return this.meta; } set { this.meta = value; } }
+
+	/// <summary>
+	/// A second data byte; farmland sets it to 1 while watered.
+	/// </summary>
+	public byte prop0057 { get; set; }
+
+	public byte rotation { get; set; }
+
+	public bool ischild { get; set; }
+
+	public BlockFace parentoffset { get; set; }
+
+	public byte cost { get; set; }
+
+	public BlockValue(int _type)
+	{
+		this = default(BlockValue);
+		this.type = _type;
+	}
+
+	/// <summary>
+	/// How strongly this block holds the other one.
+	/// </summary>
+	public int md001a(BlockValue _other)
+	{
+		throw new System.NotImplementedException("issue 4");
+	}
+
+	public bool Equals(BlockValue _other)
+	{
+		return this.type == _other.type && this.meta == _other.meta && this.prop0057 == _other.prop0057 && this.rotation == _other.rotation && this.ischild == _other.ischild && this.parentoffset == _other.parentoffset && this.cost == _other.cost;
+	}
+
+	public override string ToString()
+	{
+		return string.Format("type={0} meta={1} rotation={2}", this.type, this.meta, this.rotation);
+	}
+}

@@ -1,0 +1,4 @@
+public class ChunkMemoryPools
+{
+	public static ChunkPool<Chunk> PoolChunks;
+}

@@ -1,0 +1,4 @@
+public class ConsoleCommand
+{
+	public bool IsExecuteOnClient { get; set; }
+}

@@ -1,0 +1,6 @@
+public class DefaultTGM : TGMAbstract
+{
+	public DefaultTGM()
+	{
+	}
+}

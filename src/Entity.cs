@@ -1,0 +1,111 @@
+using System;
+using UnityEngine;
+
+public class Entity : EntityView
+{
+	public string EntityName { get; set; }
+
+	public bool RightArmAnimationAttack { get; set; }
+
+	public bool RightArmAnimationUse { get; set; }
+
+	public bool JetpackActive { get; set; }
+
+	public bool JetpackWearing { get; set; }
+
+	public bool ParachuteWearing { get; set; }
+
+	public bool ApproachingEnemy { get; set; }
+
+	public bool ApproachingPlayer { get; set; }
+
+	public bool AimingGun { get; set; }
+
+	public bool MovementRunning { get; set; }
+
+	public bool Crouching { get; set; }
+
+	public bool Spawned { get; set; }
+
+	public bool Jumping { get; set; }
+
+	public bool Climbing { get; set; }
+
+	public bool SpecialAttack { get; set; }
+
+	public bool SpecialAttack2 { get; set; }
+
+	public bool IsBreakingBlocks { get; set; }
+
+	public bool Raging { get; set; }
+
+	public int Died { get; set; }
+
+	public int Score { get; set; }
+
+	public int Credit { get; set; }
+
+	public int KilledZombies { get; set; }
+
+	public int KilledPlayers { get; set; }
+
+	public int Health { get; set; }
+
+	public int TeamNumber { get; set; }
+
+	public EntityView AttachedToEntity { get; set; }
+
+	public SpawnPointList SpawnPoints { get; set; }
+
+	public Inventory inventory;
+
+	public Equipment equipment;
+
+	public bool bPlayerStatsChanged;
+
+	public bool bNetworkUpdatePlayerModifier;
+
+	public int fd00b7;
+
+	public Bounds boundingBox;
+
+	public float width;
+
+	public float height;
+
+	public float depth;
+
+	public float rotationYaw;
+
+	public int MaxLedgeHeight;
+
+	public bool IsDead()
+	{
+		throw new NotImplementedException("issue 6");
+	}
+
+	public void SetAlive()
+	{
+		throw new NotImplementedException("issue 6");
+	}
+
+	public void SetAttachedTo(int _slot, EntityView _entity)
+	{
+		throw new NotImplementedException("issue 6");
+	}
+
+	public void PlayOneShot(string _clipName, bool _b)
+	{
+		throw new NotImplementedException("issue 6");
+	}
+
+	public Vector3 GetPosition()
+	{
+		throw new NotImplementedException("issue 6");
+	}
+
+	public bool IsInWater()
+	{
+		throw new NotImplementedException("issue 6");
+	}
+}

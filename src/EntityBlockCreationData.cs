@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class EntityBlockCreationData
+{
+	public bool bHasTransform;
+
+	public Transform transform;
+}

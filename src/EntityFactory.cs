@@ -1,0 +1,9 @@
+using System;
+
+public class EntityFactory
+{
+	public static EntityView CreateEntity(EntityCreationData _ecd)
+	{
+		throw new NotImplementedException("issue 6");
+	}
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Entities by key, and the same entities as a list in the order they were added.
+/// </summary>
+public class EntityList<TKey, TValue>
+{
+	public List<TValue> list = new List<TValue>();
+
+	public Dictionary<TKey, TValue> dict = new Dictionary<TKey, TValue>();
+
+	public void Add(TKey _key, TValue _value)
+	{
+		this.Remove(_key);
+		this.dict[_key] = _value;
+		this.list.Add(_value);
+	}
+
+	public void Remove(TKey _key)
+	{
+		TValue value;
+		if (this.dict.TryGetValue(_key, out value))
+		{
+			this.dict.Remove(_key);
+			this.list.Remove(value);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+public enum EnumDamageSourceType
+{
+	FallingBlock,
+	Starve,
+	Fall,
+	Radiation,
+	Disease,
+	Drowning,
+}

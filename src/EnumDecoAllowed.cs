@@ -1,0 +1,9 @@
+public enum EnumDecoAllowed
+{
+	Everything,
+	NoBigOnlySmall,
+	NoBigNoSmall,
+	OnlySloped,
+	TooSteep,
+	Nothing,
+}

@@ -1,0 +1,6 @@
+public enum EnumNGUIWindow
+{
+	Keypad,
+	TitleMenu,
+	ConnectToServer,
+}

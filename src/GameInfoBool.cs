@@ -1,0 +1,6 @@
+public enum GameInfoBool
+{
+	IsDedicated,
+	UseNAT,
+	IsPasswordProtected,
+}

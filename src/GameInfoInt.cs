@@ -1,0 +1,6 @@
+public enum GameInfoInt
+{
+	Port,
+	CurrentPlayers,
+	MaxPlayers,
+}

@@ -1,0 +1,11 @@
+public enum GameInfoString
+{
+	IP,
+	GUID,
+	CountryCode,
+	GameType,
+	GameName,
+	LevelName,
+	SteamID,
+	GameMode,
+}

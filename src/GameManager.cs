@@ -1,0 +1,256 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Sets the game going: loads the preferences when it wakes, then at start either starts the
+/// dedicated server (blocks, world, connections, anti-cheat) or logs the local user in as a client.
+/// Runs the tasks that other threads hand to the main thread every frame.
+/// </summary>
+public class GameManager : MonoBehaviour, INetConnectionCallbacks
+{
+	public static bool IsDedicatedServer;
+
+	public World World;
+
+	public ChunkManager m_ChunkManager;
+
+	public GUIConsole m_GUIConsole;
+
+	public AdminTools adminTools;
+
+	private Queue<SingleTask> singleTasks = new Queue<SingleTask>();
+
+	protected void Awake()
+	{
+		GamePrefs.Load();
+	}
+
+	protected void Start()
+	{
+		GameManager.IsDedicatedServer = GamePrefs.GetBool(EnumGamePrefs.DedicatedServer);
+		if (GameManager.IsDedicatedServer)
+		{
+			this.StartServer();
+			return;
+		}
+		SingletonMonoBehaviour<Authenticator>.Instance.LoginUserOnStartup(new LoginUserCallback(this.onLoginUser));
+	}
+
+	protected void Update()
+	{
+		while (true)
+		{
+			SingleTask task;
+			lock (this.singleTasks)
+			{
+				if (this.singleTasks.Count == 0)
+				{
+					break;
+				}
+				task = this.singleTasks.Dequeue();
+			}
+			task();
+		}
+	}
+
+	protected void OnApplicationQuit()
+	{
+		SingletonMonoBehaviour<ConnectionManager>.Instance.Shutdown();
+		Log.Out("Game stopped");
+	}
+
+	public void StartServer()
+	{
+		Block.LoadDefinitions(Path.Combine(AppContext.BaseDirectory, "Data", "blocks.xml"));
+		this.World = new World(this, GamePrefs.GetInt(EnumGamePrefs.WorldSeed));
+		int port = GamePrefs.GetInt(EnumGamePrefs.ServerPort);
+		SingletonMonoBehaviour<ConnectionManager>.Instance.StartServer(port, this, new BasePackageQueue.AddSingleTaskHandler(this.AddSingleTask));
+		SingletonMonoBehaviour<Authenticator>.Instance.OnStartAsServer(new Authenticator.OnKickPlayerDelegate(this.kickPlayer));
+		Network.InitializeServer(GamePrefs.GetInt(EnumGamePrefs.ServerMaxPlayerCount), port, false);
+		Log.Out(string.Format("Server started: game port {0}, world seed {1}, {2} chunks", port, this.World.Seed, this.World.ChunkCache.Count));
+	}
+
+	/// <summary>
+	/// Keeps a task that another thread hands in, to run it on the main thread in the next frame.
+	/// </summary>
+	public void AddSingleTask(SingleTask _task)
+	{
+		lock (this.singleTasks)
+		{
+			this.singleTasks.Enqueue(_task);
+		}
+	}
+
+	private void onLoginUser(string _playerName, bool _bSuccess, string _message)
+	{
+		if (!_bSuccess)
+		{
+			Log.Error("Login failed: " + _message);
+			return;
+		}
+		Log.Out(_message);
+		SingletonMonoBehaviour<ConnectionManager>.Instance.Connect(GamePrefs.GetString(EnumGamePrefs.ConnectToServerIP), GamePrefs.GetInt(EnumGamePrefs.ConnectToServerPort), null);
+	}
+
+	private void kickPlayer(string _playerName, bool _isBanned, DateTime _banExpire)
+	{
+		Log.Out("Kicking player " + _playerName + (_isBanned ? (", banned until " + _banExpire) : string.Empty));
+		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		foreach (EntityPlayer player in this.World.playerEntities.list)
+		{
+			if (player.EntityName.ToLower() != _playerName)
+			{
+				continue;
+			}
+			foreach (KeyValuePair<int, int> pair in connectionManager.mapClientToEntity)
+			{
+				if (pair.Value == player.entityId)
+				{
+					connectionManager.RemovePlayer(pair.Key, false);
+					connectionManager.connectedClients.Remove(pair.Key);
+					return;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// The view the game's RPCs go through: the connection manager's, whose object receives them.
+	/// </summary>
+	public NetworkView GetRPCNetworkView()
+	{
+		return SingletonMonoBehaviour<ConnectionManager>.Instance.networkView;
+	}
+
+	public void Cleanup()
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public bool HasBlockParticleEffect(Vector3i _blockPos)
+	{
+		throw new NotImplementedException("issue 3");
+	}
+
+	public void GameMessage(EnumGameMessages _type, Entity _mainEntity, Entity _otherEntity)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void RemoveEntityServer(int _entityId, EnumRemoveEntityReason _reason)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void RemoveEntityClient(int _entityId, EnumRemoveEntityReason _reason)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void PlayerLogin(NetworkViewID _viewId, NetworkPlayer _networkPlayer, string _playerName, string _playerID, string _token, string _compatibilityVersion)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void AddScoreServer(int _entityId, int _zombieKills, int _playerKills, int _otherTeamnumber)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void ReloadGun(int _entityId, float _warmupTime)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void SetWorldTime(int _worldTimeUpper, int _worldTimeLower, int _timeOfDayInc)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void ExplosionServer(int _clrIdx, Vector3 _position, Vector3i _blockPos, Quaternion _rotation, byte[] _explosionData, int _playerIdx, float _delay, bool _bRemoveBlockAtExplPos)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void ExplosionClient(int _clrIdx, Vector3 _center, Quaternion _rotation, bool valid1, int x1, int y1, int z1, int _fullBlock1, bool valid2, int x2, int y2, int z2, int _fullBlock2, bool valid3, int x3, int y3, int z3, int _fullBlock3, bool valid4, int x4, int y4, int z4, int _fullBlock4, bool valid5, int x5, int y5, int z5, int _fullBlock5, bool valid6, int x6, int y6, int z6, int _fullBlock6, bool valid7, int x7, int y7, int z7, int _fullBlock7, bool valid8, int x8, int y8, int z8, int _fullBlock8, bool valid9, int x9, int y9, int z9, int _fullBlock9, bool valid0, int x0, int y0, int z0, int _fullBlock0, int expType)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void DropEntityItemServer(int _itemRawData, int _count, Vector3 _dropPos, Vector3 _initialMotion, Vector3 _randomPosAdd, float _lifetime, int _entityId)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void AddVelocityToEntity(int _entityId, Vector3 _addVel)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void CollectEntityServer(int _itemId, int _playerId)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void CollectEntityClient(int _itemId, int _playerId)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void SpawnParticleEffect(int _type, string _name, Vector3 _pos, float _light, float _colR, float _colG, float _colB, string _soundName, bool _bCreateColliders, int _entityThatCausedIt)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void PlaySoundAtPosition(Vector3 _pos, string _audioClipName, int _mode, int _distance)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void ShowInfoText(string _txt, int _timeInSec)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void ChatMessage(string _msg, int _teamNo, string _playerName, bool _bOpenWdw)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void TELockServer(int _x, int _y, int _z, int _lootEntityId, int _entityIdThatOpenedIt)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void TEUnlockServer(int _x, int _y, int _z, int _lootEntityId)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void TEAccessClient(int _x, int _y, int _z, int _lootEntityId, int _entityIdThatOpenedIt)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void DropContentOfLootContainer(int _x, int _y, int _z, int _entityId)
+	{
+		throw new NotImplementedException("issue 7");
+	}
+
+	public void RequestToEnterGame(int _clientId, string _name)
+	{
+		throw new NotImplementedException("issue 6");
+	}
+
+	public void RequestToSpawnPlayer(int _clientId, string _name, string _className, string _skinTexture, int _chunkViewDim)
+	{
+		throw new NotImplementedException("issue 6");
+	}
+
+	public void SimpleRPC(int _entityId, SimpleRPCType _type, bool _bExeLocal, bool _bOnlyLocal)
+	{
+		throw new NotImplementedException("issue 6");
+	}
+}

@@ -1,0 +1,4 @@
+public interface IChunk
+{
+	EntityBlockCreationData GetBlockEntity(Vector3i _blockPos);
+}

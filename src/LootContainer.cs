@@ -1,0 +1,4 @@
+public class LootContainer
+{
+	public static LootPlaceholderMap lootPlaceholderMap;
+}

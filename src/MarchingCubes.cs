@@ -1,0 +1,4 @@
+public class MarchingCubes
+{
+	public static sbyte DensityAir;
+}

@@ -1,0 +1,6 @@
+public class MasterServerConfig
+{
+	public static int LanServerDiscoveryPort;
+
+	public static string LanServerDiscoveryURL;
+}

@@ -1,0 +1,30 @@
+/// <summary>
+/// What a block is made of, as the block definitions give it.
+/// </summary>
+public class MaterialBlock
+{
+	public string id;
+
+	public bool IsLiquid;
+
+	public bool fd0012 { get { return this.IsLiquid; } }
+
+	/// <summary>
+	/// A block of this material may stand on farmland.
+	/// </summary>
+	public bool fd0019;
+
+	/// <summary>
+	/// The mass of one block.
+	/// </summary>
+	public int fd001c;
+
+	public bool IsBlockTerrainSnapToMe;
+
+	public bool isTerrain;
+
+	public bool IsTerrain()
+	{
+		return this.isTerrain;
+	}
+}

@@ -1,0 +1,14 @@
+public enum PackageType
+{
+	EntitySpawn,
+	EntityRemove,
+	EntityPosAndRot,
+	EntityRelPosAndRot,
+	EntityRotation,
+	EntityTeleport,
+	RequestToEnterGame,
+	RequestToSpawnPlayer,
+	SimpleRPC,
+	Chunk,
+	PlayerStats,
+}

@@ -1,0 +1,6 @@
+public class PathEntity
+{
+	public PathEntity(PathNode[] _points)
+	{
+	}
+}

@@ -1,0 +1,4 @@
+public class PoiMapBlock
+{
+	public BlockValue blockValue;
+}

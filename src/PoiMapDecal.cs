@@ -1,0 +1,6 @@
+public class PoiMapDecal
+{
+	public BlockFace face;
+
+	public int textureIndex;
+}

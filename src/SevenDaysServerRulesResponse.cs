@@ -1,0 +1,6 @@
+public class SevenDaysServerRulesResponse : ManagedSteam.MatchmakingRulesResponse
+{
+	public SevenDaysServerRulesResponse(FavoriteServers _favorites, GameServerInfo _gameInfo)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using ManagedSteam.SteamTypes;
+using UnityEngine;
+
+public class SteamInterface : SingletonMonoBehaviour<SteamInterface>
+{
+	public SteamID remoteLobbyID;
+}

@@ -1,0 +1,6 @@
+public enum TileEntityType
+{
+	None,
+	Loot,
+	SecureDoor
+}

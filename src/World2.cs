@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// The world as its blocks see it: blocks by world position in the chunk clusters, with the hooks
+/// that setting a block calls.
+/// </summary>
+public class World2
+{
+	public List<ChunkCluster> ChunkClusters = new List<ChunkCluster>();
+
+	public ChunkCluster ChunkCache;
+
+	public bool isEditor;
+
+	protected GameManager gameManager;
+
+	private System.Random rand = new System.Random();
+
+	public World2()
+	{
+		this.ChunkCache = new ChunkCluster(0);
+		this.ChunkClusters.Add(this.ChunkCache);
+	}
+
+	public BlockValue GetBlock(int _x, int _y, int _z)
+	{
+		return this.GetBlock(0, _x, _y, _z);
+	}
+
+	public BlockValue GetBlock(Vector3i _pos)
+	{
+		return this.GetBlock(0, _pos.x, _pos.y, _pos.z);
+	}
+
+	public BlockValue GetBlock(int _clrIdx, Vector3i _pos)
+	{
+		return this.GetBlock(_clrIdx, _pos.x, _pos.y, _pos.z);
+	}
+
+	public BlockValue GetBlock(int _clrIdx, int _x, int _y, int _z)
+	{
+		Chunk chunk = this.getChunk(_clrIdx, _x, _y, _z);
+		if (chunk == null)
+		{
+			return BlockValue.Air;
+		}
+		return chunk.GetBlock(_x & 15, _y, _z & 15);
+	}
+
+	public void SetBlockRPC(Vector3i _blockPos, BlockValue _blockValue)
+	{
+		this.SetBlockRPC(0, _blockPos, _blockValue);
+	}
+
+	public void SetBlockRPC(int _clrIdx, Vector3i _blockPos, BlockValue _blockValue)
+	{
+		Chunk chunk = this.getChunk(_clrIdx, _blockPos.x, _blockPos.y, _blockPos.z);
+		if (chunk != null)
+		{
+			chunk.SetBlock(this, _blockPos.x & 15, _blockPos.y, _blockPos.z & 15, _blockValue);
+		}
+	}
+
+	public float GetLightBrightness(Vector3i _blockPos)
+	{
+		throw new NotImplementedException("issue 3");
+	}
+
+	public TileEntityBase GetTileEntity(Vector3i _blockPos)
+	{
+		Chunk chunk = this.getChunk(0, _blockPos.x, _blockPos.y, _blockPos.z);
+		if (chunk == null)
+		{
+			return null;
+		}
+		return chunk.GetTileEntity(World.toBlock(_blockPos));
+	}
+
+	public bool IsEditor()
+	{
+		return this.isEditor;
+	}
+
+	public IChunk GetChunkSync(int _chunkX, int _chunkY, int _chunkZ)
+	{
+		if (_chunkY != 0)
+		{
+			return null;
+		}
+		return this.ChunkCache.GetChunkSync(_chunkX, _chunkZ);
+	}
+
+	public GameManager GetGameManager()
+	{
+		return this.gameManager;
+	}
+
+	public System.Random GetRand()
+	{
+		return this.rand;
+	}
+
+	public byte GetStability(int _x, int _y, int _z)
+	{
+		throw new NotImplementedException("issue 4");
+	}
+
+	public byte GetStability(Vector3i _pos)
+	{
+		throw new NotImplementedException("issue 4");
+	}
+
+	public void SetStability(int _x, int _y, int _z, byte _stability)
+	{
+		throw new NotImplementedException("issue 4");
+	}
+
+	public void AddFallingBlock(int _x, int _y, int _z, bool _bCheckStability)
+	{
+		throw new NotImplementedException("issue 4");
+	}
+
+	private Chunk getChunk(int _clrIdx, int _x, int _y, int _z)
+	{
+		if (_y < 0 || _y >= Chunk.Height || _clrIdx < 0 || _clrIdx >= this.ChunkClusters.Count)
+		{
+			return null;
+		}
+		return this.ChunkClusters[_clrIdx].GetChunkSync(_x >> 4, _z >> 4);
+	}
+}

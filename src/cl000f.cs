@@ -1,0 +1,3 @@
+public class cl000f : Block
+{
+}

@@ -1,0 +1,3 @@
+public class cl0016 : Block
+{
+}

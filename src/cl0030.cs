@@ -1,0 +1,3 @@
+public class cl0030 : Block
+{
+}

@@ -1,0 +1,483 @@
+// Stand-in for ManagedSteam, the Steam wrapper (a sign-in and licence service; not Steam): the Steam
+// client counts as running, with the local user's name and id from the settings STEAM_USER_NAME and
+// STEAM_USER_ID. Like a licence server that always refuses, UserHasLicenseForApp never answers
+// HasLicense, GetAuthSessionTicket gives handle 0 and BeginAuthSession never answers OK. Game
+// servers, their key values, lobbies and their data, and rules queries work on what this process
+// registered. Written for this project from the game's calls.
+using System;
+using System.Collections.Generic;
+using ManagedSteam.CallbackStructures;
+using ManagedSteam.SteamTypes;
+
+namespace ManagedSteam
+{
+	public delegate void ResultEvent<T>(T _value, bool _ioFailure);
+
+	public class Steam
+	{
+		private static Steam instance = new Steam();
+
+		public static Steam Instance
+		{
+			get { return Steam.instance; }
+		}
+
+		public AppID AppID { get; } = new AppID(0UL);
+
+		public IUser User { get; } = new SteamUser();
+
+		public IFriends Friends { get; } = new SteamFriends();
+
+		public IMatchmaking Matchmaking { get; } = new SteamMatchmaking();
+
+		public IMatchmakingServers MatchmakingServers { get; } = new SteamMatchmakingServers();
+
+		internal static string UserName
+		{
+			get { return Environment.GetEnvironmentVariable("STEAM_USER_NAME") ?? "Player"; }
+		}
+
+		internal static ulong UserId
+		{
+			get
+			{
+				ulong id;
+				return ulong.TryParse(Environment.GetEnvironmentVariable("STEAM_USER_ID"), out id) ? id : 76561190000000001UL;
+			}
+		}
+	}
+
+	public class ServicesGameServer
+	{
+		public delegate void ExceptionDelegate(Exception _e);
+
+		public static ServicesGameServer Instance { get; private set; }
+
+		public IGameServer GameServer { get; private set; }
+
+		public event ServicesGameServer.ExceptionDelegate ExceptionThrown;
+
+		public static ServicesGameServer Initialize(uint _ip, ushort _steamPort, ushort _gamePort, ushort _queryPort, ServerMode _serverMode, string _versionString)
+		{
+			ServicesGameServer.Instance = new ServicesGameServer { GameServer = new GameServer() };
+			return ServicesGameServer.Instance;
+		}
+
+		internal void Raise(Exception _e)
+		{
+			if (this.ExceptionThrown != null)
+			{
+				this.ExceptionThrown(_e);
+			}
+		}
+	}
+
+	public interface IGameServer
+	{
+		bool InitGameServer(uint _ip, ushort _gamePort, ushort _queryPort, uint _flags, AppID _gameAppId, string _versionString);
+		void SetProduct(string _product);
+		void SetModDir(string _modDir);
+		void SetDedicatedServer(bool _dedicated);
+		void LogOnAnonymous();
+		void LogOff();
+		bool LoggedOn();
+		SteamID GetSteamID();
+		void SetMaxPlayerCount(int _playersMax);
+		void SetServerName(string _serverName);
+		void SetMapName(string _mapName);
+		void SetPasswordProtected(bool _passwordProtected);
+		void ClearAllKeyValues();
+		void SetKeyValue(string _key, string _value);
+		void SetGameTags(string _gameTags);
+		void SetRegion(string _region);
+		BeginAuthSessionResult BeginAuthSession(IntPtr _authTicket, int _authTicketSize, SteamID _steamID);
+		void EndAuthSession(SteamID _steamID);
+		uint GetPublicIP();
+		void EnableHeartbeats(bool _active);
+	}
+
+	public interface IUser
+	{
+		bool IsLoggedOn();
+		SteamID GetSteamID();
+		AuthTicketHandle GetAuthSessionTicket(IntPtr _ticket, int _maxTicket, ref uint _ticketLength);
+		UserHasLicenseForAppResult UserHasLicenseForApp(SteamID _steamID, AppID _appID);
+		void AdvertiseGame(SteamID _steamIDGameServer, uint _serverIP, ushort _serverPort);
+	}
+
+	public interface IFriends
+	{
+		string GetFriendPersonaName(SteamID _steamIDFriend);
+	}
+
+	public interface IMatchmaking
+	{
+		event ResultEvent<LobbyCreated> LobbyCreatedResult;
+		void CreateLobby(LobbyType _lobbyType, int _maxMembers);
+		void LeaveLobby(SteamID _steamIDLobby);
+		bool SetLobbyData(SteamID _steamIDLobby, string _key, string _value);
+		bool DeleteLobbyData(SteamID _steamIDLobby, string _key);
+		void SetLobbyGameServer(SteamID _steamIDLobby, uint _gameServerIP, ushort _gameServerPort, SteamID _steamIDGameServer);
+	}
+
+	public interface IMatchmakingServers
+	{
+		ServerQueryHandle ServerRules(uint _ip, ushort _port, MatchmakingRulesResponse _requestServersResponse);
+	}
+
+	/// <summary>
+	/// Receives the rules of one server, one call a rule, then the end of the list or the failure.
+	/// </summary>
+	public class MatchmakingRulesResponse : IDisposable
+	{
+		public virtual void RulesResponded(string _rule, string _value)
+		{
+		}
+
+		public virtual void RulesFailedToRespond()
+		{
+		}
+
+		public virtual void RulesRefreshComplete()
+		{
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+
+	/// <summary>
+	/// What this process registered: game servers with their key values, and lobbies with their data.
+	/// </summary>
+	public static class Registry
+	{
+		public static readonly List<GameServer> Servers = new List<GameServer>();
+
+		public static readonly Dictionary<ulong, Dictionary<string, string>> Lobbies = new Dictionary<ulong, Dictionary<string, string>>();
+
+		internal static ulong lastId = 90000000000000000UL;
+	}
+
+	public class GameServer : IGameServer
+	{
+		public readonly Dictionary<string, string> KeyValues = new Dictionary<string, string>();
+
+		public uint Ip;
+
+		public ushort GamePort;
+
+		public ushort QueryPort;
+
+		public bool Heartbeats;
+
+		public string ServerName = string.Empty;
+
+		private bool loggedOn;
+
+		private SteamID steamId = SteamID.Invalid;
+
+		public bool InitGameServer(uint _ip, ushort _gamePort, ushort _queryPort, uint _flags, AppID _gameAppId, string _versionString)
+		{
+			this.Ip = this.GetPublicIP();
+			this.GamePort = _gamePort;
+			this.QueryPort = _queryPort;
+			return true;
+		}
+
+		public void SetProduct(string _product)
+		{
+		}
+
+		public void SetModDir(string _modDir)
+		{
+		}
+
+		public void SetDedicatedServer(bool _dedicated)
+		{
+		}
+
+		public void LogOnAnonymous()
+		{
+			this.steamId = new SteamID(++Registry.lastId);
+			this.loggedOn = true;
+			Registry.Servers.Add(this);
+		}
+
+		public void LogOff()
+		{
+			this.loggedOn = false;
+			Registry.Servers.Remove(this);
+		}
+
+		public bool LoggedOn()
+		{
+			return this.loggedOn;
+		}
+
+		public SteamID GetSteamID()
+		{
+			return this.steamId;
+		}
+
+		public void SetMaxPlayerCount(int _playersMax)
+		{
+		}
+
+		public void SetServerName(string _serverName)
+		{
+			this.ServerName = _serverName;
+		}
+
+		public void SetMapName(string _mapName)
+		{
+		}
+
+		public void SetPasswordProtected(bool _passwordProtected)
+		{
+		}
+
+		public void ClearAllKeyValues()
+		{
+			this.KeyValues.Clear();
+		}
+
+		public void SetKeyValue(string _key, string _value)
+		{
+			this.KeyValues[_key] = _value;
+		}
+
+		public void SetGameTags(string _gameTags)
+		{
+		}
+
+		public void SetRegion(string _region)
+		{
+		}
+
+		public BeginAuthSessionResult BeginAuthSession(IntPtr _authTicket, int _authTicketSize, SteamID _steamID)
+		{
+			return BeginAuthSessionResult.InvalidTicket;
+		}
+
+		public void EndAuthSession(SteamID _steamID)
+		{
+		}
+
+		public uint GetPublicIP()
+		{
+			return 0x7F000001u;
+		}
+
+		public void EnableHeartbeats(bool _active)
+		{
+			this.Heartbeats = _active;
+		}
+	}
+
+	internal class SteamUser : IUser
+	{
+		public bool IsLoggedOn()
+		{
+			return true;
+		}
+
+		public SteamID GetSteamID()
+		{
+			return new SteamID(Steam.UserId);
+		}
+
+		public AuthTicketHandle GetAuthSessionTicket(IntPtr _ticket, int _maxTicket, ref uint _ticketLength)
+		{
+			_ticketLength = 0u;
+			return new AuthTicketHandle(0u);
+		}
+
+		public UserHasLicenseForAppResult UserHasLicenseForApp(SteamID _steamID, AppID _appID)
+		{
+			return UserHasLicenseForAppResult.DoesNotHaveLicense;
+		}
+
+		public void AdvertiseGame(SteamID _steamIDGameServer, uint _serverIP, ushort _serverPort)
+		{
+		}
+	}
+
+	internal class SteamFriends : IFriends
+	{
+		public string GetFriendPersonaName(SteamID _steamIDFriend)
+		{
+			return (_steamIDFriend.AsUInt64 == Steam.UserId) ? Steam.UserName : string.Empty;
+		}
+	}
+
+	internal class SteamMatchmaking : IMatchmaking
+	{
+		public event ResultEvent<LobbyCreated> LobbyCreatedResult;
+
+		public void CreateLobby(LobbyType _lobbyType, int _maxMembers)
+		{
+			SteamID lobby = new SteamID(++Registry.lastId);
+			Registry.Lobbies[lobby.AsUInt64] = new Dictionary<string, string>();
+			if (this.LobbyCreatedResult != null)
+			{
+				this.LobbyCreatedResult(new LobbyCreated(Result.OK, lobby), false);
+			}
+		}
+
+		public void LeaveLobby(SteamID _steamIDLobby)
+		{
+			Registry.Lobbies.Remove(_steamIDLobby.AsUInt64);
+		}
+
+		public bool SetLobbyData(SteamID _steamIDLobby, string _key, string _value)
+		{
+			Dictionary<string, string> data;
+			if (!Registry.Lobbies.TryGetValue(_steamIDLobby.AsUInt64, out data))
+			{
+				return false;
+			}
+			data[_key] = _value;
+			return true;
+		}
+
+		public bool DeleteLobbyData(SteamID _steamIDLobby, string _key)
+		{
+			Dictionary<string, string> data;
+			return Registry.Lobbies.TryGetValue(_steamIDLobby.AsUInt64, out data) && data.Remove(_key);
+		}
+
+		public void SetLobbyGameServer(SteamID _steamIDLobby, uint _gameServerIP, ushort _gameServerPort, SteamID _steamIDGameServer)
+		{
+			this.SetLobbyData(_steamIDLobby, "__gameserverSteamID", _steamIDGameServer.AsUInt64.ToString());
+		}
+	}
+
+	internal class SteamMatchmakingServers : IMatchmakingServers
+	{
+		public ServerQueryHandle ServerRules(uint _ip, ushort _port, MatchmakingRulesResponse _requestServersResponse)
+		{
+			GameServer server = Registry.Servers.Find((GameServer _s) => _s.Ip == _ip && _s.QueryPort == _port);
+			if (server == null)
+			{
+				_requestServersResponse.RulesFailedToRespond();
+				return new ServerQueryHandle();
+			}
+			foreach (KeyValuePair<string, string> rule in new Dictionary<string, string>(server.KeyValues))
+			{
+				_requestServersResponse.RulesResponded(rule.Key, rule.Value);
+			}
+			_requestServersResponse.RulesRefreshComplete();
+			return new ServerQueryHandle();
+		}
+	}
+}
+
+namespace ManagedSteam.SteamTypes
+{
+	public struct SteamID : IEquatable<SteamID>
+	{
+		public static readonly SteamID Invalid = new SteamID(0UL);
+
+		private readonly ulong value;
+
+		public SteamID(ulong _value)
+		{
+			this.value = _value;
+		}
+
+		public ulong AsUInt64
+		{
+			get { return this.value; }
+		}
+
+		public bool Equals(SteamID _other)
+		{
+			return this.value == _other.value;
+		}
+
+		public override string ToString()
+		{
+			return this.value.ToString();
+		}
+	}
+
+	public struct AuthTicketHandle
+	{
+		public AuthTicketHandle(uint _value)
+		{
+			this.AsUInt32 = _value;
+		}
+
+		public uint AsUInt32 { get; private set; }
+	}
+
+	public struct AppID
+	{
+		public AppID(ulong _value)
+		{
+			this.AsUInt64 = _value;
+		}
+
+		public ulong AsUInt64 { get; private set; }
+	}
+
+	public struct ServerQueryHandle
+	{
+	}
+
+	public enum BeginAuthSessionResult
+	{
+		OK,
+		InvalidTicket,
+		DuplicateRequest,
+		InvalidVersion,
+		GameMismatch,
+		ExpiredTicket
+	}
+
+	public enum UserHasLicenseForAppResult
+	{
+		HasLicense,
+		DoesNotHaveLicense,
+		NoAuth
+	}
+
+	public enum ServerMode
+	{
+		Invalid,
+		NoAuthentication,
+		Authentication,
+		AuthenticationAndSecure
+	}
+
+	public enum LobbyType
+	{
+		Private,
+		FriendsOnly,
+		Public,
+		Invisible
+	}
+
+	public enum Result
+	{
+		OK = 1,
+		Fail = 2
+	}
+}
+
+namespace ManagedSteam.CallbackStructures
+{
+	public struct LobbyCreated
+	{
+		public LobbyCreated(Result _result, SteamID _lobby)
+		{
+			this.Result = _result;
+			this.SteamIDLobby = _lobby;
+		}
+
+		public Result Result { get; private set; }
+
+		public SteamID SteamIDLobby { get; private set; }
+	}
+}

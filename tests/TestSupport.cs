@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A new, empty scene for each test, and what the game printed while it ran.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+	private readonly StringWriter output = new StringWriter();
+
+	private readonly TextWriter console = Console.Out;
+
+	protected GameTest()
+	{
+		Engine.Reset();
+		GamePrefs.FilePath = Path.Combine(Path.GetTempPath(), "gameprefs-" + Guid.NewGuid().ToString("N") + ".txt");
+		GamePrefs.Load();
+		Console.SetOut(this.output);
+	}
+
+	protected string Printed
+	{
+		get { return this.output.ToString(); }
+	}
+
+	/// <summary>
+	/// Loads the block definitions that the game ships.
+	/// </summary>
+	protected static void LoadShippedBlocks()
+	{
+		Block.LoadDefinitions(Path.Combine(AppContext.BaseDirectory, "Data", "blocks.xml"));
+	}
+
+	/// <summary>
+	/// A world of one flat chunk at chunk position 0, 0: stone up to y = 9.
+	/// </summary>
+	protected static World FlatWorld()
+	{
+		World world = new World(null, 1);
+		Chunk chunk = new Chunk(0, 0);
+		for (int xz = 0; xz < 256; xz++)
+		{
+			for (int y = 0; y < 10; y++)
+			{
+				chunk.SetBlockRaw(xz, y, new BlockValue(1));
+			}
+		}
+		world.ChunkCache.AddChunkSync(chunk);
+		return world;
+	}
+
+	public void Dispose()
+	{
+		Console.SetOut(this.console);
+		File.Delete(GamePrefs.FilePath);
+	}
+}
