@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using UnityEngine;
 
@@ -22,6 +23,8 @@ public class Block
 	public static BlockTypeTable classFactory = new BlockTypeTable();
 
 	public static List<Bounds> staticList_IntersectRayWithBlockList = new List<Bounds>();
+
+	private static Dictionary<string, Block> nameToBlock = new Dictionary<string, Block>();
 
 	/// <summary>
 	/// This block's type: its index in Block.list.
@@ -50,6 +53,12 @@ public class Block
 	public HashSet<BlockTags> tags = new HashSet<BlockTags>();
 
 	public byte lightValue;
+
+	public int meshIndex;
+
+	public int textureId;
+
+	public Color tintColor = Color.white;
 
 	public int lightOpacity;
 
@@ -107,6 +116,10 @@ public class Block
 			block.blockMaterial = materials[(string)element.Attribute("material")];
 			block.lightValue = (byte?)(int?)element.Attribute("light") ?? 0;
 			block.lightOpacity = (int?)element.Attribute("opacity") ?? ((block.fd0088 == 0) ? 0 : 255);
+			block.meshIndex = (int?)element.Attribute("mesh") ?? 0;
+			block.textureId = (int?)element.Attribute("texture") ?? block.fd0088;
+			string[] color = ((string)element.Attribute("color") ?? "1,1,1").Split(',');
+			block.tintColor = new Color(float.Parse(color[0], CultureInfo.InvariantCulture), float.Parse(color[1], CultureInfo.InvariantCulture), float.Parse(color[2], CultureInfo.InvariantCulture), 1f);
 			foreach (string tag in ((string)element.Attribute("tags") ?? string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				block.tags.Add((BlockTags)Enum.Parse(typeof(BlockTags), tag.Trim()));
@@ -146,7 +159,16 @@ public class Block
 				block.OnBlockLoaded();
 			}
 		}
+		Block.nameToBlock = byName;
+		ItemBase.LoadDefinitions(root);
 		Log.Out("Loaded " + byName.Count + " block definitions");
+	}
+
+	public static Block GetBlockByName(string _name)
+	{
+		Block block;
+		Block.nameToBlock.TryGetValue(_name, out block);
+		return block;
 	}
 
 	public bool HasTag(BlockTags _tag)
@@ -169,62 +191,85 @@ public class Block
 
 	public Color md004c(BlockValue _blockValue, BlockFace _side)
 	{
-		throw new NotImplementedException("issue 3");
+		return this.tintColor;
 	}
 
 	public virtual void mdv0031(World2 _world, BlockValue _blockValue, Vector3i _blockPos, float _lightValue, Color _color, int _entityIdThatCaused)
 	{
-		throw new NotImplementedException("issue 3");
+		GameManager gameManager = _world.GetGameManager();
+		if (gameManager != null)
+		{
+			gameManager.SpawnParticleEffect(0, "destroy_" + this.blockName, _blockPos.ToVector3() + new Vector3(0.5f, 0.5f, 0.5f), _lightValue, _color.r, _color.g, _color.b, "destroy_" + this.blockMaterial.id, false, _entityIdThatCaused);
+		}
 	}
 
 	public Rect GetUvForFace(int _meshIndex, BlockFace _face, Vector3[] _vertices, BlockValue _blockValue)
 	{
-		throw new NotImplementedException("issue 3");
+		return TextureUtil.GetUvForFace(_meshIndex, _blockValue, _face);
 	}
 
 	public BlockValue OnBlockPlaced(BlockValue _blockValue, System.Random _random)
 	{
-		throw new NotImplementedException("issue 3");
+		return this.RandomizeData(_blockValue, _random);
 	}
 
 	public bool IsSolid(BlockValue _blockValue, BlockFace _face)
 	{
-		throw new NotImplementedException("issue 3");
+		return !this.blockMaterial.IsLiquid && this.fd008a.fd0030;
 	}
 
 	public BlockFaceFlag GetBlockedFaces(BlockValue _blockValue, float _rotation)
 	{
-		throw new NotImplementedException("issue 3");
+		BlockFaceFlag faces = BlockFaceFlag.None;
+		for (int face = 0; face < 6; face++)
+		{
+			if (this.fd008a.IsMovementBlocked(_blockValue, (BlockFace)face))
+			{
+				faces |= BlockFaceFlags.FromBlockFace((BlockFace)face);
+			}
+		}
+		return faces;
 	}
 
 	public Vector3 GetSlopeOffset(BlockValue _blockValue, BlockFace _face, BlockFace _otherFace, float _rotation)
 	{
-		throw new NotImplementedException("issue 3");
+		return this.fd008a.StepMoveOffsetFromCenter(_blockValue, _face, _otherFace, this.GetStepHeight(_blockValue, _face));
 	}
 
 	public float GetStepHeight(BlockValue _blockValue, BlockFace _crossingFace)
 	{
-		throw new NotImplementedException("issue 3");
+		return this.fd008a.GetStepHeight(_blockValue, _crossingFace);
 	}
 
 	public bool IsLadder()
 	{
-		throw new NotImplementedException("issue 3");
+		return this.HasTag(BlockTags.Ladder);
 	}
 
 	public bool IsMovementBlocked(BlockValue _blockValue, BlockFaceFlag _sides)
 	{
-		throw new NotImplementedException("issue 3");
+		if (_sides == BlockFaceFlag.None)
+		{
+			_sides = BlockFaceFlag.North | BlockFaceFlag.South | BlockFaceFlag.West | BlockFaceFlag.East;
+		}
+		return (this.GetBlockedFaces(_blockValue, 0f) & _sides) != BlockFaceFlag.None;
 	}
 
 	public virtual void AddBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result)
 	{
-		throw new NotImplementedException("issue 3");
+		foreach (Bounds bounds in this.fd008a.GetBounds(_blockValue))
+		{
+			Vector3 min = bounds.min;
+			Vector3 max = bounds.max;
+			_result.Add(BoundsUtil.md0001((float)_x + min.x, (float)_y + min.y, (float)_z + min.z, (float)_x + max.x, (float)_y + max.y, (float)_z + max.z));
+		}
 	}
 
 	public virtual IList<Bounds> GetBounds(BlockValue _blockValue, Vector3 _blockPos)
 	{
-		throw new NotImplementedException("issue 3");
+		Block.staticList_IntersectRayWithBlockList.Clear();
+		this.AddBounds(_blockValue, (int)_blockPos.x, (int)_blockPos.y, (int)_blockPos.z, 0f, Block.staticList_IntersectRayWithBlockList);
+		return Block.staticList_IntersectRayWithBlockList;
 	}
 
 	public virtual bool OnEntityWalk(World2 _world, int _x, int _y, int _z, BlockValue _blockValue, EntityView _e)
@@ -257,12 +302,37 @@ public class Block
 	{
 	}
 
+	/// <summary>
+	/// A block whose definition names a Model gets its model as a block entity in the chunk, with
+	/// a light part with its LightLOD where the definition names one (ModelLight).
+	/// </summary>
 	public virtual void OnBlockAdded(World2 _world, Chunk _chunk, Vector3i _blockPos, BlockValue _blockValue)
 	{
+		string model;
+		if (!this.fd0089.Values.TryGetValue("Model", out model))
+		{
+			return;
+		}
+		GameObject go = new GameObject(model);
+		string light;
+		if (this.fd0089.Values.TryGetValue("ModelLight", out light))
+		{
+			GameObject part = new GameObject(light);
+			part.transform.parent = go.transform;
+			part.AddComponent<LightLOD>().SwitchOnOff(this.GetLightValue(_blockValue) > 0);
+		}
+		go.transform.position = _blockPos.ToVector3();
+		_chunk.SetBlockEntity(_blockPos, new EntityBlockCreationData { bHasTransform = true, transform = go.transform });
 	}
 
 	public virtual void OnBlockRemoved(World2 _world, Chunk _chunk, Vector3i _blockPos, BlockValue _blockValue)
 	{
+		EntityBlockCreationData blockEntity = _chunk.GetBlockEntity(_blockPos);
+		if (blockEntity != null)
+		{
+			UnityEngine.Object.Destroy(blockEntity.transform.gameObject);
+			_chunk.SetBlockEntity(_blockPos, null);
+		}
 	}
 
 	public virtual void OnBlockChanged(World2 _world, int _clrIdx, Vector3i _blockPos, BlockValue _oldBlockValue, BlockValue _newBlockValue)
@@ -295,12 +365,12 @@ public class Block
 
 	public virtual bool IsSolidTop()
 	{
-		throw new NotImplementedException("issue 3");
+		return this.fd008a.fd0030;
 	}
 
 	public virtual BlockFace GetSupportFace()
 	{
-		throw new NotImplementedException("issue 3");
+		return BlockFace.Bottom;
 	}
 
 	public virtual BlockValue RandomizeData(BlockValue _blockValue, System.Random _random)
@@ -310,7 +380,7 @@ public class Block
 
 	public virtual bool CanPassThrough(BlockValue _blockValue, BlockFace _crossingFace)
 	{
-		throw new NotImplementedException("issue 3");
+		return this.blockMaterial.IsLiquid || this.fd008a.GetBounds(_blockValue).Length == 0;
 	}
 
 	public virtual int GetLightAttenuation()

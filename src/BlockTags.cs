@@ -2,5 +2,6 @@ public enum BlockTags
 {
 	Door,
 	Window,
-	GrowablePlant
+	GrowablePlant,
+	Ladder
 }

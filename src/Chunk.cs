@@ -34,6 +34,19 @@ public class Chunk : IChunk
 
 	private Dictionary<Vector3i, TileEntityBase> tileEntities = new Dictionary<Vector3i, TileEntityBase>();
 
+	private Dictionary<Vector3i, EntityBlockCreationData> blockEntities = new Dictionary<Vector3i, EntityBlockCreationData>();
+
+	private HashSet<int> tickingBlocks = new HashSet<int>();
+
+	/// <summary>
+	/// The chunk's meshes for display, by the blocks' mesh index; built again after changes.
+	/// </summary>
+	public ChunkMesh[] meshes;
+
+	public bool NeedsMesh = true;
+
+	public const int MeshCount = 3;
+
 	public Chunk()
 	{
 	}
@@ -114,7 +127,18 @@ public class Chunk : IChunk
 	{
 		int x = _xzOffs % Chunk.Width;
 		int z = _xzOffs / Chunk.Width;
-		this.blocks[Chunk.index(x, _y, z)] = _blockValue;
+		int idx = Chunk.index(x, _y, z);
+		this.blocks[idx] = _blockValue;
+		this.NeedsMesh = true;
+		Block block = (Block.list != null && _blockValue.type < Block.list.Length) ? Block.list[_blockValue.type] : null;
+		if (block != null && block.needsTicks)
+		{
+			this.tickingBlocks.Add(idx);
+		}
+		else
+		{
+			this.tickingBlocks.Remove(idx);
+		}
 		if (_blockValue.type != 0 && _y > this.heights[_xzOffs])
 		{
 			this.heights[_xzOffs] = (byte)_y;
@@ -128,6 +152,70 @@ public class Chunk : IChunk
 			}
 			this.heights[_xzOffs] = (byte)y;
 		}
+	}
+
+	/// <summary>
+	/// Gives each block that asked for ticks its tick.
+	/// </summary>
+	public void TickBlocks(World2 _world)
+	{
+		foreach (int idx in new List<int>(this.tickingBlocks))
+		{
+			BlockValue bv = this.blocks[idx];
+			Vector3i pos = this.ToWorldPos(new Vector3i(idx & 15, idx >> 8, (idx >> 4) & 15));
+			Block.list[bv.type].OnBlockTick(_world, this.ClrIdx, pos, bv, false);
+		}
+	}
+
+	/// <summary>
+	/// Builds the chunk's meshes: each block's shape draws itself, a cube face by face where the
+	/// neighbour leaves the face open, lit by the light of the cell and its neighbours.
+	/// </summary>
+	public void BuildMeshes(World2 _world)
+	{
+		ChunkMesh[] result = new ChunkMesh[Chunk.MeshCount];
+		for (int i = 0; i < result.Length; i++)
+		{
+			result[i] = new ChunkMesh();
+		}
+		BlockValue[] neighbours = new BlockValue[6];
+		for (int idx = 0; idx < this.blocks.Length; idx++)
+		{
+			BlockValue bv = this.blocks[idx];
+			Block block = Block.list[bv.type];
+			if (bv.type == 0 || block == null)
+			{
+				continue;
+			}
+			Vector3i pos = this.ToWorldPos(new Vector3i(idx & 15, idx >> 8, (idx >> 4) & 15));
+			BlockShapeCube cube = block.fd008a as BlockShapeCube;
+			bool visible = cube == null || cube.IsRenderDecoration();
+			for (int face = 0; face < 6; face++)
+			{
+				neighbours[face] = _world.GetBlock(this.ClrIdx, pos + Vector3i.AllDirections[face]);
+				visible = visible || cube.isRenderFace(bv, (BlockFace)face, neighbours[face]);
+			}
+			if (!visible)
+			{
+				continue;
+			}
+			LightingAround lighting = new LightingAround();
+			lighting[LightingAround.Pos.Middle] = _world.GetLighting(pos);
+			for (int face = 0; face < 6; face++)
+			{
+				lighting[(LightingAround.Pos)(face + 1)] = _world.GetLighting(pos + Vector3i.AllDirections[face]);
+			}
+			if (cube != null)
+			{
+				cube.renderFaces(bv, pos.ToVector3(), neighbours, lighting, result);
+			}
+			else
+			{
+				block.fd008a.renderFull(bv, pos.ToVector3(), null, lighting, result);
+			}
+		}
+		this.meshes = result;
+		this.NeedsMesh = false;
 	}
 
 	public sbyte GetDensity(int _x, int _y, int _z)
@@ -218,9 +306,24 @@ public class Chunk : IChunk
 		}
 	}
 
+	/// <summary>
+	/// The model of the block at a world position, where it has one.
+	/// </summary>
 	public EntityBlockCreationData GetBlockEntity(Vector3i _blockPos)
 	{
-		throw new NotImplementedException("issue 3");
+		EntityBlockCreationData blockEntity;
+		this.blockEntities.TryGetValue(World.toBlock(_blockPos), out blockEntity);
+		return blockEntity;
+	}
+
+	public void SetBlockEntity(Vector3i _blockPos, EntityBlockCreationData _blockEntity)
+	{
+		if (_blockEntity == null)
+		{
+			this.blockEntities.Remove(World.toBlock(_blockPos));
+			return;
+		}
+		this.blockEntities[World.toBlock(_blockPos)] = _blockEntity;
 	}
 
 	public void write(BinaryWriter _bw)

@@ -25,6 +25,14 @@ public class ChunkCluster
 		}
 	}
 
+	public List<Chunk> GetChunks()
+	{
+		lock (this.chunks)
+		{
+			return new List<Chunk>(this.chunks.Values);
+		}
+	}
+
 	public Chunk GetChunkSync(int _chunkX, int _chunkZ)
 	{
 		return this.GetChunkSync(Chunk.MakeKey(_chunkX, _chunkZ));

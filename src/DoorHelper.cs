@@ -1,9 +1,10 @@
-using System;
-
 public class DoorHelper
 {
+	/// <summary>
+	/// Bit 0 of a door's meta is set while it is open.
+	/// </summary>
 	public static bool IsDoorOpen(byte _meta)
 	{
-		throw new NotImplementedException("issue 3");
+		return (_meta & 1) != 0;
 	}
 }

@@ -57,7 +57,7 @@ public class Entity : EntityView
 
 	public SpawnPointList SpawnPoints { get; set; }
 
-	public Inventory inventory;
+	public Inventory inventory = new Inventory();
 
 	public Equipment equipment;
 
@@ -65,15 +65,18 @@ public class Entity : EntityView
 
 	public bool bNetworkUpdatePlayerModifier;
 
-	public int fd00b7;
+	/// <summary>
+	/// The id that what this entity drops is credited to: its own.
+	/// </summary>
+	public int fd00b7 { get { return this.entityId; } }
 
 	public Bounds boundingBox;
 
-	public float width;
+	public float width = 0.6f;
 
-	public float height;
+	public float height = 1.8f;
 
-	public float depth;
+	public float depth = 0.6f;
 
 	public float rotationYaw;
 
@@ -94,14 +97,18 @@ public class Entity : EntityView
 		throw new NotImplementedException("issue 6");
 	}
 
+	/// <summary>
+	/// Plays a sound from the entity.
+	/// </summary>
 	public void PlayOneShot(string _clipName, bool _b)
 	{
-		throw new NotImplementedException("issue 6");
+		AudioSource source = this.GetComponent<AudioSource>() ?? this.gameObject.AddComponent<AudioSource>();
+		source.PlayOneShot(_clipName);
 	}
 
 	public Vector3 GetPosition()
 	{
-		throw new NotImplementedException("issue 6");
+		return this.position;
 	}
 
 	public bool IsInWater()

@@ -30,6 +30,11 @@ public class EntityView : UnityEngine.MonoBehaviour
 
 	public EntityView AttachedEntities;
 
+	/// <summary>
+	/// The world the entity was spawned in.
+	/// </summary>
+	public World world;
+
 	public void md0044(Vector3 _pos, Vector3 _rot, int _steps)
 	{
 		throw new NotImplementedException("issue 6");

@@ -3,4 +3,5 @@ public enum EnumNGUIWindow
 	Keypad,
 	TitleMenu,
 	ConnectToServer,
+	Loot
 }

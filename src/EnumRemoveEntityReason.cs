@@ -1,4 +1,5 @@
 public enum EnumRemoveEntityReason
 {
 	Unloaded,
+	Despawned
 }

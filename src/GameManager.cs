@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -21,6 +22,15 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 	public AdminTools adminTools;
 
 	private Queue<SingleTask> singleTasks = new Queue<SingleTask>();
+
+	private Dictionary<Vector3i, GameObject> blockParticles = new Dictionary<Vector3i, GameObject>();
+
+	private Dictionary<Vector3i, int> lockedTileEntities = new Dictionary<Vector3i, int>();
+
+	/// <summary>
+	/// The container whose window was opened last.
+	/// </summary>
+	public Vector3i openContainer;
 
 	protected void Awake()
 	{
@@ -53,6 +63,21 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 			}
 			task();
 		}
+		if (this.World == null)
+		{
+			return;
+		}
+		this.World.Tick(Time.deltaTime);
+		if (!GameManager.IsDedicatedServer)
+		{
+			foreach (Chunk chunk in this.World.ChunkCache.GetChunks())
+			{
+				if (chunk.NeedsMesh)
+				{
+					chunk.BuildMeshes(this.World);
+				}
+			}
+		}
 	}
 
 	protected void OnApplicationQuit()
@@ -81,6 +106,38 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		{
 			this.singleTasks.Enqueue(_task);
 		}
+	}
+
+	public void AddBlockParticleEffect(Vector3i _blockPos, string _name)
+	{
+		GameObject effect = new GameObject("ParticleEffect " + _name);
+		effect.transform.position = _blockPos.ToVector3();
+		this.blockParticles[_blockPos] = effect;
+	}
+
+	public void RemoveBlockParticleEffect(Vector3i _blockPos)
+	{
+		GameObject effect;
+		if (this.blockParticles.TryGetValue(_blockPos, out effect))
+		{
+			UnityEngine.Object.Destroy(effect);
+			this.blockParticles.Remove(_blockPos);
+		}
+	}
+
+	/// <summary>
+	/// The entity that holds the lock of the container at a position, or -1.
+	/// </summary>
+	public int GetTileEntityLockHolder(Vector3i _blockPos)
+	{
+		int holder;
+		return this.lockedTileEntities.TryGetValue(_blockPos, out holder) ? holder : -1;
+	}
+
+	private IEnumerator destroyLater(GameObject _go, float _seconds)
+	{
+		yield return new WaitForSeconds(_seconds);
+		UnityEngine.Object.Destroy(_go);
 	}
 
 	private void onLoginUser(string _playerName, bool _bSuccess, string _message)
@@ -131,7 +188,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public bool HasBlockParticleEffect(Vector3i _blockPos)
 	{
-		throw new NotImplementedException("issue 3");
+		return this.blockParticles.ContainsKey(_blockPos);
 	}
 
 	public void GameMessage(EnumGameMessages _type, Entity _mainEntity, Entity _otherEntity)
@@ -181,7 +238,16 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void DropEntityItemServer(int _itemRawData, int _count, Vector3 _dropPos, Vector3 _initialMotion, Vector3 _randomPosAdd, float _lifetime, int _entityId)
 	{
-		throw new NotImplementedException("issue 7");
+		EntityCreationData ecd = new EntityCreationData();
+		ecd.entityClass = typeof(EntityItem).Name;
+		ecd.id = EntityFactory.nextEntityID++;
+		System.Random random = this.World.GetRand();
+		ecd.pos = _dropPos + new Vector3(_randomPosAdd.x * (float)random.NextDouble(), _randomPosAdd.y * (float)random.NextDouble(), _randomPosAdd.z * (float)random.NextDouble());
+		ecd.itemStack = new InventoryField(new ItemValue { rawData = _itemRawData }, _count);
+		ecd.lifetime = _lifetime;
+		EntityView entity = EntityFactory.CreateEntity(ecd);
+		entity.fd00a2 = _initialMotion;
+		this.World.SpawnEntityInWorld(entity, true);
 	}
 
 	public void AddVelocityToEntity(int _entityId, Vector3 _addVel)
@@ -201,12 +267,19 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void SpawnParticleEffect(int _type, string _name, Vector3 _pos, float _light, float _colR, float _colG, float _colB, string _soundName, bool _bCreateColliders, int _entityThatCausedIt)
 	{
-		throw new NotImplementedException("issue 7");
+		GameObject effect = new GameObject("ParticleEffect " + _name);
+		effect.transform.position = _pos;
+		this.StartCoroutine(this.destroyLater(effect, 5f));
+		if (_soundName != null)
+		{
+			this.PlaySoundAtPosition(_pos, _soundName, 0, 1);
+		}
 	}
 
 	public void PlaySoundAtPosition(Vector3 _pos, string _audioClipName, int _mode, int _distance)
 	{
-		throw new NotImplementedException("issue 7");
+		AudioSource source = this.GetComponent<AudioSource>() ?? this.gameObject.AddComponent<AudioSource>();
+		source.PlayOneShot(_audioClipName);
 	}
 
 	public void ShowInfoText(string _txt, int _timeInSec)
@@ -221,17 +294,29 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void TELockServer(int _x, int _y, int _z, int _lootEntityId, int _entityIdThatOpenedIt)
 	{
-		throw new NotImplementedException("issue 7");
+		Vector3i pos = new Vector3i(_x, _y, _z);
+		int holder;
+		if (this.lockedTileEntities.TryGetValue(pos, out holder) && holder != _entityIdThatOpenedIt)
+		{
+			Log.Out(string.Format("Container at {0} is in use by entity {1}", pos, holder));
+			return;
+		}
+		this.lockedTileEntities[pos] = _entityIdThatOpenedIt;
+		this.TEAccessClient(_x, _y, _z, _lootEntityId, _entityIdThatOpenedIt);
 	}
 
 	public void TEUnlockServer(int _x, int _y, int _z, int _lootEntityId)
 	{
-		throw new NotImplementedException("issue 7");
+		this.lockedTileEntities.Remove(new Vector3i(_x, _y, _z));
 	}
 
 	public void TEAccessClient(int _x, int _y, int _z, int _lootEntityId, int _entityIdThatOpenedIt)
 	{
-		throw new NotImplementedException("issue 7");
+		this.openContainer = new Vector3i(_x, _y, _z);
+		if (NGUIWindowManager.Instance != null)
+		{
+			NGUIWindowManager.Instance.Open(EnumNGUIWindow.Loot);
+		}
 	}
 
 	public void DropContentOfLootContainer(int _x, int _y, int _z, int _entityId)

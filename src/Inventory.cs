@@ -1,30 +1,36 @@
-using System;
-
+/// <summary>
+/// An entity's belt: the slots it can hold an item from, and the one it holds.
+/// </summary>
 public class Inventory
 {
+	public InventoryField[] slots = new InventoryField[8];
+
 	public int holdingItemIdx;
 
-	public InventoryField holdingItemStack { get; set; }
+	public InventoryField holdingItemStack
+	{
+		get { return this.slots[this.holdingItemIdx]; }
+	}
 
-	public bool IsFlashlightOn { get; set; }
+	public bool IsFlashlightOn { get; private set; }
 
 	public InventoryField GetItem(int _idx)
 	{
-		throw new NotImplementedException("issue 6");
+		return this.slots[_idx];
 	}
 
 	public void SetItem(int _idx, InventoryField _item)
 	{
-		throw new NotImplementedException("issue 6");
+		this.slots[_idx] = _item;
 	}
 
 	public void SetHoldingItemIdxNoHolsterTime(int _idx)
 	{
-		throw new NotImplementedException("issue 6");
+		this.holdingItemIdx = _idx;
 	}
 
 	public void SetFlashlight(bool _on)
 	{
-		throw new NotImplementedException("issue 6");
+		this.IsFlashlightOn = _on;
 	}
 }

@@ -1,6 +1,8 @@
-using System;
 using System.IO;
 
+/// <summary>
+/// A stack of items in one slot.
+/// </summary>
 public struct InventoryField
 {
 	public ItemValue itemValue;
@@ -9,20 +11,28 @@ public struct InventoryField
 
 	public InventoryField(ItemValue _itemValue, int _count)
 	{
+		this.itemValue = _itemValue;
+		this.count = _count;
 	}
 
+	/// <summary>
+	/// Nothing is left in the slot.
+	/// </summary>
 	public bool md0003()
 	{
-		throw new NotImplementedException("issue 6");
+		return this.itemValue == null || this.count <= 0;
 	}
 
 	public void md0006(BinaryReader _br)
 	{
-		throw new NotImplementedException("issue 6");
+		int rawData = _br.ReadInt32();
+		this.count = _br.ReadInt32();
+		this.itemValue = (rawData < 0) ? null : new ItemValue { rawData = rawData };
 	}
 
 	public void md0007(BinaryWriter _bw)
 	{
-		throw new NotImplementedException("issue 6");
+		_bw.Write((this.itemValue == null) ? -1 : this.itemValue.rawData);
+		_bw.Write(this.count);
 	}
 }

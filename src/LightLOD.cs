@@ -1,10 +1,14 @@
-using System;
 using UnityEngine;
 
-public class LightLOD : UnityEngine.MonoBehaviour
+/// <summary>
+/// The light of a block's model, switched on and off.
+/// </summary>
+public class LightLOD : MonoBehaviour
 {
+	public bool isOn;
+
 	public void SwitchOnOff(bool _on)
 	{
-		throw new NotImplementedException("issue 8");
+		this.isOn = _on;
 	}
 }

@@ -1,21 +1,33 @@
-using System;
-
+/// <summary>
+/// The light of a cell and of its six neighbours.
+/// </summary>
 public class LightingAround
 {
+	/// <summary>
+	/// The cell, then its neighbours in BlockFace's order.
+	/// </summary>
+	public enum Pos
+	{
+		Middle,
+		Top,
+		Bottom,
+		North,
+		South,
+		West,
+		East
+	}
+
+	private Lighting[] lights = new Lighting[7];
+
 	public Lighting this[LightingAround.Pos _pos]
 	{
 		get
 		{
-			throw new NotImplementedException("issue 3");
+			return this.lights[(int)_pos];
 		}
 		set
 		{
-			throw new NotImplementedException("issue 3");
+			this.lights[(int)_pos] = value;
 		}
-	}
-
-	public enum Pos
-	{
-		Middle,
 	}
 }

@@ -1,6 +1,6 @@
 using System.IO;
 
-public class SecureDoorTileEntity : TileEntityBase
+public class SecureDoorTileEntity : cl0044
 {
     public SecureDoorTileEntity(Chunk _chunk)
         : base(_chunk)

@@ -1,15 +1,23 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// Where a block's textures lie in the texture atlas, 16 by 16 textures.
+/// </summary>
 public class TextureUtil
 {
+	private const float tile = 1f / 16f;
+
 	public static Rect GetUvForFace(int _meshIndex, BlockValue _blockValue, BlockFace _face)
 	{
-		throw new NotImplementedException("issue 3");
+		int texture = Block.list[_blockValue.type].textureId;
+		return new Rect((float)(texture % 16) * TextureUtil.tile, (float)(texture / 16 % 16) * TextureUtil.tile, TextureUtil.tile, TextureUtil.tile);
 	}
 
+	/// <summary>
+	/// The part of the overlay atlas that shows the block's data.
+	/// </summary>
 	public static Rect GetUvForDynamicPortion(BlockValue _blockValue)
 	{
-		throw new NotImplementedException("issue 3");
+		return new Rect((float)(_blockValue.meta & 15) * TextureUtil.tile, 0f, TextureUtil.tile, TextureUtil.tile);
 	}
 }

@@ -16,7 +16,8 @@ public struct Vector3i : IEquatable<Vector3i>
 	public static readonly Vector3i down = new Vector3i(0, -1, 0);
 
 	/// <summary>
-	/// The six face neighbours: up, down, north (+z), south (-z), east (+x), west (-x).
+	/// The six face neighbours in BlockFace's order: up, down, north (+z), south (-z), west (-x),
+	/// east (+x).
 	/// </summary>
 	public static Vector3i[] AllDirections = new Vector3i[]
 	{
@@ -24,8 +25,8 @@ public struct Vector3i : IEquatable<Vector3i>
 		new Vector3i(0, -1, 0),
 		new Vector3i(0, 0, 1),
 		new Vector3i(0, 0, -1),
-		new Vector3i(1, 0, 0),
-		new Vector3i(-1, 0, 0)
+		new Vector3i(-1, 0, 0),
+		new Vector3i(1, 0, 0)
 	};
 
 	private static Random shuffleRandom = new Random();

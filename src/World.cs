@@ -22,6 +22,165 @@ public class World : World2
 		this.Seed = _seed;
 	}
 
+	public const float Gravity = 9.81f;
+
+	/// <summary>
+	/// Seconds between two block ticks.
+	/// </summary>
+	public float tickInterval = 1f;
+
+	private float untilTick;
+
+	/// <summary>
+	/// The world's frame: entities move every frame, blocks tick every tickInterval.
+	/// </summary>
+	public void Tick(float _deltaTime)
+	{
+		this.untilTick -= _deltaTime;
+		if (this.untilTick <= 0f)
+		{
+			this.untilTick += this.tickInterval;
+			foreach (ChunkCluster cluster in this.ChunkClusters)
+			{
+				foreach (Chunk chunk in cluster.GetChunks())
+				{
+					chunk.TickBlocks(this);
+				}
+			}
+		}
+		foreach (EntityView entity in this.GetEntities())
+		{
+			if (entity is Entity && this.GetEntity(entity.entityId) == entity)
+			{
+				this.UpdateEntity((Entity)entity, _deltaTime);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Moves an entity by its motion, with gravity, against the boxes of the blocks it does not
+	/// pass through, then calls the blocks concerned: the one it lands on bounces it, the one it
+	/// stands on is updated, the one its feet are in may slow it and, where the block asks for it,
+	/// is walked on.
+	/// </summary>
+	public void UpdateEntity(Entity _e, float _deltaTime)
+	{
+		bool wasOnGround = _e.fd0090;
+		_e.fd00a2.y -= World.Gravity * _deltaTime;
+		Vector3 pos = _e.position;
+		Vector3 move = _e.fd00a2 * _deltaTime;
+		bool onGround = false;
+		float y = pos.y + move.y;
+		foreach (Bounds box in this.collidersAround(_e, pos, Mathf.Min(y, pos.y), Mathf.Max(y, pos.y) + _e.height))
+		{
+			if (move.y <= 0f && box.max.y <= pos.y + 0.001f && box.max.y >= y)
+			{
+				y = box.max.y;
+				onGround = true;
+			}
+			else if (move.y > 0f && box.min.y >= pos.y + _e.height - 0.001f && box.min.y < y + _e.height)
+			{
+				y = box.min.y - _e.height;
+				_e.fd00a2.y = 0f;
+			}
+		}
+		if (onGround)
+		{
+			_e.fd00a2.y = 0f;
+		}
+		pos.y = y;
+		Vector3 along = new Vector3(move.x, 0f, 0f);
+		for (int axis = 0; axis < 2; axis++)
+		{
+			Vector3 next = pos + along;
+			if (along != Vector3.zero && this.collidersAround(_e, next, next.y + 0.001f, next.y + _e.height).Exists((Bounds _b) => _b.max.y > next.y + 0.001f))
+			{
+				if (axis == 0)
+				{
+					_e.fd00a2.x = 0f;
+				}
+				else
+				{
+					_e.fd00a2.z = 0f;
+				}
+			}
+			else
+			{
+				pos = next;
+			}
+			along = new Vector3(0f, 0f, move.z);
+		}
+		_e.position = pos;
+		_e.fd0090 = onGround;
+		_e.boundingBox = World.entityBox(_e, pos);
+		_e.transform.position = pos;
+		int x = MathUtils.FastFloor(pos.x);
+		int z = MathUtils.FastFloor(pos.z);
+		Vector3i below = new Vector3i(x, MathUtils.FastFloor(pos.y - 0.01f), z);
+		Vector3i feet = new Vector3i(x, MathUtils.FastFloor(pos.y + 0.001f), z);
+		BlockValue belowValue = this.GetBlock(below);
+		if (onGround && !wasOnGround)
+		{
+			Block.list[belowValue.type].BounceEntity(this, below.x, below.y, below.z, belowValue, _e);
+		}
+		if (onGround)
+		{
+			Block.list[belowValue.type].OnEntityUpdate(this, below.x, below.y, below.z, belowValue, _e);
+		}
+		BlockValue feetValue = this.GetBlock(feet);
+		Block feetBlock = Block.list[feetValue.type];
+		feetBlock.SlowEntity(this, feet.x, feet.y, feet.z, feetValue, _e);
+		if (feetBlock.fd0091)
+		{
+			feetBlock.OnEntityWalk(this, feet.x, feet.y, feet.z, feetValue, _e);
+		}
+	}
+
+	private static Bounds entityBox(Entity _e, Vector3 _pos)
+	{
+		return BoundsUtil.md0001(_pos.x - _e.width / 2f, _pos.y, _pos.z - _e.depth / 2f, _pos.x + _e.width / 2f, _pos.y + _e.height, _pos.z + _e.depth / 2f);
+	}
+
+	/// <summary>
+	/// The boxes of the blocks the entity cannot pass, under its footprint at pos, in the cells from
+	/// minY to maxY; a block with a solid top is a floor at its top even where it has no box.
+	/// </summary>
+	private List<Bounds> collidersAround(Entity _e, Vector3 _pos, float _minY, float _maxY)
+	{
+		List<Bounds> result = new List<Bounds>();
+		Bounds footprint = World.entityBox(_e, _pos);
+		for (int bx = MathUtils.FastFloor(footprint.min.x); bx <= MathUtils.FastFloor(footprint.max.x - 0.0001f); bx++)
+		{
+			for (int bz = MathUtils.FastFloor(footprint.min.z); bz <= MathUtils.FastFloor(footprint.max.z - 0.0001f); bz++)
+			{
+				for (int by = MathUtils.FastFloor(_minY) - 1; by <= MathUtils.FastFloor(_maxY); by++)
+				{
+					BlockValue bv = this.GetBlock(bx, by, bz);
+					Block block = Block.list[bv.type];
+					if (bv.type == 0 || block == null)
+					{
+						continue;
+					}
+					if (!block.CanPassThrough(bv, BlockFace.None))
+					{
+						foreach (Bounds box in block.GetBounds(bv, new Vector3((float)bx, (float)by, (float)bz)))
+						{
+							if (box.max.x > footprint.min.x && box.min.x < footprint.max.x && box.max.z > footprint.min.z && box.min.z < footprint.max.z)
+							{
+								result.Add(box);
+							}
+						}
+					}
+					else if (block.IsSolidTop())
+					{
+						result.Add(BoundsUtil.md0001((float)bx, (float)by + 1f, (float)bz, (float)bx + 1f, (float)by + 1f, (float)bz + 1f));
+					}
+				}
+			}
+		}
+		return result;
+	}
+
 	public EntityView GetEntity(int _entityId)
 	{
 		EntityView entity;
@@ -54,6 +213,7 @@ public class World : World2
 
 	public void SpawnEntityInWorld(EntityView _entity, bool _bSpawnedOnServer)
 	{
+		_entity.world = this;
 		this.entities[_entity.entityId] = _entity;
 		if (_entity is EntityPlayer)
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The world as its blocks see it: blocks by world position in the chunk clusters, with the hooks
@@ -62,9 +63,45 @@ public class World2
 		}
 	}
 
+	/// <summary>
+	/// The brighter of the cell's two lights, 0 to 1.
+	/// </summary>
 	public float GetLightBrightness(Vector3i _blockPos)
 	{
-		throw new NotImplementedException("issue 3");
+		Lighting lighting = this.GetLighting(_blockPos);
+		return Mathf.Max((float)lighting.sun, (float)lighting.block) / 15f;
+	}
+
+	/// <summary>
+	/// The light of a cell: the open sky, 15, less what each block above takes (a block that takes
+	/// 255 takes all); and the strongest light of the block or, one less, of its neighbours.
+	/// </summary>
+	public Lighting GetLighting(Vector3i _blockPos)
+	{
+		Chunk chunk = this.getChunk(0, _blockPos.x, 0, _blockPos.z);
+		if (chunk == null || _blockPos.y < 0 || _blockPos.y >= Chunk.Height)
+		{
+			return new Lighting(15, 0);
+		}
+		int x = _blockPos.x & 15;
+		int z = _blockPos.z & 15;
+		float sun = 15f;
+		for (int y = chunk.GetHeight(x, z); y > _blockPos.y && sun > 0f; y--)
+		{
+			BlockValue above = chunk.GetBlock(x, y, z);
+			if (above.type != 0)
+			{
+				sun -= (float)Block.list[above.type].GetLightAttenuation() / 17f;
+			}
+		}
+		BlockValue bv = chunk.GetBlock(x, _blockPos.y, z);
+		int light = Block.list[bv.type].GetLightValue(bv);
+		foreach (Vector3i direction in Vector3i.AllDirections)
+		{
+			BlockValue neighbour = this.GetBlock(_blockPos + direction);
+			light = Math.Max(light, Block.list[neighbour.type].GetLightValue(neighbour) - 1);
+		}
+		return new Lighting((byte)Math.Max(0, (int)Math.Round(sun)), (byte)light);
 	}
 
 	public TileEntityBase GetTileEntity(Vector3i _blockPos)

@@ -1,13 +1,35 @@
-using System;
+using System.IO;
 
+/// <summary>
+/// A tile entity with an owner, kept as the owner's player id.
+/// </summary>
 public class cl0043 : TileEntityBase
 {
+	protected string owner = string.Empty;
+
 	public cl0043(Chunk _chunk) : base(_chunk)
 	{
 	}
 
 	public void SetOwner(string _playerId)
 	{
-		throw new NotImplementedException("issue 3");
+		this.owner = _playerId;
+	}
+
+	public string GetOwner()
+	{
+		return this.owner;
+	}
+
+	public override void read(BinaryReader _br)
+	{
+		base.read(_br);
+		this.owner = _br.ReadString();
+	}
+
+	public override void write(BinaryWriter _bw)
+	{
+		base.write(_bw);
+		_bw.Write(this.owner);
 	}
 }

@@ -1,13 +1,45 @@
-using System;
+using System.Collections.Generic;
+using System.IO;
 
-public class cl0044 : TileEntityBase
+/// <summary>
+/// An owned tile entity that only its owner and the users it allows may use.
+/// </summary>
+public class cl0044 : cl0043
 {
+	protected List<string> allowedUsers = new List<string>();
+
 	public cl0044(Chunk _chunk) : base(_chunk)
 	{
 	}
 
+	public List<string> GetUsers()
+	{
+		return this.allowedUsers;
+	}
+
 	public bool IsUserAllowed(string _playerId)
 	{
-		throw new NotImplementedException("issue 3");
+		return _playerId == this.owner || this.allowedUsers.Contains(_playerId);
+	}
+
+	public override void read(BinaryReader _br)
+	{
+		base.read(_br);
+		this.allowedUsers.Clear();
+		int count = _br.ReadInt32();
+		for (int i = 0; i < count; i++)
+		{
+			this.allowedUsers.Add(_br.ReadString());
+		}
+	}
+
+	public override void write(BinaryWriter _bw)
+	{
+		base.write(_bw);
+		_bw.Write(this.allowedUsers.Count);
+		foreach (string user in this.allowedUsers)
+		{
+			_bw.Write(user);
+		}
 	}
 }

@@ -40,7 +40,12 @@ public abstract class GameTest : IDisposable
 	/// </summary>
 	protected static World FlatWorld()
 	{
-		World world = new World(null, 1);
+		return GameTest.FlatWorld(null);
+	}
+
+	protected static World FlatWorld(GameManager _gameManager)
+	{
+		World world = new World(_gameManager, 1);
 		Chunk chunk = new Chunk(0, 0);
 		for (int xz = 0; xz < 256; xz++)
 		{
@@ -51,6 +56,30 @@ public abstract class GameTest : IDisposable
 		}
 		world.ChunkCache.AddChunkSync(chunk);
 		return world;
+	}
+
+	/// <summary>
+	/// A game manager in the scene with a flat world and the shipped blocks.
+	/// </summary>
+	protected static GameManager ManagerWithWorld()
+	{
+		GameTest.LoadShippedBlocks();
+		GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
+		gameManager.World = GameTest.FlatWorld(gameManager);
+		return gameManager;
+	}
+
+	/// <summary>
+	/// A player entity in the world at a position.
+	/// </summary>
+	protected static EntityPlayer Player(World _world, string _name, Vector3 _pos)
+	{
+		EntityPlayer player = new GameObject(_name).AddComponent<EntityPlayer>();
+		player.entityId = EntityFactory.nextEntityID++;
+		player.EntityName = _name;
+		player.position = _pos;
+		_world.SpawnEntityInWorld(player, true);
+		return player;
 	}
 
 	public void Dispose()

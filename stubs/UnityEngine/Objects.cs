@@ -232,3 +232,19 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// Plays sounds by clip name; the stand-in keeps the names it played, in order.
+	/// </summary>
+	public class AudioSource : Behaviour
+	{
+		public readonly List<string> played = new List<string>();
+
+		public void PlayOneShot(string _clipName)
+		{
+			this.played.Add(_clipName);
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+/// <summary>
+/// Items lying in the world, removed when their lifetime has run out.
+/// </summary>
+public class EntityItem : Entity
+{
+	public InventoryField itemStack;
+
+	public float lifetime;
+
+	protected void Update()
+	{
+		this.lifetime -= Time.deltaTime;
+		if (this.lifetime <= 0f && this.world != null)
+		{
+			this.world.md005e(this.entityId, EnumRemoveEntityReason.Despawned);
+		}
+	}
+}
