@@ -89,6 +89,7 @@ public class Block
 			material.IsLiquid = (bool?)element.Attribute("liquid") ?? false;
 			material.fd0019 = (bool?)element.Attribute("plantable") ?? false;
 			material.fd001c = (int?)element.Attribute("mass") ?? 0;
+			material.glue = (int?)element.Attribute("glue") ?? 0;
 			material.isTerrain = (bool?)element.Attribute("terrain") ?? false;
 			material.IsBlockTerrainSnapToMe = (bool?)element.Attribute("terrainsnap") ?? false;
 			materials[material.id] = material;
@@ -248,6 +249,10 @@ public class Block
 
 	public bool IsMovementBlocked(BlockValue _blockValue, BlockFaceFlag _sides)
 	{
+		if (this.IsSolid(_blockValue, BlockFace.None))
+		{
+			return true;
+		}
 		if (_sides == BlockFaceFlag.None)
 		{
 			_sides = BlockFaceFlag.North | BlockFaceFlag.South | BlockFaceFlag.West | BlockFaceFlag.East;

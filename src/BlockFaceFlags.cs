@@ -70,7 +70,8 @@ public class BlockFaceFlags
 	}
 
 	/// <summary>
-	/// The sides of the block that face the origin.
+	/// The sides of the block that face the origin: a side faces it when the origin lies on or
+	/// beyond the plane of that side.
 	/// </summary>
 	public static BlockFaceFlag FrontSidesFromPosition(Vector3i _blockPos, Vector3 _origin)
 	{
@@ -79,7 +80,7 @@ public class BlockFaceFlags
 		{
 			sides |= BlockFaceFlag.West;
 		}
-		else if (_origin.x > (float)(_blockPos.x + 1))
+		else if (_origin.x >= (float)(_blockPos.x + 1))
 		{
 			sides |= BlockFaceFlag.East;
 		}
@@ -87,7 +88,7 @@ public class BlockFaceFlags
 		{
 			sides |= BlockFaceFlag.South;
 		}
-		else if (_origin.z > (float)(_blockPos.z + 1))
+		else if (_origin.z >= (float)(_blockPos.z + 1))
 		{
 			sides |= BlockFaceFlag.North;
 		}
@@ -95,7 +96,7 @@ public class BlockFaceFlags
 		{
 			sides |= BlockFaceFlag.Bottom;
 		}
-		else if (_origin.y > (float)(_blockPos.y + 1))
+		else if (_origin.y >= (float)(_blockPos.y + 1))
 		{
 			sides |= BlockFaceFlag.Top;
 		}

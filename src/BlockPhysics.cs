@@ -542,7 +542,7 @@ public class BlockPhysics
 				state = -1;
 				return false;
 			}
-			stopwatch.Reset();
+			stopwatch.ResetAndRestart();
 			physicsCalculator.ProcessFallingBlocks();
 			while (stopwatch.ElapsedMicroseconds < physicsCalculator.timeBudgetMicroseconds && physicsCalculator.isolationQueue.Count > 0 && physicsCalculator.isolationQueue.Any<Vector3i>())
 			{

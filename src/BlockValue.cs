@@ -35,11 +35,11 @@ public struct BlockValue
 	}
 
 	/// <summary>
-	/// How strongly this block holds the other one.
+	/// How strongly this block holds the other one: the weaker glue of their two materials.
 	/// </summary>
 	public int md001a(BlockValue _other)
 	{
-		throw new System.NotImplementedException("issue 4");
+		return System.Math.Min(Block.list[this.type].blockMaterial.glue, Block.list[_other.type].blockMaterial.glue);
 	}
 
 	public bool Equals(BlockValue _other)

@@ -24,6 +24,8 @@ public class Chunk : IChunk
 
 	private sbyte[] density = new sbyte[Chunk.Width * Chunk.Height * Chunk.Width];
 
+	private byte[] stability = new byte[Chunk.Width * Chunk.Height * Chunk.Width];
+
 	private byte[] heights = new byte[Chunk.Width * Chunk.Width];
 
 	private byte[] terrainHeights = new byte[Chunk.Width * Chunk.Width];
@@ -83,12 +85,16 @@ public class Chunk : IChunk
 	/// <summary>
 	/// Sets a block at a chunk-local position and tells the blocks concerned: the old block that it
 	/// was removed, the new one that it was added (or changed, for the same type), and the six
-	/// neighbours that their neighbour changed.
+	/// neighbours that their neighbour changed. A new block waits for the physics to give it its
+	/// stability; an emptied cell keeps its old one for the physics to clear from.
 	/// </summary>
 	public void SetBlock(World2 _world, int _x, int _y, int _z, BlockValue _blockValue)
 	{
 		BlockValue old = this.GetBlock(_x, _y, _z);
+		int idx = Chunk.index(_x, _y, _z);
+		byte oldStability = this.stability[idx];
 		this.SetBlockRaw(_x + _z * Chunk.Width, _y, _blockValue);
+		this.stability[idx] = (_blockValue.type == 0) ? oldStability : (byte)0;
 		if (_world == null || old.Equals(_blockValue))
 		{
 			return;
@@ -121,7 +127,8 @@ public class Chunk : IChunk
 	}
 
 	/// <summary>
-	/// Sets a block at column offset x + z * 16 without telling any block.
+	/// Sets a block at column offset x + z * 16 without telling any block. The world's own blocks
+	/// are its ground: a block set this way is grounded (stability 15), unless liquid.
 	/// </summary>
 	public void SetBlockRaw(int _xzOffs, int _y, BlockValue _blockValue)
 	{
@@ -131,6 +138,7 @@ public class Chunk : IChunk
 		this.blocks[idx] = _blockValue;
 		this.NeedsMesh = true;
 		Block block = (Block.list != null && _blockValue.type < Block.list.Length) ? Block.list[_blockValue.type] : null;
+		this.stability[idx] = (byte)((_blockValue.type != 0 && (block == null || !block.blockMaterial.IsLiquid)) ? 15 : 0);
 		if (block != null && block.needsTicks)
 		{
 			this.tickingBlocks.Add(idx);
@@ -216,6 +224,16 @@ public class Chunk : IChunk
 		}
 		this.meshes = result;
 		this.NeedsMesh = false;
+	}
+
+	public byte GetStability(int _x, int _y, int _z)
+	{
+		return this.stability[Chunk.index(_x, _y, _z)];
+	}
+
+	public void SetStability(int _x, int _y, int _z, byte _stability)
+	{
+		this.stability[Chunk.index(_x, _y, _z)] = _stability;
 	}
 
 	public sbyte GetDensity(int _x, int _y, int _z)

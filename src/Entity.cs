@@ -111,8 +111,11 @@ public class Entity : EntityView
 		return this.position;
 	}
 
+	/// <summary>
+	/// The cell at the entity's feet holds liquid.
+	/// </summary>
 	public bool IsInWater()
 	{
-		throw new NotImplementedException("issue 6");
+		return this.world != null && Block.list[this.world.GetBlock(new Vector3i(this.position)).type].blockMaterial.IsLiquid;
 	}
 }

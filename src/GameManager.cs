@@ -90,6 +90,8 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 	{
 		Block.LoadDefinitions(Path.Combine(AppContext.BaseDirectory, "Data", "blocks.xml"));
 		this.World = new World(this, GamePrefs.GetInt(EnumGamePrefs.WorldSeed));
+		this.World.blockPhysics = new BlockPhysics();
+		this.World.blockPhysics.Initialize(this, this.World);
 		int port = GamePrefs.GetInt(EnumGamePrefs.ServerPort);
 		SingletonMonoBehaviour<ConnectionManager>.Instance.StartServer(port, this, new BasePackageQueue.AddSingleTaskHandler(this.AddSingleTask));
 		SingletonMonoBehaviour<Authenticator>.Instance.OnStartAsServer(new Authenticator.OnKickPlayerDelegate(this.kickPlayer));

@@ -19,6 +19,11 @@ public class MaterialBlock
 	/// </summary>
 	public int fd001c;
 
+	/// <summary>
+	/// How strongly a block of this material holds on to its neighbours.
+	/// </summary>
+	public int glue;
+
 	public bool IsBlockTerrainSnapToMe;
 
 	public bool isTerrain;

@@ -1,8 +1,15 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// A cell of a path search with its costs, its link back toward the start and the offset at which
+/// an entity stands in it. Nodes come from a pool and go back to it with Release.
+/// </summary>
 public class PathNode
 {
+	private static Stack<PathNode> pool = new Stack<PathNode>();
+
 	public int X;
 
 	public int Y;
@@ -27,38 +34,79 @@ public class PathNode
 
 	public PathNode previous;
 
+	/// <summary>
+	/// The node's place in the open set's heap, or -1 when it is not in it.
+	/// </summary>
+	public int heapIndex = -1;
+
 	public static PathNode Allocate(int _x, int _y, int _z)
 	{
-		throw new NotImplementedException("issue 4");
+		PathNode node;
+		lock (PathNode.pool)
+		{
+			node = (PathNode.pool.Count > 0) ? PathNode.pool.Pop() : new PathNode();
+		}
+		node.X = _x;
+		node.Y = _y;
+		node.Z = _z;
+		node.costFromStart = 0f;
+		node.costToTarget = 0f;
+		node.totalCost = 0f;
+		node.modifier = Vector3.zero;
+		node.isClimbing = false;
+		node.hasYaw = false;
+		node.yaw = 0f;
+		node.isClosed = false;
+		node.previous = null;
+		node.heapIndex = -1;
+		return node;
 	}
 
+	/// <summary>
+	/// One number a cell: x and z in 12 bits each, y in 8.
+	/// </summary>
 	public static int MakeHash(int _x, int _y, int _z)
 	{
-		throw new NotImplementedException("issue 4");
+		return (_x & 4095) | ((_z & 4095) << 12) | ((_y & 255) << 24);
 	}
 
 	public void Release()
 	{
-		throw new NotImplementedException("issue 4");
+		lock (PathNode.pool)
+		{
+			PathNode.pool.Push(this);
+		}
 	}
 
 	public float DistanceTo(PathNode _other)
 	{
-		throw new NotImplementedException("issue 4");
+		float dx = (float)(_other.X - this.X);
+		float dy = (float)(_other.Y - this.Y);
+		float dz = (float)(_other.Z - this.Z);
+		return (float)Math.Sqrt((double)(dx * dx + dy * dy + dz * dz));
 	}
 
 	public float ManhattanDistanceTo(PathNode _other)
 	{
-		throw new NotImplementedException("issue 4");
+		return (float)(Math.Abs(_other.X - this.X) + Math.Abs(_other.Y - this.Y) + Math.Abs(_other.Z - this.Z));
 	}
 
 	public bool IsInOpenSet()
 	{
-		throw new NotImplementedException("issue 4");
+		return this.heapIndex >= 0;
 	}
 
+	/// <summary>
+	/// Keeps the offset at which the entity stands in the cell when it comes in through the face.
+	/// </summary>
 	public PathNode StoreModifier(BlockFace _face, Vector3 _modifier)
 	{
-		throw new NotImplementedException("issue 4");
+		this.modifier = _modifier;
+		return this;
+	}
+
+	public override string ToString()
+	{
+		return string.Format("{0}, {1}, {2}", this.X, this.Y, this.Z);
 	}
 }

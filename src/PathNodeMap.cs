@@ -1,24 +1,38 @@
 using System;
+using System.Collections.Generic;
 
+/// <summary>
+/// The nodes of a path search by their cell's hash.
+/// </summary>
 public class PathNodeMap
 {
+	private Dictionary<int, PathNode> nodes = new Dictionary<int, PathNode>();
+
 	public object Lookup(int _hash)
 	{
-		throw new NotImplementedException("issue 4");
+		PathNode node;
+		this.nodes.TryGetValue(_hash, out node);
+		return node;
 	}
 
 	public void Add(int _hash, PathNode _node)
 	{
-		throw new NotImplementedException("issue 4");
+		this.nodes[_hash] = _node;
 	}
 
 	public void Clear()
 	{
-		throw new NotImplementedException("issue 4");
+		this.nodes.Clear();
 	}
 
+	/// <summary>
+	/// Calls the action with every node.
+	/// </summary>
 	public void map(Action<object> _action)
 	{
-		throw new NotImplementedException("issue 4");
+		foreach (PathNode node in this.nodes.Values)
+		{
+			_action(node);
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -53,6 +54,11 @@ public class World : World2
 			if (entity is Entity && this.GetEntity(entity.entityId) == entity)
 			{
 				this.UpdateEntity((Entity)entity, _deltaTime);
+				EntityFallingBlock falling = entity as EntityFallingBlock;
+				if (falling != null && (falling.fd0090 || falling.position.y < 0f))
+				{
+					this.landFallingBlock(falling);
+				}
 			}
 		}
 	}
@@ -134,6 +140,24 @@ public class World : World2
 		{
 			feetBlock.OnEntityWalk(this, feet.x, feet.y, feet.z, feetValue, _e);
 		}
+	}
+
+	/// <summary>
+	/// A falling block that reached the ground is set in the first empty cell from where it lies.
+	/// </summary>
+	private void landFallingBlock(EntityFallingBlock _falling)
+	{
+		this.md005e(_falling.entityId, EnumRemoveEntityReason.Despawned);
+		if (_falling.position.y < 0f)
+		{
+			return;
+		}
+		Vector3i cell = new Vector3i(MathUtils.FastFloor(_falling.position.x), (int)Math.Round(_falling.position.y), MathUtils.FastFloor(_falling.position.z));
+		while (cell.y < Chunk.Height && this.GetBlock(cell).type != 0)
+		{
+			cell.y++;
+		}
+		this.SetBlockRPC(cell, _falling.blockValue);
 	}
 
 	private static Bounds entityBox(Entity _e, Vector3 _pos)

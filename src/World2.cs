@@ -16,6 +16,11 @@ public class World2
 
 	protected GameManager gameManager;
 
+	/// <summary>
+	/// The physics told of the blocks placed and removed, where it runs.
+	/// </summary>
+	public BlockPhysics blockPhysics;
+
 	private System.Random rand = new System.Random();
 
 	public World2()
@@ -54,12 +59,29 @@ public class World2
 		this.SetBlockRPC(0, _blockPos, _blockValue);
 	}
 
+	/// <summary>
+	/// Sets a block, and tells the physics that a block was placed or removed.
+	/// </summary>
 	public void SetBlockRPC(int _clrIdx, Vector3i _blockPos, BlockValue _blockValue)
 	{
 		Chunk chunk = this.getChunk(_clrIdx, _blockPos.x, _blockPos.y, _blockPos.z);
-		if (chunk != null)
+		if (chunk == null)
 		{
-			chunk.SetBlock(this, _blockPos.x & 15, _blockPos.y, _blockPos.z & 15, _blockValue);
+			return;
+		}
+		int oldType = chunk.GetBlock(_blockPos.x & 15, _blockPos.y, _blockPos.z & 15).type;
+		chunk.SetBlock(this, _blockPos.x & 15, _blockPos.y, _blockPos.z & 15, _blockValue);
+		if (this.blockPhysics == null)
+		{
+			return;
+		}
+		if (_blockValue.type == 0 && oldType != 0)
+		{
+			this.blockPhysics.OnBlockRemoved(_blockPos.x, _blockPos.y, _blockPos.z);
+		}
+		else if (_blockValue.type != 0 && _blockValue.type != oldType)
+		{
+			this.blockPhysics.OnBlockPlaced(_blockPos.x, _blockPos.y, _blockPos.z, _blockValue);
 		}
 	}
 
@@ -138,24 +160,50 @@ public class World2
 		return this.rand;
 	}
 
+	/// <summary>
+	/// How well the block is held up, 0 to 15; 15 is grounded.
+	/// </summary>
 	public byte GetStability(int _x, int _y, int _z)
 	{
-		throw new NotImplementedException("issue 4");
+		Chunk chunk = this.getChunk(0, _x, _y, _z);
+		return (chunk != null) ? chunk.GetStability(_x & 15, _y, _z & 15) : (byte)0;
 	}
 
 	public byte GetStability(Vector3i _pos)
 	{
-		throw new NotImplementedException("issue 4");
+		return this.GetStability(_pos.x, _pos.y, _pos.z);
 	}
 
 	public void SetStability(int _x, int _y, int _z, byte _stability)
 	{
-		throw new NotImplementedException("issue 4");
+		Chunk chunk = this.getChunk(0, _x, _y, _z);
+		if (chunk != null)
+		{
+			chunk.SetStability(_x & 15, _y, _z & 15, _stability);
+		}
 	}
 
+	/// <summary>
+	/// The block leaves its cell and falls as an entity until it lands on a block, where it is set
+	/// again.
+	/// </summary>
 	public void AddFallingBlock(int _x, int _y, int _z, bool _bCheckStability)
 	{
-		throw new NotImplementedException("issue 4");
+		Vector3i pos = new Vector3i(_x, _y, _z);
+		BlockValue bv = this.GetBlock(pos);
+		if (bv.type == 0 || (_bCheckStability && this.GetStability(pos) > 0))
+		{
+			return;
+		}
+		this.SetBlockRPC(pos, BlockValue.Air);
+		EntityFallingBlock falling = new GameObject("FallingBlock").AddComponent<EntityFallingBlock>();
+		falling.entityId = EntityFactory.nextEntityID++;
+		falling.blockValue = bv;
+		falling.width = 0.98f;
+		falling.depth = 0.98f;
+		falling.height = 0.98f;
+		falling.position = new Vector3((float)_x + 0.5f, (float)_y, (float)_z + 0.5f);
+		((World)this).SpawnEntityInWorld(falling, true);
 	}
 
 	private Chunk getChunk(int _clrIdx, int _x, int _y, int _z)

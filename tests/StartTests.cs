@@ -19,6 +19,7 @@ public class StartTests : GameTest
 		Engine.Frame(0.02f);
 		Engine.Frame(0.02f);
 		Assert.NotNull(gameManager.World);
+		Assert.NotNull(gameManager.World.blockPhysics);
 		Assert.Equal("cornPlant", Block.list[5].blockName);
 		Assert.True(SingletonMonoBehaviour<ConnectionManager>.Instance.IsStarted);
 		Assert.Equal("SceneGame", Application.loadedLevelName);

@@ -33,7 +33,7 @@ public class WorldTests : GameTest
 	public void SettingABlockCallsTheOldTheNewAndTheNeighbourBlocks()
 	{
 		GameTest.LoadShippedBlocks();
-		RecordingBlock recording = new RecordingBlock();
+		RecordingBlock recording = new RecordingBlock { blockMaterial = Block.list[13].blockMaterial };
 		Block.list[13] = recording;
 		World world = GameTest.FlatWorld();
 		world.SetBlockRPC(new Vector3i(5, 10, 5), new BlockValue(13));

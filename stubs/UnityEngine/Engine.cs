@@ -98,6 +98,7 @@ namespace UnityEngine
 			}
 			Time.time = 0f;
 			Time.frameCount = 0;
+			Application.isPlaying = false;
 		}
 
 		internal static Coroutine StartCoroutine(MonoBehaviour _owner, IEnumerator _routine)
