@@ -57,8 +57,21 @@ public class ChunkCluster
 		}
 	}
 
+	/// <summary>
+	/// Makes the terrain's surface of the column meet the position: solid there, air above.
+	/// </summary>
 	public void SnapTerrainToPositionLocal(Vector3i _pos)
 	{
-		throw new System.NotImplementedException("issue 5");
+		Chunk chunk = this.GetChunkSync(_pos.x >> 4, _pos.z >> 4);
+		if (chunk == null || _pos.y < 0 || _pos.y + 1 >= Chunk.Height)
+		{
+			return;
+		}
+		int xzOffs = ChunkDensityLayer.CalcOffset(_pos.x & 15, _pos.z & 15);
+		chunk.SetDensity(xzOffs, _pos.y, -1);
+		if (chunk.GetBlock(_pos.x & 15, _pos.y + 1, _pos.z & 15).type == 0)
+		{
+			chunk.SetDensity(xzOffs, _pos.y + 1, MarchingCubes.DensityAir);
+		}
 	}
 }

@@ -1,9 +1,21 @@
-using System;
+using System.Collections.Generic;
 
+/// <summary>
+/// The prefabs the world data holds, by name.
+/// </summary>
 public class DynamicPrefabDecorator
 {
+	private Dictionary<string, Prefab> prefabs;
+
+	public DynamicPrefabDecorator(WorldBiomes _biomes)
+	{
+		this.prefabs = _biomes.Prefabs;
+	}
+
 	public Prefab GetPrefab(string _name)
 	{
-		throw new NotImplementedException("issue 5");
+		Prefab prefab;
+		this.prefabs.TryGetValue(_name, out prefab);
+		return prefab;
 	}
 }

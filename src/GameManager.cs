@@ -13,6 +13,11 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 {
 	public static bool IsDedicatedServer;
 
+	/// <summary>
+	/// The server generates the chunks this far around the spawn chunk.
+	/// </summary>
+	public const int SpawnChunkRadius = 4;
+
 	public World World;
 
 	public ChunkManager m_ChunkManager;
@@ -90,13 +95,14 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 	{
 		Block.LoadDefinitions(Path.Combine(AppContext.BaseDirectory, "Data", "blocks.xml"));
 		this.World = new World(this, GamePrefs.GetInt(EnumGamePrefs.WorldSeed));
+		this.World.GenerateChunks(GameManager.SpawnChunkRadius);
 		this.World.blockPhysics = new BlockPhysics();
 		this.World.blockPhysics.Initialize(this, this.World);
 		int port = GamePrefs.GetInt(EnumGamePrefs.ServerPort);
 		SingletonMonoBehaviour<ConnectionManager>.Instance.StartServer(port, this, new BasePackageQueue.AddSingleTaskHandler(this.AddSingleTask));
 		SingletonMonoBehaviour<Authenticator>.Instance.OnStartAsServer(new Authenticator.OnKickPlayerDelegate(this.kickPlayer));
 		Network.InitializeServer(GamePrefs.GetInt(EnumGamePrefs.ServerMaxPlayerCount), port, false);
-		Log.Out(string.Format("Server started: game port {0}, world seed {1}, {2} chunks", port, this.World.Seed, this.World.ChunkCache.Count));
+		Log.Out(string.Format("Server started: game port {0}, world seed {1}, {2} chunks generated around spawn {3}", port, this.World.Seed, this.World.ChunkCache.Count, this.World.SpawnPosition));
 	}
 
 	/// <summary>

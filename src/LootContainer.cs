@@ -1,4 +1,4 @@
 public class LootContainer
 {
-	public static LootPlaceholderMap lootPlaceholderMap;
+	public static LootPlaceholderMap lootPlaceholderMap = new LootPlaceholderMap();
 }

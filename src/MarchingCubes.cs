@@ -1,4 +1,7 @@
 public class MarchingCubes
 {
-	public static sbyte DensityAir;
+	/// <summary>
+	/// The density of empty space: positive is air, negative is solid.
+	/// </summary>
+	public static sbyte DensityAir = 127;
 }

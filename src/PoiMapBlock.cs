@@ -1,4 +1,6 @@
 public class PoiMapBlock
 {
 	public BlockValue blockValue;
+
+	public float prob;
 }

@@ -13,6 +13,11 @@ public class World : World2
 
 	public WorldBiomes gamePrefabs;
 
+	/// <summary>
+	/// Where players start, on the ground.
+	/// </summary>
+	public Vector3i SpawnPosition;
+
 	private Dictionary<int, EntityView> entities = new Dictionary<int, EntityView>();
 
 	private int localPlayerId = -1;
@@ -203,6 +208,45 @@ public class World : World2
 			}
 		}
 		return result;
+	}
+
+	/// <summary>
+	/// Generates the chunks within a radius of the spawn point of the first biome cell: the terrain
+	/// of each, then the decoration of each whose +X, +Z and +X+Z neighbours are there.
+	/// </summary>
+	public void GenerateChunks(int _radius)
+	{
+		this.gamePrefabs = WorldBiomes.Instance;
+		DynamicPrefabDecorator prefabs = new DynamicPrefabDecorator(this.gamePrefabs);
+		BiomeGeneratorFromBiomeCellData biomes = new BiomeGeneratorFromBiomeCellData(this.Seed, prefabs);
+		Vector2 spawn = BiomeGrid.Instance.GetBiomeCellByWorldPos(BiomeGrid.CellSize / 2, BiomeGrid.CellSize / 2).SpawnPoint;
+		this.SpawnPosition = new Vector3i((int)spawn.x, 0, (int)spawn.y);
+		int _chunkX = World.md003e(this.SpawnPosition.x);
+		int _chunkZ = World.md003e(this.SpawnPosition.z);
+		TerrainFromBiomeCellData terrain = new TerrainFromBiomeCellData();
+		terrain.Init(this, biomes, this.Seed);
+		WorldDecoratorFromBiomeCellData decorator = new WorldDecoratorFromBiomeCellData(biomes, prefabs);
+		for (int x = _chunkX - _radius; x <= _chunkX + _radius; x++)
+		{
+			for (int z = _chunkZ - _radius; z <= _chunkZ + _radius; z++)
+			{
+				Chunk chunk = new Chunk(x, z);
+				terrain.GenerateTerrain(chunk);
+				this.ChunkCache.AddChunkSync(chunk);
+			}
+		}
+		foreach (Chunk chunk in this.ChunkCache.GetChunks())
+		{
+			Chunk xp1 = this.ChunkCache.GetChunkSync(chunk.X + 1, chunk.Z);
+			Chunk zp1 = this.ChunkCache.GetChunkSync(chunk.X, chunk.Z + 1);
+			Chunk xzp1 = this.ChunkCache.GetChunkSync(chunk.X + 1, chunk.Z + 1);
+			if (xp1 != null && zp1 != null && xzp1 != null)
+			{
+				decorator.DecorateChunkOverlapping(this, chunk, xp1, zp1, xzp1, this.Seed);
+			}
+		}
+		Chunk spawnChunk = this.ChunkCache.GetChunkSync(_chunkX, _chunkZ);
+		this.SpawnPosition.y = spawnChunk.GetHeight(World.toBlockXZ(this.SpawnPosition.x), World.toBlockXZ(this.SpawnPosition.z)) + 1;
 	}
 
 	public EntityView GetEntity(int _entityId)
