@@ -4,6 +4,6 @@ public class AdminTools
 {
 	public string[] GetAllowedCommandsList(string _playerId)
 	{
-		throw new NotImplementedException("issue 6");
+		throw new NotImplementedException("issue 7");
 	}
 }

@@ -1,4 +1,4 @@
 public class ChunkMemoryPools
 {
-	public static ChunkPool<Chunk> PoolChunks;
+	public static ChunkPool<Chunk> PoolChunks = new ChunkPool<Chunk>();
 }

@@ -53,13 +53,13 @@ public class Entity : EntityView
 
 	public int TeamNumber { get; set; }
 
-	public EntityView AttachedToEntity { get; set; }
+	public EntityView AttachedToEntity { get; private set; }
 
-	public SpawnPointList SpawnPoints { get; set; }
+	public SpawnPointList SpawnPoints { get; } = new SpawnPointList();
 
 	public Inventory inventory = new Inventory();
 
-	public Equipment equipment;
+	public Equipment equipment = new Equipment();
 
 	public bool bPlayerStatsChanged;
 
@@ -82,19 +82,38 @@ public class Entity : EntityView
 
 	public int MaxLedgeHeight;
 
+	private bool dead;
+
 	public bool IsDead()
 	{
-		throw new NotImplementedException("issue 6");
+		return this.dead;
+	}
+
+	public void SetDead()
+	{
+		this.dead = true;
+		this.Health = 0;
 	}
 
 	public void SetAlive()
 	{
-		throw new NotImplementedException("issue 6");
+		this.dead = false;
 	}
 
+	/// <summary>
+	/// Attaches this entity to another, as a rider; null detaches it.
+	/// </summary>
 	public void SetAttachedTo(int _slot, EntityView _entity)
 	{
-		throw new NotImplementedException("issue 6");
+		if (this.AttachedToEntity != null)
+		{
+			this.AttachedToEntity.AttachedEntities = null;
+		}
+		this.AttachedToEntity = _entity;
+		if (_entity != null)
+		{
+			_entity.AttachedEntities = this;
+		}
 	}
 
 	/// <summary>

@@ -9,8 +9,9 @@ public class EntityItem : Entity
 
 	public float lifetime;
 
-	protected void Update()
+	protected override void Update()
 	{
+		base.Update();
 		this.lifetime -= Time.deltaTime;
 		if (this.lifetime <= 0f && this.world != null)
 		{

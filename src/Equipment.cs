@@ -1,25 +1,41 @@
-using System;
 using System.IO;
 
+/// <summary>
+/// What an entity wears, one stack a slot.
+/// </summary>
 public class Equipment
 {
+	public InventoryField[] slots = new InventoryField[8];
+
 	public static Equipment Read(BinaryReader _br)
 	{
-		throw new NotImplementedException("issue 6");
+		Equipment equipment = new Equipment();
+		equipment.slots = new InventoryField[_br.ReadByte()];
+		for (int i = 0; i < equipment.slots.Length; i++)
+		{
+			equipment.slots[i].md0006(_br);
+		}
+		return equipment;
 	}
 
 	public void Write(BinaryWriter _bw)
 	{
-		throw new NotImplementedException("issue 6");
+		_bw.Write((byte)this.slots.Length);
+		foreach (InventoryField slot in this.slots)
+		{
+			slot.md0007(_bw);
+		}
 	}
 
 	public void Apply(Equipment _eq)
 	{
-		throw new NotImplementedException("issue 6");
+		this.slots = (InventoryField[])_eq.slots.Clone();
 	}
 
 	public Equipment CloneForSerialize()
 	{
-		throw new NotImplementedException("issue 6");
+		Equipment copy = new Equipment();
+		copy.Apply(this);
+		return copy;
 	}
 }

@@ -5,21 +5,21 @@ public class GUIConsole
 {
 	public ConsoleCommand getCommand(string _command)
 	{
-		throw new NotImplementedException("issue 6");
+		throw new NotImplementedException("issue 7");
 	}
 
 	public void ExecuteCmdFromClient(NetworkPlayer _sender, string _playerName, string _command)
 	{
-		throw new NotImplementedException("issue 6");
+		throw new NotImplementedException("issue 7");
 	}
 
 	public void SendResult(string _line)
 	{
-		throw new NotImplementedException("issue 6");
+		throw new NotImplementedException("issue 7");
 	}
 
 	public void addMsgToCommandline(string _line)
 	{
-		throw new NotImplementedException("issue 6");
+		throw new NotImplementedException("issue 7");
 	}
 }

@@ -72,6 +72,11 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		{
 			return;
 		}
+		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		if (GameManager.IsDedicatedServer && connectionManager.NetworkServer != null)
+		{
+			connectionManager.UpdateServerConnections();
+		}
 		this.World.Tick(Time.deltaTime);
 		if (!GameManager.IsDedicatedServer)
 		{
@@ -96,6 +101,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		Block.LoadDefinitions(Path.Combine(AppContext.BaseDirectory, "Data", "blocks.xml"));
 		this.World = new World(this, GamePrefs.GetInt(EnumGamePrefs.WorldSeed));
 		this.World.GenerateChunks(GameManager.SpawnChunkRadius);
+		this.m_ChunkManager = new ChunkManager();
 		this.World.blockPhysics = new BlockPhysics();
 		this.World.blockPhysics.Initialize(this, this.World);
 		int port = GamePrefs.GetInt(EnumGamePrefs.ServerPort);
@@ -334,16 +340,62 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void RequestToEnterGame(int _clientId, string _name)
 	{
-		throw new NotImplementedException("issue 6");
+		Log.Out(string.Format("Client {0} ({1}) enters the game", _clientId, _name));
+		PackageQueue connection = SingletonMonoBehaviour<ConnectionManager>.Instance.GetNetConnection(_clientId, 1);
+		foreach (EntityView entity in this.World.GetEntities())
+		{
+			EntityCreationData ecd = new EntityCreationData { entityClass = entity.GetType().Name, id = entity.entityId, pos = entity.position, rot = entity.rotation, entityName = (entity is Entity) ? ((Entity)entity).EntityName : string.Empty };
+			connection.Send(new NetPackage_EntitySpawn(ecd));
+		}
 	}
 
 	public void RequestToSpawnPlayer(int _clientId, string _name, string _className, string _skinTexture, int _chunkViewDim)
 	{
-		throw new NotImplementedException("issue 6");
+		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		System.Type playerClass = System.Type.GetType(_className);
+		EntityCreationData ecd = new EntityCreationData();
+		ecd.entityClass = (playerClass != null && typeof(EntityPlayer).IsAssignableFrom(playerClass)) ? _className : typeof(EntityPlayer).Name;
+		ecd.id = EntityFactory.nextEntityID++;
+		ecd.pos = this.World.SpawnPosition.ToVector3() + new Vector3(0.5f, 0f, 0.5f);
+		ecd.entityName = _name;
+		EntityPlayer player = (EntityPlayer)EntityFactory.CreateEntity(ecd);
+		this.World.SpawnEntityInWorld(player, true);
+		connectionManager.RegisterClientEntity(_clientId, player.entityId);
+		Log.Out(string.Format("Spawned player {0} for client {1} as entity {2} at {3}", _name, _clientId, player.entityId, this.World.SpawnPosition));
+		if (this.m_ChunkManager != null)
+		{
+			player.ChunkObserver = this.m_ChunkManager.AddChunkObserver(this.World.SpawnPosition, _chunkViewDim);
+			PackageQueue chunks = connectionManager.GetNetConnection(_clientId, 2);
+			foreach (long key in player.ChunkObserver.GetChunkKeys())
+			{
+				Chunk chunk = this.World.ChunkCache.GetChunkSync(key);
+				if (chunk != null && chunks != null)
+				{
+					chunks.Send(new NetPackage_Chunk(chunk));
+				}
+			}
+		}
+		connectionManager.SendToAllConnectedClients(1, new NetPackage_EntitySpawn(ecd));
 	}
 
 	public void SimpleRPC(int _entityId, SimpleRPCType _type, bool _bExeLocal, bool _bOnlyLocal)
 	{
-		throw new NotImplementedException("issue 6");
+		Entity entity = this.World.GetEntity(_entityId) as Entity;
+		if (_bExeLocal && entity != null)
+		{
+			if (_type == SimpleRPCType.Die)
+			{
+				entity.SetDead();
+			}
+			else
+			{
+				entity.SetAlive();
+			}
+		}
+		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		if (!_bOnlyLocal && connectionManager.connectedClients != null)
+		{
+			connectionManager.SendToAllConnectedClientsExceptEntityId(1, _entityId, new NetPackage_SimpleRPC(_entityId, _type));
+		}
 	}
 }

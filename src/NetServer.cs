@@ -17,6 +17,11 @@ public class NetServer {
     
 	public NetServer(int _port, INetConnectionCallbacks _playerConnectedCallback) {
 		netConnectionCallback = _playerConnectedCallback;
+		listenerV4 = new TcpListener(IPAddress.Any, _port + 1);
+		listenerV6 = new TcpListener(IPAddress.Any, _port + 2);
+		ParameterizedThreadStart listen = delegate(object _context) { try { mythread_ListenForClients(_context); } catch (ObjectDisposedException) { } };
+		ThreadMaster.Create("thread_ListenForClients: ch1", listen).Start(new ListenerContext(listenerV4, clientConnections, (_server, _tcpClient) => new TcpPackageQueue(1, _server, _tcpClient)));
+		ThreadMaster.Create("thread_ListenForClients: ch2", listen).Start(new ListenerContext(listenerV6, clientConnections2, (_server, _tcpClient) => new TcpPackageQueue(2, _server, _tcpClient)));
 	}
 
 	public INetConnectionCallbacks GetPlayerConnectedCallback() {

@@ -1,4 +1,4 @@
-public enum PackageType
+public enum PackageType : byte
 {
 	EntitySpawn,
 	EntityRemove,
@@ -11,4 +11,5 @@ public enum PackageType
 	SimpleRPC,
 	Chunk,
 	PlayerStats,
+	ClientInfo
 }

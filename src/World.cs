@@ -14,6 +14,11 @@ public class World : World2
 	public WorldBiomes gamePrefabs;
 
 	/// <summary>
+	/// The players connected to the server, as its client list last said.
+	/// </summary>
+	public List<NetPackage_ClientInfo.Entry> connectedPlayers = new List<NetPackage_ClientInfo.Entry>();
+
+	/// <summary>
 	/// Where players start, on the ground.
 	/// </summary>
 	public Vector3i SpawnPosition;
@@ -283,6 +288,10 @@ public class World : World2
 	{
 		_entity.world = this;
 		this.entities[_entity.entityId] = _entity;
+		if (this.IsRemote() && _entity is EntityPlayer && ((Entity)_entity).EntityName == GamePrefs.GetString(EnumGamePrefs.PlayerName))
+		{
+			this.localPlayerId = _entity.entityId;
+		}
 		if (_entity is EntityPlayer)
 		{
 			this.playerEntities.Add(_entity.entityId, (EntityPlayer)_entity);
