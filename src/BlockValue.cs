@@ -28,6 +28,26 @@ public struct BlockValue
 
 	public byte cost { get; set; }
 
+	/// <summary>
+	/// The block as one number: type in the low 16 bits, then meta, rotation and the second data
+	/// byte's low four bits.
+	/// </summary>
+	public int rawData
+	{
+		get
+		{
+			return (this.type & 0xFFFF) | (this.meta << 16) | ((this.rotation & 15) << 24) | ((this.prop0057 & 15) << 28);
+		}
+		set
+		{
+			this = default(BlockValue);
+			this.type = value & 0xFFFF;
+			this.meta = (byte)((value >> 16) & 0xFF);
+			this.rotation = (byte)((value >> 24) & 15);
+			this.prop0057 = (byte)((value >> 28) & 15);
+		}
+	}
+
 	public BlockValue(int _type)
 	{
 		this = default(BlockValue);

@@ -1,8 +1,19 @@
-using System;
-
+/// <summary>
+/// Shows that a connection is being made, with a way to cancel it and a time limit.
+/// </summary>
 public class ConnectingWindow : BaseWindow
 {
-	public static string windowID;
+	public delegate void CancelCallback();
+
+	public static string windowID = "connectingWindow";
+
+	public string text;
+
+	public string subText;
+
+	public float timeout;
+
+	public ConnectingWindow.CancelCallback cancelCallback;
 
 	public ConnectingWindow() : base(ConnectingWindow.windowID, 0, 0, true)
 	{
@@ -10,23 +21,24 @@ public class ConnectingWindow : BaseWindow
 
 	public void SetText(string _text)
 	{
-		throw new NotImplementedException("issue 8");
+		this.text = _text;
 	}
 
 	public void SetSubText(string _text)
 	{
-		throw new NotImplementedException("issue 8");
+		this.subText = _text;
 	}
 
 	public void SetCancelCallback(ConnectingWindow.CancelCallback _cb)
 	{
-		throw new NotImplementedException("issue 8");
+		this.cancelCallback = _cb;
 	}
 
+	/// <summary>
+	/// Seconds until the window gives up; below 0 it waits for ever.
+	/// </summary>
 	public void SetTimeout(float _seconds)
 	{
-		throw new NotImplementedException("issue 8");
+		this.timeout = _seconds;
 	}
-
-	public delegate void CancelCallback();
 }

@@ -84,6 +84,11 @@ public class Entity : EntityView
 
 	private bool dead;
 
+	/// <summary>
+	/// The engine time at which the gun the entity reloads is ready.
+	/// </summary>
+	public float reloadingUntil;
+
 	public bool IsDead()
 	{
 		return this.dead;

@@ -20,6 +20,12 @@ public class EntityFactory
 		{
 			((Entity)entity).EntityName = _ecd.entityName;
 		}
+		if (entity is EntityPlayer)
+		{
+			GameObject speaker = new GameObject("USpeak");
+			speaker.AddComponent<USpeaker>();
+			speaker.transform.parent = go.transform;
+		}
 		if (entity is EntityItem)
 		{
 			((EntityItem)entity).itemStack = _ecd.itemStack;

@@ -1,4 +1,4 @@
 public enum EnumGameMessages
 {
-	LeftGame,
+	LeftGame
 }

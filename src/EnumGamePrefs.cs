@@ -14,5 +14,6 @@ public enum EnumGamePrefs
 	OptionsVoiceChatEnabled,
 	ServerPort,
 	ServerMaxPlayerCount,
-	WorldSeed
+	WorldSeed,
+	GameName
 }

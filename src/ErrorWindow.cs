@@ -1,6 +1,9 @@
+/// <summary>
+/// Shows an error: its title and its message.
+/// </summary>
 public class ErrorWindow : BaseWindow
 {
-	public static string windowID;
+	public static string windowID = "errorWindow";
 
 	public string Title;
 
@@ -8,5 +11,10 @@ public class ErrorWindow : BaseWindow
 
 	public ErrorWindow() : base(ErrorWindow.windowID, 0, 0, true)
 	{
+	}
+
+	public override void OnOpen()
+	{
+		Log.Error(this.Title + " " + this.Message);
 	}
 }

@@ -2,5 +2,5 @@ public enum GameInfoBool
 {
 	IsDedicated,
 	UseNAT,
-	IsPasswordProtected,
+	IsPasswordProtected
 }

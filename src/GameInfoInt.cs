@@ -2,5 +2,5 @@ public enum GameInfoInt
 {
 	Port,
 	CurrentPlayers,
-	MaxPlayers,
+	MaxPlayers
 }

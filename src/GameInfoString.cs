@@ -7,5 +7,5 @@ public enum GameInfoString
 	GameName,
 	LevelName,
 	SteamID,
-	GameMode,
+	GameMode
 }

@@ -13,6 +13,17 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 {
 	public static bool IsDedicatedServer;
 
+	public const string Version = "Alpha 9.2";
+
+	/// <summary>
+	/// The game's own info, as the server lists and logging-in clients get it.
+	/// </summary>
+	public GameServerInfo gameServerInfo;
+
+	public List<string> chatMessages = new List<string>();
+
+	public string infoText;
+
 	/// <summary>
 	/// The server generates the chunks this far around the spawn chunk.
 	/// </summary>
@@ -40,6 +51,8 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 	protected void Awake()
 	{
 		GamePrefs.Load();
+		this.m_GUIConsole = new GUIConsole(this);
+		this.adminTools = new AdminTools(Path.Combine(AppContext.BaseDirectory, "Data", "admins.txt"));
 	}
 
 	protected void Start()
@@ -105,6 +118,13 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		this.World.blockPhysics = new BlockPhysics();
 		this.World.blockPhysics.Initialize(this, this.World);
 		int port = GamePrefs.GetInt(EnumGamePrefs.ServerPort);
+		this.gameServerInfo = new GameServerInfo();
+		this.gameServerInfo.SetValue(GameInfoString.GameName, GamePrefs.GetString(EnumGamePrefs.GameName));
+		this.gameServerInfo.SetValue(GameInfoString.GameMode, GamePrefs.GetString(EnumGamePrefs.GameMode));
+		this.gameServerInfo.SetValue(GameInfoString.LevelName, "World " + this.World.Seed);
+		this.gameServerInfo.SetValue(GameInfoInt.Port, port);
+		this.gameServerInfo.SetValue(GameInfoInt.MaxPlayers, GamePrefs.GetInt(EnumGamePrefs.ServerMaxPlayerCount));
+		this.gameServerInfo.SetValue(GameInfoBool.IsDedicated, true);
 		SingletonMonoBehaviour<ConnectionManager>.Instance.StartServer(port, this, new BasePackageQueue.AddSingleTaskHandler(this.AddSingleTask));
 		SingletonMonoBehaviour<Authenticator>.Instance.OnStartAsServer(new Authenticator.OnKickPlayerDelegate(this.kickPlayer));
 		Network.InitializeServer(GamePrefs.GetInt(EnumGamePrefs.ServerMaxPlayerCount), port, false);
@@ -148,6 +168,12 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		return this.lockedTileEntities.TryGetValue(_blockPos, out holder) ? holder : -1;
 	}
 
+	private IEnumerator explodeLater(int _clrIdx, Vector3 _position, Vector3i _blockPos, Quaternion _rotation, byte[] _explosionData, int _playerIdx, float _delay, bool _bRemoveBlockAtExplPos)
+	{
+		yield return new WaitForSeconds(_delay);
+		this.ExplosionServer(_clrIdx, _position, _blockPos, _rotation, _explosionData, _playerIdx, 0f, _bRemoveBlockAtExplPos);
+	}
+
 	private IEnumerator destroyLater(GameObject _go, float _seconds)
 	{
 		yield return new WaitForSeconds(_seconds);
@@ -168,22 +194,56 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 	private void kickPlayer(string _playerName, bool _isBanned, DateTime _banExpire)
 	{
 		Log.Out("Kicking player " + _playerName + (_isBanned ? (", banned until " + _banExpire) : string.Empty));
-		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		this.KickPlayer(_playerName);
+	}
+
+	/// <summary>
+	/// Disconnects the client whose player has the name; false when there is none.
+	/// </summary>
+	public bool KickPlayer(string _playerName)
+	{
 		foreach (EntityPlayer player in this.World.playerEntities.list)
 		{
-			if (player.EntityName.ToLower() != _playerName)
+			ClientInfo client = this.clientOfEntity(player.entityId);
+			if (player.EntityName.ToLower() == _playerName.ToLower() && client != null)
 			{
-				continue;
+				ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+				connectionManager.RemovePlayer(client.clientId, false);
+				connectionManager.connectedClients.Remove(client.clientId);
+				return true;
 			}
-			foreach (KeyValuePair<int, int> pair in connectionManager.mapClientToEntity)
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The connected client whose player is the entity, or null.
+	/// </summary>
+	private ClientInfo clientOfEntity(int _entityId)
+	{
+		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		if (connectionManager.connectedClients == null)
+		{
+			return null;
+		}
+		foreach (ClientInfo client in connectionManager.connectedClients.Values)
+		{
+			if (connectionManager.GetEntityIdForClientId(client.clientId) == _entityId)
 			{
-				if (pair.Value == player.entityId)
-				{
-					connectionManager.RemovePlayer(pair.Key, false);
-					connectionManager.connectedClients.Remove(pair.Key);
-					return;
-				}
+				return client;
 			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// On the server, sends the RPC on to every client.
+	/// </summary>
+	private void toOthers(string _rpc, params object[] _args)
+	{
+		if (Network.isServer)
+		{
+			this.GetRPCNetworkView().RPC(_rpc, RPCMode.Others, _args);
 		}
 	}
 
@@ -197,7 +257,21 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void Cleanup()
 	{
-		throw new NotImplementedException("issue 7");
+		if (this.World != null)
+		{
+			foreach (EntityView entity in this.World.GetEntities())
+			{
+				this.World.md005e(entity.entityId, EnumRemoveEntityReason.Unloaded);
+			}
+		}
+		foreach (GameObject effect in this.blockParticles.Values)
+		{
+			UnityEngine.Object.Destroy(effect);
+		}
+		this.blockParticles.Clear();
+		this.lockedTileEntities.Clear();
+		this.World = null;
+		Log.Out("Game cleaned up");
 	}
 
 	public bool HasBlockParticleEffect(Vector3i _blockPos)
@@ -207,47 +281,142 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void GameMessage(EnumGameMessages _type, Entity _mainEntity, Entity _otherEntity)
 	{
-		throw new NotImplementedException("issue 7");
+		string text = (_type == EnumGameMessages.LeftGame) ? (_mainEntity.EntityName + " left the game") : _type.ToString();
+		this.ChatMessage(text, -1, string.Empty, false);
 	}
 
 	public void RemoveEntityServer(int _entityId, EnumRemoveEntityReason _reason)
 	{
-		throw new NotImplementedException("issue 7");
+		this.World.md005e(_entityId, _reason);
+		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		if (connectionManager.connectedClients != null)
+		{
+			connectionManager.SendToAllConnectedClients(1, new NetPackage_EntityRemove(_entityId, _reason));
+		}
 	}
 
 	public void RemoveEntityClient(int _entityId, EnumRemoveEntityReason _reason)
 	{
-		throw new NotImplementedException("issue 7");
+		this.World.md005e(_entityId, _reason);
 	}
 
 	public void PlayerLogin(NetworkViewID _viewId, NetworkPlayer _networkPlayer, string _playerName, string _playerID, string _token, string _compatibilityVersion)
 	{
-		throw new NotImplementedException("issue 7");
+		NetworkView view = this.GetRPCNetworkView();
+		if (_compatibilityVersion != GameManager.Version)
+		{
+			view.RPC("RPC_PlayerDenied", _networkPlayer, new object[] { "Version mismatch: the server runs " + GameManager.Version + ", the client " + _compatibilityVersion });
+			return;
+		}
+		SingletonMonoBehaviour<Authenticator>.Instance.AuthenticateUser(_playerName, _playerID, _token, delegate(string _userName, bool _bAllowed)
+		{
+			if (!_bAllowed)
+			{
+				Log.Out("Denied login of " + _userName);
+				view.RPC("RPC_PlayerDenied", _networkPlayer, new object[] { "Authentication of " + _userName + " failed" });
+				return;
+			}
+			int clientId = SingletonMonoBehaviour<ConnectionManager>.Instance.AddClient(view, _networkPlayer);
+			Log.Out(string.Format("Allowed login of {0} as client {1}", _userName, clientId));
+			view.RPC("RPC_PlayerAllowed", _networkPlayer, new object[] { clientId, (this.gameServerInfo ?? new GameServerInfo()).ToString(), SingletonMonoBehaviour<Authenticator>.Instance.GenerateAntiCheatUserToken(_userName) });
+		});
 	}
 
 	public void AddScoreServer(int _entityId, int _zombieKills, int _playerKills, int _otherTeamnumber)
 	{
-		throw new NotImplementedException("issue 7");
+		Entity entity = this.World.GetEntity(_entityId) as Entity;
+		if (entity == null)
+		{
+			return;
+		}
+		entity.KilledZombies += _zombieKills;
+		entity.KilledPlayers += _playerKills;
+		entity.Score += _zombieKills + ((_otherTeamnumber != 0 && _otherTeamnumber == entity.TeamNumber) ? 0 : 5 * _playerKills);
+		entity.bPlayerStatsChanged = true;
 	}
 
 	public void ReloadGun(int _entityId, float _warmupTime)
 	{
-		throw new NotImplementedException("issue 7");
+		Entity entity = this.World.GetEntity(_entityId) as Entity;
+		if (entity != null)
+		{
+			entity.reloadingUntil = Time.time + _warmupTime;
+		}
+		this.toOthers("RPC_ReloadGun", _entityId, _warmupTime);
 	}
 
 	public void SetWorldTime(int _worldTimeUpper, int _worldTimeLower, int _timeOfDayInc)
 	{
-		throw new NotImplementedException("issue 7");
+		this.World.worldTime = ((ulong)(uint)_worldTimeUpper << 32) | (ulong)(uint)_worldTimeLower;
+		this.World.timeOfDayIncPerSec = _timeOfDayInc;
+		this.toOthers("RPC_SetWorldTime", _worldTimeUpper, _worldTimeLower, _timeOfDayInc);
 	}
 
 	public void ExplosionServer(int _clrIdx, Vector3 _position, Vector3i _blockPos, Quaternion _rotation, byte[] _explosionData, int _playerIdx, float _delay, bool _bRemoveBlockAtExplPos)
 	{
-		throw new NotImplementedException("issue 7");
+		if (_delay > 0f)
+		{
+			this.StartCoroutine(this.explodeLater(_clrIdx, _position, _blockPos, _rotation, _explosionData, _playerIdx, _delay, _bRemoveBlockAtExplPos));
+			return;
+		}
+		int radius = (_explosionData.Length > 0) ? (int)_explosionData[0] : 3;
+		int damage = (_explosionData.Length > 1) ? (int)_explosionData[1] : 50;
+		int expType = (_explosionData.Length > 2) ? (int)_explosionData[2] : 0;
+		List<Vector3i> changed = new List<Vector3i>();
+		for (int x = -radius; x <= radius; x++)
+		{
+			for (int y = -radius; y <= radius; y++)
+			{
+				for (int z = -radius; z <= radius; z++)
+				{
+					Vector3i pos = _blockPos + new Vector3i(x, y, z);
+					if (x * x + y * y + z * z > radius * radius || (pos == _blockPos && !_bRemoveBlockAtExplPos) || this.World.GetBlock(_clrIdx, pos).type == 0)
+					{
+						continue;
+					}
+					this.World.SetBlockRPC(_clrIdx, pos, BlockValue.Air);
+					changed.Add(pos);
+				}
+			}
+		}
+		foreach (EntityView view in this.World.GetEntities())
+		{
+			Entity entity = view as Entity;
+			if (entity != null && Vector3.Distance(entity.position, _position) <= (float)radius)
+			{
+				entity.Health -= damage;
+				if (entity.Health <= 0)
+				{
+					entity.SetDead();
+				}
+			}
+		}
+		this.SpawnParticleEffect(expType, "explosion", _position, 1f, 1f, 1f, 1f, "explosion", false, _playerIdx);
+		List<object> args = new List<object> { _clrIdx, _position, _rotation };
+		for (int i = 0; i < 10; i++)
+		{
+			Vector3i pos = (i < changed.Count) ? changed[i] : Vector3i.zero;
+			args.AddRange(new object[] { i < changed.Count, pos.x, pos.y, pos.z, 0 });
+		}
+		args.Add(expType);
+		this.toOthers("RPC_ExplosionClient", args.ToArray());
 	}
 
 	public void ExplosionClient(int _clrIdx, Vector3 _center, Quaternion _rotation, bool valid1, int x1, int y1, int z1, int _fullBlock1, bool valid2, int x2, int y2, int z2, int _fullBlock2, bool valid3, int x3, int y3, int z3, int _fullBlock3, bool valid4, int x4, int y4, int z4, int _fullBlock4, bool valid5, int x5, int y5, int z5, int _fullBlock5, bool valid6, int x6, int y6, int z6, int _fullBlock6, bool valid7, int x7, int y7, int z7, int _fullBlock7, bool valid8, int x8, int y8, int z8, int _fullBlock8, bool valid9, int x9, int y9, int z9, int _fullBlock9, bool valid0, int x0, int y0, int z0, int _fullBlock0, int expType)
 	{
-		throw new NotImplementedException("issue 7");
+		bool[] valid = new bool[] { valid1, valid2, valid3, valid4, valid5, valid6, valid7, valid8, valid9, valid0 };
+		int[] x = new int[] { x1, x2, x3, x4, x5, x6, x7, x8, x9, x0 };
+		int[] y = new int[] { y1, y2, y3, y4, y5, y6, y7, y8, y9, y0 };
+		int[] z = new int[] { z1, z2, z3, z4, z5, z6, z7, z8, z9, z0 };
+		int[] full = new int[] { _fullBlock1, _fullBlock2, _fullBlock3, _fullBlock4, _fullBlock5, _fullBlock6, _fullBlock7, _fullBlock8, _fullBlock9, _fullBlock0 };
+		for (int i = 0; i < 10; i++)
+		{
+			if (valid[i])
+			{
+				this.World.SetBlockRPC(_clrIdx, new Vector3i(x[i], y[i], z[i]), new BlockValue { rawData = full[i] });
+			}
+		}
+		this.SpawnParticleEffect(expType, "explosion", _center, 1f, 1f, 1f, 1f, "explosion", false, -1);
 	}
 
 	public void DropEntityItemServer(int _itemRawData, int _count, Vector3 _dropPos, Vector3 _initialMotion, Vector3 _randomPosAdd, float _lifetime, int _entityId)
@@ -262,21 +431,56 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		EntityView entity = EntityFactory.CreateEntity(ecd);
 		entity.fd00a2 = _initialMotion;
 		this.World.SpawnEntityInWorld(entity, true);
+		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		if (connectionManager.connectedClients != null)
+		{
+			connectionManager.SendToAllConnectedClients(1, new NetPackage_EntitySpawn(ecd));
+		}
 	}
 
 	public void AddVelocityToEntity(int _entityId, Vector3 _addVel)
 	{
-		throw new NotImplementedException("issue 7");
+		EntityView entity = this.World.GetEntity(_entityId);
+		if (entity != null)
+		{
+			entity.fd00a2 += _addVel;
+		}
 	}
 
 	public void CollectEntityServer(int _itemId, int _playerId)
 	{
-		throw new NotImplementedException("issue 7");
+		if (!(this.World.GetEntity(_itemId) is EntityItem))
+		{
+			return;
+		}
+		ClientInfo client = this.clientOfEntity(_playerId);
+		if (client != null)
+		{
+			this.GetRPCNetworkView().RPC("RPC_CollectEntityClient", client.networkPlayer, new object[] { _itemId, _playerId });
+		}
+		else
+		{
+			this.CollectEntityClient(_itemId, _playerId);
+		}
+		this.RemoveEntityServer(_itemId, EnumRemoveEntityReason.Despawned);
 	}
 
 	public void CollectEntityClient(int _itemId, int _playerId)
 	{
-		throw new NotImplementedException("issue 7");
+		EntityItem item = this.World.GetEntity(_itemId) as EntityItem;
+		Entity player = this.World.GetEntity(_playerId) as Entity;
+		if (item == null || player == null || NGuiInvGridCrafting.Instance == null)
+		{
+			return;
+		}
+		NGuiInvGrid.TransferItemStackToBagAndBeltNoUpdate(NGuiInvGridCrafting.Instance.uiBag, NGuiInvGridCrafting.Instance.uiQuickAccess, ref item.itemStack);
+		NGuiInvGridCrafting.Instance.uiBag.UpdateContent();
+		NGuiInvGridCrafting.Instance.uiQuickAccess.UpdateContent();
+		player.PlayOneShot("item_pickup", false);
+		if (item.itemStack.md0003())
+		{
+			this.World.md005e(_itemId, EnumRemoveEntityReason.Despawned);
+		}
 	}
 
 	public void SpawnParticleEffect(int _type, string _name, Vector3 _pos, float _light, float _colR, float _colG, float _colB, string _soundName, bool _bCreateColliders, int _entityThatCausedIt)
@@ -298,12 +502,16 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void ShowInfoText(string _txt, int _timeInSec)
 	{
-		throw new NotImplementedException("issue 7");
+		this.infoText = _txt;
+		Log.Out("Info: " + _txt);
 	}
 
 	public void ChatMessage(string _msg, int _teamNo, string _playerName, bool _bOpenWdw)
 	{
-		throw new NotImplementedException("issue 7");
+		string line = string.IsNullOrEmpty(_playerName) ? _msg : (_playerName + ": " + _msg);
+		this.chatMessages.Add(line);
+		Log.Out("Chat: " + line);
+		this.toOthers("RPC_ChatMessage", _msg, _teamNo, _playerName, _bOpenWdw);
 	}
 
 	public void TELockServer(int _x, int _y, int _z, int _lootEntityId, int _entityIdThatOpenedIt)
@@ -316,6 +524,12 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 			return;
 		}
 		this.lockedTileEntities[pos] = _entityIdThatOpenedIt;
+		ClientInfo client = this.clientOfEntity(_entityIdThatOpenedIt);
+		if (client != null)
+		{
+			this.GetRPCNetworkView().RPC("RPC_TEAccessClient", client.networkPlayer, new object[] { _x, _y, _z, _lootEntityId, _entityIdThatOpenedIt });
+			return;
+		}
 		this.TEAccessClient(_x, _y, _z, _lootEntityId, _entityIdThatOpenedIt);
 	}
 
@@ -335,7 +549,19 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void DropContentOfLootContainer(int _x, int _y, int _z, int _entityId)
 	{
-		throw new NotImplementedException("issue 7");
+		cl003e container = this.World.GetTileEntity(new Vector3i(_x, _y, _z)) as cl003e;
+		if (container == null)
+		{
+			return;
+		}
+		for (int i = 0; i < container.items.Length; i++)
+		{
+			if (!container.items[i].md0003())
+			{
+				this.DropEntityItemServer(container.items[i].itemValue.rawData, container.items[i].count, new Vector3((float)_x + 0.5f, (float)_y + 1f, (float)_z + 0.5f), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), cl0010.fd0067, _entityId);
+				container.items[i] = default(InventoryField);
+			}
+		}
 	}
 
 	public void RequestToEnterGame(int _clientId, string _name)

@@ -31,7 +31,8 @@ public class GamePrefs
 		{ EnumGamePrefs.OptionsVoiceChatEnabled, "true" },
 		{ EnumGamePrefs.ServerPort, "26900" },
 		{ EnumGamePrefs.ServerMaxPlayerCount, "8" },
-		{ EnumGamePrefs.WorldSeed, "12345" }
+		{ EnumGamePrefs.WorldSeed, "12345" },
+		{ EnumGamePrefs.GameName, "My Game" }
 	};
 
 	public static GamePrefs Instance

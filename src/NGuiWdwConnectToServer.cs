@@ -1,10 +1,14 @@
-using System;
 using UnityEngine;
 
-public class NGuiWdwConnectToServer : UnityEngine.MonoBehaviour
+/// <summary>
+/// The connect-to-server window, with its password box.
+/// </summary>
+public class NGuiWdwConnectToServer : MonoBehaviour
 {
+	public bool passwordShown;
+
 	public void ShowPasswordWindow(bool _show)
 	{
-		throw new NotImplementedException("issue 8");
+		this.passwordShown = _show;
 	}
 }

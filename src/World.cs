@@ -13,6 +13,13 @@ public class World : World2
 
 	public WorldBiomes gamePrefabs;
 
+	public ulong worldTime;
+
+	/// <summary>
+	/// How far the time of day moves each second.
+	/// </summary>
+	public int timeOfDayIncPerSec = 20;
+
 	/// <summary>
 	/// The players connected to the server, as its client list last said.
 	/// </summary>

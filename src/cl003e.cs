@@ -1,11 +1,13 @@
 using System.IO;
 
 /// <summary>
-/// The tile entity of a lockable container; entityId is the entity that has it open.
+/// The tile entity of a lockable container: its loot entity's id and what it holds.
 /// </summary>
 public class cl003e : TileEntityBase
 {
 	public int entityId = -1;
+
+	public InventoryField[] items = new InventoryField[16];
 
 	public cl003e(Chunk _chunk) : base(_chunk)
 	{
@@ -15,12 +17,20 @@ public class cl003e : TileEntityBase
 	{
 		base.read(_br);
 		this.entityId = _br.ReadInt32();
+		for (int i = 0; i < this.items.Length; i++)
+		{
+			this.items[i].md0006(_br);
+		}
 	}
 
 	public override void write(BinaryWriter _bw)
 	{
 		base.write(_bw);
 		_bw.Write(this.entityId);
+		foreach (InventoryField item in this.items)
+		{
+			item.md0007(_bw);
+		}
 	}
 
 	public override TileEntityType GetTileEntityType()

@@ -150,6 +150,11 @@ namespace UnityEngine
 		/// </summary>
 		public static readonly List<NetworkPlayer> ClosedConnections = new List<NetworkPlayer>();
 
+		/// <summary>
+		/// The targets Connect was asked to connect to, in order.
+		/// </summary>
+		public static readonly List<string> ConnectAttempts = new List<string>();
+
 		public static bool isServer { get; private set; }
 
 		public static NetworkPlayer player { get; private set; }
@@ -190,6 +195,7 @@ namespace UnityEngine
 
 		public static NetworkConnectionError Connect(string _GUID, string _password)
 		{
+			Network.ConnectAttempts.Add(_GUID);
 			Debug.Log("Network.Connect " + _GUID + ": no transport in this engine stand-in");
 			Engine.Post("OnFailedToConnect", NetworkConnectionError.ConnectionFailed);
 			return NetworkConnectionError.NoError;
