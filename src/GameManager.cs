@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Sets the game going: loads the preferences when it wakes, then at start either starts the
-/// dedicated server (blocks, world, connections, anti-cheat) or logs the local user in as a client.
+/// dedicated server (blocks, the world generated around spawn, physics, connections, anti-cheat,
+/// the server list) or logs the local user in as a client.
 /// Runs the tasks that other threads hand to the main thread every frame.
 /// </summary>
 public class GameManager : MonoBehaviour, INetConnectionCallbacks
@@ -21,6 +22,11 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 	public GameServerInfo gameServerInfo;
 
 	public List<string> chatMessages = new List<string>();
+
+	/// <summary>
+	/// The server list the server registers with.
+	/// </summary>
+	public SteamMasterServer masterServer;
 
 	public string infoText;
 
@@ -105,6 +111,10 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	protected void OnApplicationQuit()
 	{
+		if (this.masterServer != null)
+		{
+			this.masterServer.Disconnect();
+		}
 		SingletonMonoBehaviour<ConnectionManager>.Instance.Shutdown();
 		Log.Out("Game stopped");
 	}
@@ -127,6 +137,13 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		this.gameServerInfo.SetValue(GameInfoBool.IsDedicated, true);
 		SingletonMonoBehaviour<ConnectionManager>.Instance.StartServer(port, this, new BasePackageQueue.AddSingleTaskHandler(this.AddSingleTask));
 		SingletonMonoBehaviour<Authenticator>.Instance.OnStartAsServer(new Authenticator.OnKickPlayerDelegate(this.kickPlayer));
+		this.masterServer = new SteamMasterServer();
+		this.masterServer.SetLocalGameInfo(this.gameServerInfo);
+		if (this.masterServer.Connect(this))
+		{
+			this.StartCoroutine(this.masterServer.RegisterGame(this.gameServerInfo));
+			Log.Out("Registered the game with the server list as " + this.gameServerInfo.GetValue(GameInfoString.GameName));
+		}
 		Network.InitializeServer(GamePrefs.GetInt(EnumGamePrefs.ServerMaxPlayerCount), port, false);
 		Log.Out(string.Format("Server started: game port {0}, world seed {1}, {2} chunks generated around spawn {3}", port, this.World.Seed, this.World.ChunkCache.Count, this.World.SpawnPosition));
 	}
@@ -188,6 +205,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 			return;
 		}
 		Log.Out(_message);
+		this.StartCoroutine(SteamMasterServer.SetUpNAT());
 		SingletonMonoBehaviour<ConnectionManager>.Instance.Connect(GamePrefs.GetString(EnumGamePrefs.ConnectToServerIP), GamePrefs.GetInt(EnumGamePrefs.ConnectToServerPort), null);
 	}
 

@@ -1,41 +1,51 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// What the server lists share: the local game's info, which a server publishes, and the mono
+/// behaviour that runs their coroutines, kept by Connect.
+/// </summary>
 public class MasterServerConnection
 {
-	protected GameServerInfo LocalGameInfo;
+	protected GameServerInfo LocalGameInfo = new GameServerInfo();
 
 	protected MonoBehaviour mono;
 
+	/// <summary>
+	/// The info of the game this process hosts, before it connects and registers.
+	/// </summary>
+	public void SetLocalGameInfo(GameServerInfo _gameInfo)
+	{
+		this.LocalGameInfo = _gameInfo;
+	}
+
 	public virtual bool Connect(MonoBehaviour _mono)
 	{
-		throw new NotImplementedException("issue 8");
+		this.mono = _mono;
+		return true;
 	}
 
 	public virtual void Disconnect()
 	{
-		throw new NotImplementedException("issue 8");
 	}
 
 	public virtual IEnumerator RegisterGame(GameServerInfo _gameInfo)
 	{
-		throw new NotImplementedException("issue 8");
+		yield break;
 	}
 
 	public virtual List<GameServerInfo> GetGameServerList()
 	{
-		throw new NotImplementedException("issue 8");
+		return new List<GameServerInfo>();
 	}
 
 	public virtual void SetPlayerCount(int _count)
 	{
-		throw new NotImplementedException("issue 8");
+		this.LocalGameInfo.SetValue(GameInfoInt.CurrentPlayers, _count);
 	}
 
 	public virtual void AddGameServer(GameServerInfo _gameInfo)
 	{
-		throw new NotImplementedException("issue 8");
 	}
 }

@@ -58,6 +58,8 @@ public class SteamMasterServer : MasterServerConnection
 
         // Subscribed on every successful Connect; Disconnect removes one subscription.
         ManagedSteam.ServicesGameServer.Instance.ExceptionThrown += ServicesExceptionHandler;
+        this.gameServerList = new List<GameServerInfo>();
+        this.serverList = new SevenDaysServerList(this);
 
         return base.Connect(_mono);
     }
@@ -388,7 +390,7 @@ public class SteamMasterServer : MasterServerConnection
 
     public static IEnumerator SetUpNAT()
     {
-        string nat_url = "https://api.masterlist.example/getnat.php";
+        string nat_url = MasterServerConfig.NatFacilitatorURL;
         WWW www_nat = new WWW(nat_url);
         while (!www_nat.isDone)
         {

@@ -118,11 +118,28 @@ namespace ManagedSteam
 		bool SetLobbyData(SteamID _steamIDLobby, string _key, string _value);
 		bool DeleteLobbyData(SteamID _steamIDLobby, string _key);
 		void SetLobbyGameServer(SteamID _steamIDLobby, uint _gameServerIP, ushort _gameServerPort, SteamID _steamIDGameServer);
+		SteamID[] RequestLobbyList();
+		string GetLobbyData(SteamID _steamIDLobby, string _key);
 	}
 
 	public interface IMatchmakingServers
 	{
 		ServerQueryHandle ServerRules(uint _ip, ushort _port, MatchmakingRulesResponse _requestServersResponse);
+		ServerQueryHandle RequestInternetServerList(MatchmakingServerListResponse _response);
+	}
+
+	/// <summary>
+	/// Receives the servers of a list request, one call a server, then the end of the list.
+	/// </summary>
+	public class MatchmakingServerListResponse
+	{
+		public virtual void ServerResponded(uint _ip, ushort _queryPort)
+		{
+		}
+
+		public virtual void RefreshComplete()
+		{
+		}
 	}
 
 	/// <summary>
@@ -201,6 +218,7 @@ namespace ManagedSteam
 		{
 			this.steamId = new SteamID(++Registry.lastId);
 			this.loggedOn = true;
+			Registry.Servers.Remove(this);
 			Registry.Servers.Add(this);
 		}
 
@@ -351,6 +369,23 @@ namespace ManagedSteam
 		{
 			this.SetLobbyData(_steamIDLobby, "__gameserverSteamID", _steamIDGameServer.AsUInt64.ToString());
 		}
+
+		public SteamID[] RequestLobbyList()
+		{
+			List<SteamID> lobbies = new List<SteamID>();
+			foreach (ulong id in Registry.Lobbies.Keys)
+			{
+				lobbies.Add(new SteamID(id));
+			}
+			return lobbies.ToArray();
+		}
+
+		public string GetLobbyData(SteamID _steamIDLobby, string _key)
+		{
+			Dictionary<string, string> data;
+			string value;
+			return (Registry.Lobbies.TryGetValue(_steamIDLobby.AsUInt64, out data) && data.TryGetValue(_key, out value)) ? value : string.Empty;
+		}
 	}
 
 	internal class SteamMatchmakingServers : IMatchmakingServers
@@ -368,6 +403,22 @@ namespace ManagedSteam
 				_requestServersResponse.RulesResponded(rule.Key, rule.Value);
 			}
 			_requestServersResponse.RulesRefreshComplete();
+			return new ServerQueryHandle();
+		}
+
+		/// <summary>
+		/// The servers that send heartbeats, that is the public ones.
+		/// </summary>
+		public ServerQueryHandle RequestInternetServerList(MatchmakingServerListResponse _response)
+		{
+			foreach (GameServer server in Registry.Servers.ToArray())
+			{
+				if (server.Heartbeats)
+				{
+					_response.ServerResponded(server.Ip, server.QueryPort);
+				}
+			}
+			_response.RefreshComplete();
 			return new ServerQueryHandle();
 		}
 	}

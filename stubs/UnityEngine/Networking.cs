@@ -233,7 +233,10 @@ namespace UnityEngine
 
 		private static HostData[] hostList = new HostData[0];
 
-		public static string ipAddress { get; set; } = string.Empty;
+		/// <summary>
+		/// The master server's address; 0.0.0.0 until the game sets one.
+		/// </summary>
+		public static string ipAddress { get; set; } = "0.0.0.0";
 
 		public static int port { get; set; }
 
