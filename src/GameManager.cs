@@ -201,7 +201,16 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 	{
 		if (!_bSuccess)
 		{
-			Log.Error("Login failed: " + _message);
+			GUIWindowManager windows = (GUIWindowManager)UnityEngine.Object.FindObjectOfType(typeof(GUIWindowManager));
+			if (windows == null)
+			{
+				Log.Error("Login failed: " + _message);
+				return;
+			}
+			ErrorWindow error = (ErrorWindow)windows.GetWindow(ErrorWindow.windowID);
+			error.Title = "Login failed:";
+			error.Message = _message;
+			windows.Open(error, true);
 			return;
 		}
 		Log.Out(_message);

@@ -41,7 +41,10 @@ public class ServerListTests : GameTest
 	/// </summary>
 	private static string serve(string _text)
 	{
-		int port = new Random().Next(45000, 55000);
+		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
 		HttpListener listener = new HttpListener();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();

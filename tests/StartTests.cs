@@ -6,6 +6,7 @@ public class StartTests : GameTest
 	private static GameManager buildScene(bool _server)
 	{
 		GameManager gameManager = new GameObject("GameManager").AddComponent<GameManager>();
+		new GameObject("GUIWindowManager").AddComponent<GUIWindowManager>();
 		new GameObject("ConnectionManager").AddComponent<ConnectionManager>();
 		new GameObject("Authenticator").AddComponent<Authenticator>();
 		GamePrefs.Set(EnumGamePrefs.DedicatedServer, _server.ToString());
@@ -34,6 +35,8 @@ public class StartTests : GameTest
 		Engine.Frame(0.02f);
 		Assert.Null(gameManager.World);
 		Assert.Contains("Login failed: Not logged in to steam or no steam license for this game found!", this.Printed);
+		GUIWindowManager windows = (GUIWindowManager)Object.FindObjectOfType(typeof(GUIWindowManager));
+		Assert.Equal(ErrorWindow.windowID, windows.openWindow);
 		Assert.Equal("Player", GamePrefs.GetString(EnumGamePrefs.PlayerName));
 	}
 }
