@@ -92,7 +92,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 			return;
 		}
 		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
-		if (GameManager.IsDedicatedServer && connectionManager.NetworkServer != null)
+		if (connectionManager.NetworkServer != null)
 		{
 			connectionManager.UpdateServerConnections();
 		}
@@ -134,7 +134,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		this.gameServerInfo.SetValue(GameInfoString.LevelName, "World " + this.World.Seed);
 		this.gameServerInfo.SetValue(GameInfoInt.Port, port);
 		this.gameServerInfo.SetValue(GameInfoInt.MaxPlayers, GamePrefs.GetInt(EnumGamePrefs.ServerMaxPlayerCount));
-		this.gameServerInfo.SetValue(GameInfoBool.IsDedicated, true);
+		this.gameServerInfo.SetValue(GameInfoBool.IsDedicated, GamePrefs.GetBool(EnumGamePrefs.DedicatedServer));
 		SingletonMonoBehaviour<ConnectionManager>.Instance.StartServer(port, this, new BasePackageQueue.AddSingleTaskHandler(this.AddSingleTask));
 		SingletonMonoBehaviour<Authenticator>.Instance.OnStartAsServer(new Authenticator.OnKickPlayerDelegate(this.kickPlayer));
 		this.masterServer = new SteamMasterServer();

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's object model: GameObject, Component, Behaviour, MonoBehaviour and
-// Transform, with components added and found by type and children found by name. Written for this
-// project; not the engine. Engine.cs runs their Awake, Start, Update and coroutines.
+// Transform, with components added and found by type and children found by name, and AudioSource,
+// which keeps the names of the clips it played. Written for this project; not the engine.
+// Engine.cs runs their Awake, Start, Update and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
