@@ -22,7 +22,7 @@ public class GUIConsole
 		this.commands.Add(new ConsoleCommand(false, this.listPlayers, "listplayers", "lp"));
 		this.commands.Add(new ConsoleCommand(false, this.kick, "kick"));
 		this.commands.Add(new ConsoleCommand(false, this.setTime, "settime"));
-		this.commands.Add(new ConsoleCommand(true, (string[] _args) => new List<string> { "Game version Alpha 9.2" }, "version"));
+		this.commands.Add(new ConsoleCommand(true, (string[] _args) => new List<string> { "Game version " + GameManager.Version }, "version"));
 	}
 
 	/// <summary>

@@ -278,11 +278,6 @@ public class World : World2
 		return this.localPlayerId;
 	}
 
-	public void SetLocalPlayer(int _entityId)
-	{
-		this.localPlayerId = _entityId;
-	}
-
 	/// <summary>
 	/// A client's world is remote: the server holds the real one.
 	/// </summary>

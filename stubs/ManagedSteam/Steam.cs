@@ -190,6 +190,22 @@ namespace ManagedSteam
 
 		public string ServerName = string.Empty;
 
+		public string Product;
+
+		public string ModDir;
+
+		public bool Dedicated;
+
+		public int MaxPlayers;
+
+		public string MapName;
+
+		public bool PasswordProtected;
+
+		public string GameTags;
+
+		public string Region;
+
 		private bool loggedOn;
 
 		private SteamID steamId = SteamID.Invalid;
@@ -204,14 +220,17 @@ namespace ManagedSteam
 
 		public void SetProduct(string _product)
 		{
+			this.Product = _product;
 		}
 
 		public void SetModDir(string _modDir)
 		{
+			this.ModDir = _modDir;
 		}
 
 		public void SetDedicatedServer(bool _dedicated)
 		{
+			this.Dedicated = _dedicated;
 		}
 
 		public void LogOnAnonymous()
@@ -240,6 +259,7 @@ namespace ManagedSteam
 
 		public void SetMaxPlayerCount(int _playersMax)
 		{
+			this.MaxPlayers = _playersMax;
 		}
 
 		public void SetServerName(string _serverName)
@@ -249,10 +269,12 @@ namespace ManagedSteam
 
 		public void SetMapName(string _mapName)
 		{
+			this.MapName = _mapName;
 		}
 
 		public void SetPasswordProtected(bool _passwordProtected)
 		{
+			this.PasswordProtected = _passwordProtected;
 		}
 
 		public void ClearAllKeyValues()
@@ -267,10 +289,12 @@ namespace ManagedSteam
 
 		public void SetGameTags(string _gameTags)
 		{
+			this.GameTags = _gameTags;
 		}
 
 		public void SetRegion(string _region)
 		{
+			this.Region = _region;
 		}
 
 		public BeginAuthSessionResult BeginAuthSession(IntPtr _authTicket, int _authTicketSize, SteamID _steamID)
@@ -295,6 +319,11 @@ namespace ManagedSteam
 
 	internal class SteamUser : IUser
 	{
+		/// <summary>
+		/// The game server the user told its friends it plays on.
+		/// </summary>
+		public SteamID AdvertisedServer;
+
 		public bool IsLoggedOn()
 		{
 			return true;
@@ -318,6 +347,7 @@ namespace ManagedSteam
 
 		public void AdvertiseGame(SteamID _steamIDGameServer, uint _serverIP, ushort _serverPort)
 		{
+			this.AdvertisedServer = _steamIDGameServer;
 		}
 	}
 

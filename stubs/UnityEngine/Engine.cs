@@ -25,7 +25,6 @@ namespace UnityEngine
 			Application.isPlaying = true;
 			Time.deltaTime = _deltaTime;
 			Time.time += _deltaTime;
-			Time.frameCount++;
 			lock (Engine.messages)
 			{
 				while (Engine.messages.Count > 0)
@@ -97,7 +96,6 @@ namespace UnityEngine
 				Engine.messages.Clear();
 			}
 			Time.time = 0f;
-			Time.frameCount = 0;
 			Application.isPlaying = false;
 		}
 
@@ -253,8 +251,6 @@ namespace UnityEngine
 		public static float deltaTime { get; internal set; }
 
 		public static float time { get; internal set; }
-
-		public static int frameCount { get; internal set; }
 	}
 
 	public static class Application

@@ -48,7 +48,6 @@ namespace UnityEngine
 		}
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
@@ -151,7 +150,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return this.m_Center; } set { this.m_Center = value; } }
 		public Vector3 size { get { return this.m_Extents * 2f; } set { this.m_Extents = value * 0.5f; } }
-		public Vector3 extents { get { return this.m_Extents; } set { this.m_Extents = value; } }
 		public Vector3 min { get { return this.m_Center - this.m_Extents; } set { this.SetMinMax(value, this.max); } }
 		public Vector3 max { get { return this.m_Center + this.m_Extents; } set { this.SetMinMax(this.min, value); } }
 
@@ -159,12 +157,6 @@ namespace UnityEngine
 		{
 			this.m_Extents = (_max - _min) * 0.5f;
 			this.m_Center = _min + this.m_Extents;
-		}
-
-		public bool Intersects(Bounds _other)
-		{
-			Vector3 a = this.min, b = this.max, c = _other.min, d = _other.max;
-			return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z;
 		}
 
 		public override string ToString()
@@ -219,14 +211,9 @@ namespace UnityEngine
 			this.a = _a;
 		}
 
-		public Color(float _r, float _g, float _b) : this(_r, _g, _b, 1f)
-		{
-		}
-
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
 
 		public static Color Lerp(Color _a, Color _b, float _t)
 		{
@@ -242,14 +229,8 @@ namespace UnityEngine
 
 	public struct Mathf
 	{
-		public const float PI = (float)Math.PI;
-
 		public static float Max(float _a, float _b) { return (_a > _b) ? _a : _b; }
 		public static float Min(float _a, float _b) { return (_a < _b) ? _a : _b; }
-		public static float Abs(float _f) { return Math.Abs(_f); }
-		public static float Sqrt(float _f) { return (float)Math.Sqrt(_f); }
-		public static int FloorToInt(float _f) { return (int)Math.Floor(_f); }
-		public static int RoundToInt(float _f) { return (int)Math.Round(_f); }
 
 		public static float Clamp(float _value, float _min, float _max)
 		{
@@ -258,11 +239,6 @@ namespace UnityEngine
 				return _min;
 			}
 			return (_value > _max) ? _max : _value;
-		}
-
-		public static float Lerp(float _a, float _b, float _t)
-		{
-			return _a + (_b - _a) * Mathf.Clamp(_t, 0f, 1f);
 		}
 	}
 }

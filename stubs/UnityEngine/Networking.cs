@@ -296,11 +296,6 @@ namespace UnityEngine
 			get { return (this.request.Status == TaskStatus.RanToCompletion) ? this.request.Result : string.Empty; }
 		}
 
-		public string error
-		{
-			get { return (this.request.Exception != null) ? this.request.Exception.InnerException.Message : null; }
-		}
-
 		public void Dispose()
 		{
 		}
