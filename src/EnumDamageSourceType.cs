@@ -5,5 +5,5 @@ public enum EnumDamageSourceType
 	Fall,
 	Radiation,
 	Disease,
-	Drowning,
+	Drowning
 }

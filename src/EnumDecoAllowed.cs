@@ -5,5 +5,5 @@ public enum EnumDecoAllowed
 	NoBigNoSmall,
 	OnlySloped,
 	TooSteep,
-	Nothing,
+	Nothing
 }

@@ -1,4 +1,4 @@
 public enum EnumDropEvent
 {
-	Harvest,
+	Harvest
 }

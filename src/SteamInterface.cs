@@ -1,5 +1,4 @@
 using ManagedSteam.SteamTypes;
-using UnityEngine;
 
 public class SteamInterface : SingletonMonoBehaviour<SteamInterface>
 {
