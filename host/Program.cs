@@ -1,5 +1,6 @@
 // The host's part of the engine: builds the objects that the game's scene holds, then runs frames
-// until the game quits (Ctrl+C) or, with -frames N, for N frames.
+// until the game quits (Ctrl+C) or, with -frames N, for N frames. The process then ends, as the
+// engine's does, whatever threads the game left running.
 //   dotnet run --project host -- server [-frames N]
 //   dotnet run --project host -- client [-frames N]
 using System;
@@ -43,6 +44,7 @@ public static class Program
 		{
 			Application.Quit();
 		}
+		Environment.Exit(0);
 		return 0;
 	}
 }

@@ -257,15 +257,15 @@ public class Authenticator : SingletonMonoBehaviour<Authenticator>
     public void FreeUser(string _playerName)
     {
         string lower = _playerName.ToLower();
+        if (this.easyAntiCheatServer != null)
+        {
+            this.easyAntiCheatServer.UnregisterUser(this.GetPlayerId(_playerName));
+        }
         if (this.usersToIDs.ContainsKey(lower))
         {
             Log.Out("Freeing user " + _playerName);
             ManagedSteam.ServicesGameServer.Instance.GameServer.EndAuthSession((ManagedSteam.SteamTypes.SteamID)this.usersToIDs[lower]);
             this.usersToIDs.Remove(lower);
-        }
-        if (this.easyAntiCheatServer != null)
-        {
-            this.easyAntiCheatServer.UnregisterUser(this.GetPlayerId(_playerName));
         }
     }
 

@@ -119,6 +119,7 @@ public class Block
 			block.lightOpacity = (int?)element.Attribute("opacity") ?? ((block.fd0088 == 0) ? 0 : 255);
 			block.meshIndex = (int?)element.Attribute("mesh") ?? 0;
 			block.blockSpaceBelowRequired = (int?)element.Attribute("spacebelow") ?? 0;
+			block.isMultiBlock = (bool?)element.Attribute("multiblock") ?? false;
 			block.textureId = (int?)element.Attribute("texture") ?? block.fd0088;
 			string[] color = ((string)element.Attribute("color") ?? "1,1,1").Split(',');
 			block.tintColor = new Color(float.Parse(color[0], CultureInfo.InvariantCulture), float.Parse(color[1], CultureInfo.InvariantCulture), float.Parse(color[2], CultureInfo.InvariantCulture), 1f);

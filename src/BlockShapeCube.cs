@@ -81,11 +81,12 @@ public class BlockShapeCube : BlockShape
 	}
 
 	/// <summary>
-	/// Draws the faces that show, then the decorations, each face lit by the light on its side.
+	/// Draws the faces that show, then the decorations, each face lit by the light on its side. A
+	/// slope picks its vertices by its rotation itself, so it gets them unturned.
 	/// </summary>
 	public void renderFaces(BlockValue _blockValue, Vector3 _drawPos, BlockValue[] _neighbours, LightingAround _lightingAround, ChunkMesh[] _meshes)
 	{
-		Vector3[] v = this.rotateVertices(this.vertices, _drawPos, _blockValue);
+		Vector3[] v = this.rotateVertices(this.vertices, _drawPos, this.isSloped ? BlockValue.Air : _blockValue);
 		for (int face = 0; face < 6; face++)
 		{
 			if (!this.isRenderFace(_blockValue, (BlockFace)face, _neighbours[face]))

@@ -240,12 +240,12 @@ public class BlockShapeSloped : BlockShapeCube
                 boundsArr[1].max -= new Vector3(0f, 0f, 0.7f);// z
                 break;
             case 2:
-                boundsArr[0].max += new Vector3(0.3f, 0f, 0f);// x
-                boundsArr[1].max += new Vector3(0.7f, 0f, 0f);// x
+                boundsArr[0].min += new Vector3(0.3f, 0f, 0f);// x
+                boundsArr[1].min += new Vector3(0.7f, 0f, 0f);// x
                 break;
             case 1:
-                boundsArr[0].max += new Vector3(0f, 0f, 0.3f);// z
-                boundsArr[1].max += new Vector3(0f, 0f, 0.7f);// z
+                boundsArr[0].min += new Vector3(0f, 0f, 0.3f);// z
+                boundsArr[1].min += new Vector3(0f, 0f, 0.7f);// z
                 break;
         }
         return boundsArr;

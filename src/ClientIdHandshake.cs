@@ -7,12 +7,20 @@ using System.IO;
 public class ClientIdHandshake
 {
 	/// <summary>
-	/// Reads the client id that Write wrote.
+	/// Reads the client id that Write wrote; -1, which no client has, when the connection ends
+	/// before it.
 	/// </summary>
 	public static int md0001(Stream _stream)
 	{
 		byte[] buffer = new byte[4];
-		StreamUtils.ReadFully(_stream, buffer);
+		try
+		{
+			StreamUtils.ReadFully(_stream, buffer);
+		}
+		catch (IOException)
+		{
+			return -1;
+		}
 		return BitConverter.ToInt32(buffer, 0);
 	}
 

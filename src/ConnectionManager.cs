@@ -240,6 +240,11 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 						this.gameManager.m_ChunkManager.RemoveChunkObserver((entity as EntityPlayer).ChunkObserver);
 					}
 					this.gameManager.RemoveEntityServer(num, EnumRemoveEntityReason.Unloaded);
+					SingletonMonoBehaviour<Authenticator>.Instance.FreeUser(entity.EntityName);
+					if (this.gameManager.masterServer != null)
+					{
+						this.gameManager.masterServer.SetPlayerCount(this.gameManager.World.playerEntities.list.Count);
+					}
 				}
 			}
 			this.mapClientToEntity.Remove(clientInfo.clientId);

@@ -23,6 +23,12 @@ public class DoorBlock : Block
 		_chunk.AddTileEntity(new SecureDoorTileEntity(_chunk) { localChunkPos = World.toBlock(_blockPos) });
 	}
 
+	public override void OnBlockRemoved(World2 _world, Chunk _chunk, Vector3i _blockPos, BlockValue _blockValue)
+	{
+		base.OnBlockRemoved(_world, _chunk, _blockPos, _blockValue);
+		_chunk.RemoveTileEntityAt<SecureDoorTileEntity>(_world, World.toBlock(_blockPos));
+	}
+
 	public override void AssignOwner(World2 _world, int _clrIdx, Vector3i _blockPos, BlockValue _blockValue, Entity _ea)
 	{
 		// When the block below is a door, the owner goes on the lower half's tile entity, so both

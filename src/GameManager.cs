@@ -109,6 +109,25 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		}
 	}
 
+	/// <summary>
+	/// Once the game scene has loaded, a client creates its world, which the server fills, starts
+	/// its channels and asks the server to enter the game and to spawn its player.
+	/// </summary>
+	protected void OnLevelWasLoaded(int _level)
+	{
+		if (Network.isServer || !Application.loadedLevelName.Equals("SceneGame"))
+		{
+			return;
+		}
+		Block.LoadDefinitions(Path.Combine(AppContext.BaseDirectory, "Data", "blocks.xml"));
+		this.World = new World(this, GamePrefs.GetInt(EnumGamePrefs.WorldSeed));
+		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
+		connectionManager.StartClient(new BasePackageQueue.AddSingleTaskHandler(this.AddSingleTask));
+		string name = GamePrefs.GetString(EnumGamePrefs.PlayerName);
+		connectionManager.ClientChannel1.Send(new NetPackage_RequestToEnterGame(ConnectionManager.LocalConnectionId, name));
+		connectionManager.ClientChannel1.Send(new NetPackage_RequestToSpawnPlayer(ConnectionManager.LocalConnectionId, name, typeof(EntityPlayer).Name, string.Empty, GameManager.SpawnChunkRadius));
+	}
+
 	protected void OnApplicationQuit()
 	{
 		if (this.masterServer != null)
@@ -614,6 +633,10 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		EntityPlayer player = (EntityPlayer)EntityFactory.CreateEntity(ecd);
 		this.World.SpawnEntityInWorld(player, true);
 		connectionManager.RegisterClientEntity(_clientId, player.entityId);
+		if (this.masterServer != null)
+		{
+			this.masterServer.SetPlayerCount(this.World.playerEntities.list.Count);
+		}
 		Log.Out(string.Format("Spawned player {0} for client {1} as entity {2} at {3}", _name, _clientId, player.entityId, this.World.SpawnPosition));
 		if (this.m_ChunkManager != null)
 		{

@@ -224,7 +224,8 @@ public class World : World2
 
 	/// <summary>
 	/// Generates the chunks within a radius of the spawn point of the first biome cell: the terrain
-	/// of each, then the decoration of each whose +X, +Z and +X+Z neighbours are there.
+	/// of each, then the decoration of each, which needs its +X, +Z and +X+Z neighbours. What was
+	/// generated is the world's ground.
 	/// </summary>
 	public void GenerateChunks(int _radius)
 	{
@@ -252,9 +253,16 @@ public class World : World2
 			Chunk xp1 = this.ChunkCache.GetChunkSync(chunk.X + 1, chunk.Z);
 			Chunk zp1 = this.ChunkCache.GetChunkSync(chunk.X, chunk.Z + 1);
 			Chunk xzp1 = this.ChunkCache.GetChunkSync(chunk.X + 1, chunk.Z + 1);
-			if (xp1 != null && zp1 != null && xzp1 != null)
+			decorator.DecorateChunkOverlapping(this, chunk, xp1, zp1, xzp1, this.Seed);
+		}
+		foreach (Chunk chunk in this.ChunkCache.GetChunks())
+		{
+			for (int xz = 0; xz < Chunk.Width * Chunk.Width; xz++)
 			{
-				decorator.DecorateChunkOverlapping(this, chunk, xp1, zp1, xzp1, this.Seed);
+				for (int y = 0; y < Chunk.Height; y++)
+				{
+					chunk.SetBlockRaw(xz, y, chunk.GetBlock(xz % Chunk.Width, y, xz / Chunk.Width));
+				}
 			}
 		}
 		Chunk spawnChunk = this.ChunkCache.GetChunkSync(_chunkX, _chunkZ);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -8,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class World2
 {
-	public List<ChunkCluster> ChunkClusters = new List<ChunkCluster>();
+	public ChunkClusterList ChunkClusters = new ChunkClusterList();
 
 	public ChunkCluster ChunkCache;
 

@@ -16,11 +16,6 @@ public class cl0043 : TileEntityBase
 		this.owner = _playerId;
 	}
 
-	public string GetOwner()
-	{
-		return this.owner;
-	}
-
 	public override void read(BinaryReader _br)
 	{
 		base.read(_br);

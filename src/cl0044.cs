@@ -12,11 +12,6 @@ public class cl0044 : cl0043
 	{
 	}
 
-	public List<string> GetUsers()
-	{
-		return this.allowedUsers;
-	}
-
 	public bool IsUserAllowed(string _playerId)
 	{
 		return _playerId == this.owner || this.allowedUsers.Contains(_playerId);

@@ -139,7 +139,7 @@ public class BlockTests : GameTest
 		EntityPlayer other = GameTest.Player(world, "Bob", Vector3.zero);
 		Block door = Block.list[6];
 		door.AssignOwner(world, 0, upper, world.GetBlock(upper), owner);
-		Assert.Equal("alice", ((cl0043)world.GetTileEntity(lower)).GetOwner());
+		Assert.True(((cl0044)world.GetTileEntity(lower)).IsUserAllowed("alice"));
 		Assert.Equal("Press <{0}> to use", door.GetActivationText(world, world.GetBlock(upper), upper, owner));
 		Assert.Equal("No Access", door.GetActivationText(world, world.GetBlock(lower), lower, other));
 		Assert.Equal(string.Empty, door.GetActivationText(world, world.GetBlock(lower), new Vector3i(6, 10, 5), owner));
@@ -155,6 +155,8 @@ public class BlockTests : GameTest
 		SecureDoorTileEntity te = (SecureDoorTileEntity)read.GetTileEntity(World.toBlock(lower));
 		Assert.True(te.IsUserAllowed("alice"));
 		Assert.False(te.IsUserAllowed("bob"));
+		world.SetBlockRPC(lower, new BlockValue(22));
+		Assert.Null(world.GetTileEntity(lower));
 	}
 
 	[Fact]

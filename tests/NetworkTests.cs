@@ -33,6 +33,41 @@ public class NetworkTests : GameTest
 		return read;
 	}
 
+	/// <summary>
+	/// The bytes of an engine channel's raw data: each package as its length and its bytes.
+	/// </summary>
+	private static byte[] frames(params Package[] _packages)
+	{
+		MemoryStream stream = new MemoryStream();
+		foreach (Package package in _packages)
+		{
+			MemoryStream body = new MemoryStream();
+			package.Write(new BinaryWriter(body));
+			stream.Write(BitConverter.GetBytes((int)body.Length), 0, 4);
+			body.WriteTo(stream);
+		}
+		return stream.ToArray();
+	}
+
+	private class Requests : INetConnectionCallbacks
+	{
+		public List<string> calls = new List<string>();
+
+		public void RequestToEnterGame(int _clientId, string _name)
+		{
+			this.calls.Add("enter " + _clientId + " " + _name);
+		}
+
+		public void RequestToSpawnPlayer(int _clientId, string _name, string _className, string _skinTexture, int _chunkViewDim)
+		{
+			this.calls.Add("spawn " + _clientId + " " + _name + " " + _className);
+		}
+
+		public void SimpleRPC(int _entityId, SimpleRPCType _type, bool _bExeLocal, bool _bOnlyLocal)
+		{
+		}
+	}
+
 	private static void until(Func<bool> _condition)
 	{
 		for (int i = 0; i < 250 && !_condition(); i++)
@@ -130,10 +165,38 @@ public class NetworkTests : GameTest
 		Assert.Equal(1, arrived.GetBlock(3, 9, 3).type);
 		NetworkTests.roundTrip(new NetPackage_Chunk(chunk)).Process(client, this.gameManager);
 		Assert.Contains("NetPackage_Chunk: chunk already loaded", this.Printed);
-		client.ChunkClusters.Add(null);
 		chunk.ClrIdx = 1;
 		NetworkTests.roundTrip(new NetPackage_Chunk(chunk)).Process(client, this.gameManager);
 		Assert.Contains("NetPackage_Chunk: not existing idx=1", this.Printed);
+	}
+
+	[Fact]
+	public void AnAllowedClientAsksToEnterAndToSpawnAndFillsItsOwnWorldWithWhatTheServerSends()
+	{
+		Network.Disconnect();
+		GameManager.IsDedicatedServer = false;
+		GamePrefs.Set(EnumGamePrefs.PlayerName, "Player");
+		Chunk chunk = this.gameManager.World.ChunkCache.GetChunkSync(0, 0);
+		this.connectionManager.RPC_PlayerAllowed(5, new GameServerInfo().ToString(), new byte[] { 1 });
+		NetworkView view = this.connectionManager.networkView;
+		NetworkTests.until(() => view.Sent.Count((NetworkView.Call _c) => _c.Method == "RPC_RawData_Ch1") > 0);
+		World world = this.gameManager.World;
+		Assert.Equal(0, world.ChunkCache.Count);
+		Requests requests = new Requests();
+		BinaryReader reader = new BinaryReader(new MemoryStream(view.Sent.Where((NetworkView.Call _c) => _c.Method == "RPC_RawData_Ch1").SelectMany((NetworkView.Call _c) => (byte[])_c.Args[1]).ToArray()));
+		while (reader.BaseStream.Position < reader.BaseStream.Length)
+		{
+			reader.ReadInt32();
+			Package package = Package.Create((PackageType)reader.ReadByte());
+			package.Read(reader);
+			package.Process(null, requests);
+		}
+		Assert.Equal(new string[] { "enter 5 Player", "spawn 5 Player EntityPlayer" }, requests.calls);
+		this.connectionManager.RPC_RawData_Ch2(5, NetworkTests.frames(new NetPackage_Chunk(chunk)));
+		this.connectionManager.RPC_RawData_Ch1(5, NetworkTests.frames(new NetPackage_EntitySpawn(new EntityCreationData { entityClass = "EntityPlayer", id = 90, entityName = "Player" })));
+		NetworkTests.until(() => world.ChunkCache.Count == 1 && world.ChunkCache.GetChunkSync(0, 0).meshes != null && world.GetEntity(90) != null);
+		Assert.Equal(90, world.GetLocalPlayerId());
+		this.connectionManager.Shutdown();
 	}
 
 	[Fact]
@@ -181,6 +244,10 @@ public class NetworkTests : GameTest
 		Assert.Equal("Ann", ((Entity)this.gameManager.World.GetEntity(entityId)).EntityName);
 		List<Package> spawns = NetworkTests.receive(channel1, 1);
 		Assert.IsType<NetPackage_EntitySpawn>(spawns[0]);
+		TcpClient early = new TcpClient("127.0.0.1", port + 2);
+		early.GetStream().Write(new byte[] { 1, 2 }, 0, 2);
+		early.Close();
+		NetworkTests.until(() => this.Printed.Contains("Closing connection with unknown client id: -1"));
 		TcpClientPackageQueue stranger = new TcpClientPackageQueue("127.0.0.1", port + 1, 99, 1);
 		stranger.IsConnected();
 		NetworkTests.until(() => this.Printed.Contains("Closing connection with unknown client id: 99"));

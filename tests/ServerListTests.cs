@@ -120,6 +120,14 @@ public class ServerListTests : GameTest
 		Assert.Contains(client.GetGameServerList(), (GameServerInfo _i) => _i.GetValue(GameInfoString.GameName) == "Listen");
 		listen.Disconnect();
 		Assert.Empty(Registry.Lobbies);
+		GamePrefs.Set(EnumGamePrefs.ServerIsPublic, "false");
+		listen.SetLocalGameInfo(ServerListTests.info("Private", 32006));
+		listen.Connect(this.gameManager);
+		ServerListTests.run(listen.RegisterGame(null));
+		Assert.Single(Registry.Lobbies);
+		client.Connect(this.gameManager);
+		Assert.DoesNotContain(client.GetGameServerList(), (GameServerInfo _i) => _i.GetValue(GameInfoString.GameName) == "Private");
+		listen.Disconnect();
 		Assert.Equal("10.1.2.3", SteamMasterServer.ToAddr(SteamMasterServer.ToInt("10.1.2.3")));
 		SingletonMonoBehaviour<ConnectionManager>.Instance.Shutdown();
 	}

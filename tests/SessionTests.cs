@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using ManagedSteam.SteamTypes;
 using UnityEngine;
@@ -32,10 +33,11 @@ public class SessionTests : GameTest
 	}
 
 	/// <summary>
-	/// A logged-in client with its player entity; the player counts as authenticated.
+	/// A logged-in client with its player entity; the player counts as authenticated by the game server.
 	/// </summary>
 	private EntityPlayer client(string _name, int _player, ulong _steamId)
 	{
+		ManagedSteam.ServicesGameServer.Initialize(0u, 1, 2, 3, ServerMode.Authentication, "test");
 		SingletonMonoBehaviour<Authenticator>.Instance.usersToIDs[_name.ToLower()] = new SteamID(_steamId);
 		this.rpc("RPC_PlayerLogin", this.view.viewID, new NetworkPlayer(_player), _name, _steamId.ToString(), "token", "Alpha 9.2", "Alpha 9.2");
 		int clientId = (int)this.sent("RPC_PlayerAllowed").Args[0];
@@ -125,6 +127,34 @@ public class SessionTests : GameTest
 		this.rpc("OnDisconnectedFromServer", NetworkDisconnection.LostConnection);
 		Assert.Null(this.gameManager.World);
 		Assert.Equal("SceneIntroDedi", Application.loadedLevelName);
+	}
+
+	[Fact]
+	public void ThePlayerCountFollowsJoinsAndLeavesAndALeavingUserIsFreedByHisId()
+	{
+		int port = GamePrefs.GetInt(EnumGamePrefs.ServerPort) + 509;
+		this.connectionManager.StartServer(port, this.gameManager, this.gameManager.AddSingleTask);
+		SingletonMonoBehaviour<Authenticator>.Instance.OnStartAsServer(null);
+		this.client("Ann", 2, 76561190000000001UL);
+		GameServerInfo info = new GameServerInfo();
+		info.SetValue(GameInfoInt.Port, port);
+		this.gameManager.masterServer = new SteamMasterServer();
+		this.gameManager.masterServer.SetLocalGameInfo(info);
+		this.gameManager.masterServer.Connect(this.gameManager);
+		IEnumerator register = this.gameManager.masterServer.RegisterGame(info);
+		while (register.MoveNext())
+		{
+		}
+		this.gameManager.RequestToSpawnPlayer(this.connectionManager.AddClient(this.view, new NetworkPlayer(3)), "Bob", "EntityPlayer", string.Empty, 1);
+		ManagedSteam.GameServer server = (ManagedSteam.GameServer)ManagedSteam.ServicesGameServer.Instance.GameServer;
+		Assert.Equal("2", server.KeyValues["CurrentPlayers"]);
+		this.rpc("OnPlayerDisconnected", new NetworkPlayer(2));
+		Assert.Equal("1", server.KeyValues["CurrentPlayers"]);
+		Assert.False(SingletonMonoBehaviour<Authenticator>.Instance.IsAuthenticated("Ann"));
+		Engine.Frame(0.02f);
+		Assert.Contains("Status: Unregistered GUID: 76561190000000001", this.Printed);
+		this.gameManager.masterServer.Disconnect();
+		this.connectionManager.Shutdown();
 	}
 
 	[Fact]

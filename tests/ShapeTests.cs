@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -51,10 +52,9 @@ public class ShapeTests : GameTest
 		Assert.Equal(0.125f, plate.GetStepHeight(ShapeTests.rotated(14, 0), BlockFace.North));
 		Block pole = Block.list[16];
 		ShapeTests.assertBox(pole.GetBounds(ShapeTests.rotated(16, 12), Vector3.zero)[0], 0.375f, 0f, 0.375f, 0.625f, 1f, 0.625f);
-		Assert.Equal(0f, pole.GetStepHeight(ShapeTests.rotated(16, 12), BlockFace.North));
+		Assert.Equal(0f, Block.list[29].GetStepHeight(ShapeTests.rotated(29, 12), BlockFace.North));
 		Assert.Equal(new Vector3(0.15f, 0f, -0.5f), pole.GetSlopeOffset(ShapeTests.rotated(16, 0), BlockFace.South, BlockFace.South, 0f));
 		Assert.Equal(new Vector3(0.15f, 0f, 0.5f), pole.GetSlopeOffset(ShapeTests.rotated(16, 0), BlockFace.South, BlockFace.North, 0f));
-		pole.isMultiBlock = true;
 		Assert.Equal(1f, pole.GetStepHeight(ShapeTests.rotated(16, 12), BlockFace.North));
 		Assert.Equal(1f, pole.GetStepHeight(ShapeTests.rotated(16, 4), BlockFace.West));
 		Assert.Equal(0f, pole.GetStepHeight(ShapeTests.rotated(16, 4), BlockFace.East));
@@ -69,6 +69,10 @@ public class ShapeTests : GameTest
 		IList<Bounds> boxes = ramp.GetBounds(ShapeTests.rotated(20, 0), Vector3.zero);
 		ShapeTests.assertBox(boxes[0], 0f, 0f, 0f, 0.7f, 0.3f, 1f);
 		ShapeTests.assertBox(boxes[1], 0f, 0f, 0f, 0.3f, 0.7f, 1f);
+		boxes = ramp.GetBounds(ShapeTests.rotated(20, 1), Vector3.zero);
+		ShapeTests.assertBox(boxes[1], 0f, 0f, 0.7f, 1f, 0.7f, 1f);
+		boxes = ramp.GetBounds(ShapeTests.rotated(20, 2), Vector3.zero);
+		ShapeTests.assertBox(boxes[0], 0.3f, 0f, 0f, 1f, 0.3f, 1f);
 		Assert.Equal(0.3f, ramp.GetStepHeight(ShapeTests.rotated(20, 0), BlockFace.South));
 		Assert.Equal(1f, ramp.GetStepHeight(ShapeTests.rotated(20, 0), BlockFace.North));
 		Assert.Equal(5, ((BlockShapeCube)ramp.fd008a).RotateY(false, ShapeTests.rotated(20, 5)).rotation);
@@ -99,6 +103,12 @@ public class ShapeTests : GameTest
 		ChunkMesh ramp = ShapeTests.meshOf(20, 0);
 		Assert.Equal(22, ramp.Vertices.Count);
 		Assert.Equal(24, ramp.Triangles.Count);
+		Vector3[] highEdges = new Vector3[] { new Vector3(5f, 0f, 0f), new Vector3(0f, 0f, 6f), new Vector3(6f, 0f, 0f), new Vector3(0f, 0f, 5f) };
+		for (byte rotation = 0; rotation < 4; rotation++)
+		{
+			Vector3 edge = highEdges[rotation];
+			Assert.All(ShapeTests.meshOf(20, rotation).Vertices.Where((Vector3 _v) => _v.y > 10.5f), (Vector3 _v) => Assert.Equal(edge.x + edge.z, (edge.x > 0f) ? _v.x : _v.z));
+		}
 		ChunkMesh corner = ShapeTests.meshOf(15, 0);
 		Assert.Equal(48, corner.Vertices.Count);
 		World world = GameTest.FlatWorld();

@@ -54,6 +54,10 @@ public class WorldGenTests : GameTest
 		Assert.True(WorldGenTests.count(world, "asphalt") + WorldGenTests.count(world, "gravel") > 20);
 		Assert.True(WorldGenTests.count(world, "water") > 20);
 		Assert.True(WorldGenTests.count(world, "tallGrass") + WorldGenTests.count(world, "flower") + WorldGenTests.count(world, "boulder") + WorldGenTests.count(world, "tree") > 20);
+		int tree = Block.GetBlockByName("tree").fd0088;
+		byte[] treeStability = world.ChunkCache.GetChunks().SelectMany((Chunk _c) => Enumerable.Range(0, 65536).Where((int _i) => _c.GetBlock(_i & 15, _i >> 8, (_i >> 4) & 15).type == tree).Select((int _i) => _c.GetStability(_i & 15, _i >> 8, (_i >> 4) & 15))).ToArray();
+		Assert.NotEmpty(treeStability);
+		Assert.All(treeStability, (byte _s) => Assert.Equal(15, _s));
 		BiomeCell.Lot lot = cell.Lots[0];
 		Assert.True(lot.Height > 0f);
 		int[] lotHeights = Enumerable.Range(0, 4).Select((int _i) => (int)world.ChunkCache.GetChunkSync(((int)lot.Center.x - 2 + _i) >> 4, (int)lot.Center.z >> 4).GetTerrainHeight(((int)lot.Center.x - 2 + _i) & 15, (int)lot.Center.z & 15)).ToArray();
@@ -109,11 +113,11 @@ public class WorldGenTests : GameTest
 	public void DecorationNeedsAllThreeNeighboursAndSubBiomesStayInBounds()
 	{
 		World world = WorldGenTests.generate(12345, 0);
+		Assert.Contains("Adjacent chunk missing on decoration", this.Printed);
 		BiomeGeneratorFromBiomeCellData biomes = new BiomeGeneratorFromBiomeCellData(12345, null);
 		Chunk chunk = world.ChunkCache.GetChunks()[0];
 		byte[] before = WorldGenTests.bytes(world, chunk.X, chunk.Z);
 		new WorldDecoratorFromBiomeCellData(biomes, null).DecorateChunkOverlapping(world, chunk, chunk, null, chunk, 12345);
-		Assert.Contains("Adjacent chunk missing on decoration", this.Printed);
 		Assert.Equal(before, WorldGenTests.bytes(world, chunk.X, chunk.Z));
 		Assert.Equal(-1, biomes.GetSubBiomeIdxAt(null, 0, 0, 0, 0f));
 		Assert.Equal(-1, biomes.GetSubBiomeIdxAt(BiomeGrid.Instance.BiomeDefinitions[2], 5, 0, 5, 0f));

@@ -10,8 +10,7 @@ namespace EasyAntiCheat.Client
 {
 	public enum LoadExitCode
 	{
-		Success,
-		Failure
+		Success
 	}
 
 	public class LoadCompletedEventArgs : EventArgs
@@ -58,8 +57,7 @@ namespace EasyAntiCheat.Server
 {
 	public enum ServerType
 	{
-		Monitor,
-		Protect
+		Monitor
 	}
 
 	public enum UserStatus

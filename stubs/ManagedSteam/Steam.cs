@@ -3,7 +3,8 @@
 // STEAM_USER_ID. Like a licence server that always refuses, UserHasLicenseForApp never answers
 // HasLicense, GetAuthSessionTicket gives handle 0 and BeginAuthSession never answers OK. Game
 // servers, their key values, lobbies and their data, and rules queries work on what this process
-// registered. Written for this project from the game's calls.
+// registered; a lobby list shows the public lobbies only. Written for this project from the game's
+// calls.
 using System;
 using System.Collections.Generic;
 using ManagedSteam.CallbackStructures;
@@ -61,14 +62,6 @@ namespace ManagedSteam
 		{
 			ServicesGameServer.Instance = new ServicesGameServer { GameServer = new GameServer() };
 			return ServicesGameServer.Instance;
-		}
-
-		internal void Raise(Exception _e)
-		{
-			if (this.ExceptionThrown != null)
-			{
-				this.ExceptionThrown(_e);
-			}
 		}
 	}
 
@@ -172,6 +165,11 @@ namespace ManagedSteam
 		public static readonly List<GameServer> Servers = new List<GameServer>();
 
 		public static readonly Dictionary<ulong, Dictionary<string, string>> Lobbies = new Dictionary<ulong, Dictionary<string, string>>();
+
+		/// <summary>
+		/// The public lobbies, the only ones a lobby list shows.
+		/// </summary>
+		internal static readonly HashSet<ulong> PublicLobbies = new HashSet<ulong>();
 
 		internal static ulong lastId = 90000000000000000UL;
 	}
@@ -367,6 +365,10 @@ namespace ManagedSteam
 		{
 			SteamID lobby = new SteamID(++Registry.lastId);
 			Registry.Lobbies[lobby.AsUInt64] = new Dictionary<string, string>();
+			if (_lobbyType == LobbyType.Public)
+			{
+				Registry.PublicLobbies.Add(lobby.AsUInt64);
+			}
 			if (this.LobbyCreatedResult != null)
 			{
 				this.LobbyCreatedResult(new LobbyCreated(Result.OK, lobby), false);
@@ -376,6 +378,7 @@ namespace ManagedSteam
 		public void LeaveLobby(SteamID _steamIDLobby)
 		{
 			Registry.Lobbies.Remove(_steamIDLobby.AsUInt64);
+			Registry.PublicLobbies.Remove(_steamIDLobby.AsUInt64);
 		}
 
 		public bool SetLobbyData(SteamID _steamIDLobby, string _key, string _value)
@@ -403,7 +406,7 @@ namespace ManagedSteam
 		public SteamID[] RequestLobbyList()
 		{
 			List<SteamID> lobbies = new List<SteamID>();
-			foreach (ulong id in Registry.Lobbies.Keys)
+			foreach (ulong id in Registry.PublicLobbies)
 			{
 				lobbies.Add(new SteamID(id));
 			}
@@ -510,24 +513,17 @@ namespace ManagedSteam.SteamTypes
 	public enum BeginAuthSessionResult
 	{
 		OK,
-		InvalidTicket,
-		DuplicateRequest,
-		InvalidVersion,
-		GameMismatch,
-		ExpiredTicket
+		InvalidTicket
 	}
 
 	public enum UserHasLicenseForAppResult
 	{
 		HasLicense,
-		DoesNotHaveLicense,
-		NoAuth
+		DoesNotHaveLicense
 	}
 
 	public enum ServerMode
 	{
-		Invalid,
-		NoAuthentication,
 		Authentication,
 		AuthenticationAndSecure
 	}
@@ -535,15 +531,12 @@ namespace ManagedSteam.SteamTypes
 	public enum LobbyType
 	{
 		Private,
-		FriendsOnly,
-		Public,
-		Invisible
+		Public
 	}
 
 	public enum Result
 	{
-		OK = 1,
-		Fail = 2
+		OK = 1
 	}
 }
 

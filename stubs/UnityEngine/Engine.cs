@@ -273,10 +273,15 @@ namespace UnityEngine
 			Engine.Broadcast("OnApplicationQuit");
 		}
 
+		/// <summary>
+		/// Tells the scene's objects by OnLevelWasLoaded in the next frame; the stand-in has no list
+		/// of scenes, so the level is always 0.
+		/// </summary>
 		public static AsyncOperation LoadLevelAsync(string _levelName)
 		{
 			Application.loadedLevelName = _levelName;
 			Debug.Log("Loaded scene " + _levelName);
+			Engine.Post("OnLevelWasLoaded", 0);
 			return new AsyncOperation { isDone = true };
 		}
 	}

@@ -64,9 +64,7 @@ namespace UnityEngine
 
 		public static Vector3 operator +(Vector3 _a, Vector3 _b) { return new Vector3(_a.x + _b.x, _a.y + _b.y, _a.z + _b.z); }
 		public static Vector3 operator -(Vector3 _a, Vector3 _b) { return new Vector3(_a.x - _b.x, _a.y - _b.y, _a.z - _b.z); }
-		public static Vector3 operator -(Vector3 _a) { return new Vector3(-_a.x, -_a.y, -_a.z); }
 		public static Vector3 operator *(Vector3 _a, float _d) { return new Vector3(_a.x * _d, _a.y * _d, _a.z * _d); }
-		public static Vector3 operator *(float _d, Vector3 _a) { return _a * _d; }
 		public static Vector3 operator /(Vector3 _a, float _d) { return new Vector3(_a.x / _d, _a.y / _d, _a.z / _d); }
 		public static bool operator ==(Vector3 _a, Vector3 _b) { return (_a - _b).magnitude < 1E-05f; }
 		public static bool operator !=(Vector3 _a, Vector3 _b) { return !(_a == _b); }
@@ -142,14 +140,7 @@ namespace UnityEngine
 		private Vector3 m_Center;
 		private Vector3 m_Extents;
 
-		public Bounds(Vector3 _center, Vector3 _size)
-		{
-			this.m_Center = _center;
-			this.m_Extents = _size * 0.5f;
-		}
-
 		public Vector3 center { get { return this.m_Center; } set { this.m_Center = value; } }
-		public Vector3 size { get { return this.m_Extents * 2f; } set { this.m_Extents = value * 0.5f; } }
 		public Vector3 min { get { return this.m_Center - this.m_Extents; } set { this.SetMinMax(value, this.max); } }
 		public Vector3 max { get { return this.m_Center + this.m_Extents; } set { this.SetMinMax(this.min, value); } }
 

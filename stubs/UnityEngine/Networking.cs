@@ -12,26 +12,14 @@ namespace UnityEngine
 	public enum RPCMode
 	{
 		Server,
-		Others,
-		OthersBuffered,
-		All,
-		AllBuffered
+		Others
 	}
 
 	public enum NetworkConnectionError
 	{
 		NoError = 0,
-		RSAPublicKeyMismatch = 21,
 		InvalidPassword = 23,
 		ConnectionFailed = 15,
-		TooManyConnectedPlayers = 18,
-		ConnectionBanned = 22,
-		AlreadyConnectedToServer = 16,
-		AlreadyConnectedToAnotherServer = -1,
-		CreateSocketOrThreadFailure = -2,
-		IncorrectParameters = -3,
-		EmptyConnectTarget = -4,
-		InternalDirectConnectFailed = -5,
 		NATTargetNotConnected = 69,
 		NATTargetConnectionLost = 71,
 		NATPunchthroughFailed = 73
@@ -39,15 +27,11 @@ namespace UnityEngine
 
 	public enum NetworkDisconnection
 	{
-		LostConnection = 20,
-		Disconnected = 19
+		LostConnection = 20
 	}
 
 	public enum MasterServerEvent
 	{
-		RegistrationFailedGameName,
-		RegistrationFailedGameType,
-		RegistrationFailedNoServer,
 		RegistrationSucceeded,
 		HostListReceived
 	}

@@ -75,10 +75,6 @@ namespace UnityEngine
 
 		private bool active = true;
 
-		public GameObject() : this("New Game Object")
-		{
-		}
-
 		public GameObject(string _name)
 		{
 			this.name = _name;
