@@ -95,9 +95,9 @@ public class BlockShapePyramid : BlockShapeRotatedAbstract
             _rotation += _bLeft ? -1 : 1;
             if (_rotation > 7)
             {
-                _rotation = 0;
+                _rotation = 4;
             }
-            if (_rotation < 0)
+            if (_rotation < 4)
             {
                 _rotation = 7;
             }

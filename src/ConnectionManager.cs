@@ -858,12 +858,12 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 	}
 
 	[RPC]
-	public void RPC_RawData_Ch1(int _clientId, byte[] _data)
+	public void RPC_RawData_Ch1(int _clientId, byte[] _data, NetworkMessageInfo _networkInfo)
 	{
 		if (this.isServer)
 		{
 			PackageQueue clientConnection = this.GetNetConnection(_clientId, 1);
-			if (clientConnection != null)
+			if (clientConnection != null && this.connectedClients[_clientId].networkPlayer == _networkInfo.sender)
 			{
 				clientConnection.Read(_data);
 			}
@@ -875,12 +875,12 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 	}
 
 	[RPC]
-	public void RPC_RawData_Ch2(int _clientId, byte[] _data)
+	public void RPC_RawData_Ch2(int _clientId, byte[] _data, NetworkMessageInfo _networkInfo)
 	{
 		if (this.isServer)
 		{
 			PackageQueue clientConnection = this.GetNetConnection(_clientId, 2);
-			if (clientConnection != null)
+			if (clientConnection != null && this.connectedClients[_clientId].networkPlayer == _networkInfo.sender)
 			{
 				clientConnection.Read(_data);
 			}

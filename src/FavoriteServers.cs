@@ -88,7 +88,7 @@ public class FavoriteServers : MasterServerConnection
         }
 
         // Remove trailing seperator.
-        string[] servers = loadedData.Substring(0, loadedData.Length - 1).Split(separator);
+        string[] servers = (loadedData[loadedData.Length - 1] == separator ? loadedData.Substring(0, loadedData.Length - 1) : loadedData).Split(separator);
 
         // Each entry is added before its rules arrive, so the list shows it at once and the rules
         // response can update it later.
@@ -147,8 +147,8 @@ public class FavoriteServers : MasterServerConnection
         SevenDaysServerRulesResponse response = new SevenDaysServerRulesResponse(this, _gameInfo);
 
         string strTestIP = _gameInfo.GetValue(GameInfoString.IP).Replace(".", string.Empty);
-        int ipTest = 0;
-        bool isIP = Int32.TryParse(strTestIP, out ipTest);
+        long ipTest = 0;
+        bool isIP = Int64.TryParse(strTestIP, out ipTest);
 
         if (isIP)
         {
@@ -159,8 +159,16 @@ public class FavoriteServers : MasterServerConnection
         else
         {
             // DNS lookup blocks the calling thread; only the first returned address is used, and
-            // none means no query.
-            System.Net.IPHostEntry e = System.Net.Dns.GetHostEntry(_gameInfo.GetValue(GameInfoString.IP));
+            // none, or a failed lookup, means no query.
+            System.Net.IPHostEntry e;
+            try
+            {
+                e = System.Net.Dns.GetHostEntry(_gameInfo.GetValue(GameInfoString.IP));
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return;
+            }
             if (e.AddressList.Length > 0)
             {
                 string sIP = e.AddressList[0].ToString();

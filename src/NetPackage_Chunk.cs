@@ -53,11 +53,15 @@ public class NetPackage_Chunk : Package
 		if (chunkCluster == null)
 		{
 			Log.Error(base.GetType().Name + ": not existing idx=" + this.chunk.ClrIdx);
+			ChunkMemoryPools.PoolChunks.FreeSync(this.chunk);
+			this.chunk = null;
 			return;
 		}
 		if (chunkCluster.GetChunkSync(this.chunk.Key) != null)
 		{
 			Log.Error(base.GetType().Name + ": chunk already loaded " + this.chunk);
+			ChunkMemoryPools.PoolChunks.FreeSync(this.chunk);
+			this.chunk = null;
 			return;
 		}
 		chunkCluster.AddChunkSync(this.chunk);

@@ -216,8 +216,8 @@ public class SteamMasterServer : MasterServerConnection
 
     public IEnumerator SetConnInfo()
     {
-        // Waits up to initDelay seconds (20 at start) for logon and continues even without it; the
-        // budget is used up across calls and not reset.
+        // Waits up to 20 seconds for logon on each call and continues even without it.
+        this.initDelay = 20f;
         while (ManagedSteam.ServicesGameServer.Instance.GameServer.LoggedOn() == false && this.initDelay > 0)
         {
             this.initDelay -= Time.deltaTime;

@@ -20,6 +20,7 @@ public class TcpPackageQueue : PackageQueue {
 		{
 			Log.Out("Closing connection with unknown client id: " + this.ClientId);
 			stream.Close();
+			ThreadMaster.Remove(Thread.CurrentThread.Name);
 		}
 		else
 		{

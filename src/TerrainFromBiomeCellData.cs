@@ -119,14 +119,14 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
                 {
                     if (surrounding.LastLot.Height == 0)
                     {
-                        terrainHeight = tgmAbstract.GetValue((int)surrounding.LastLot.Area.center.x * thisScale, (int)surrounding.LastLot.Area.center.y * thisScale, _biomeIntens);
-                        if (terrainHeight < -1f)
+                        float lotHeight = tgmAbstract.GetValue((int)surrounding.LastLot.Area.center.x * thisScale, (int)surrounding.LastLot.Area.center.y * thisScale, _biomeIntens);
+                        if (lotHeight < -1f)
                         {
-                            terrainHeight = -1f;
+                            lotHeight = -1f;
                         }
 
-                        surrounding.LastLot.Height = (float)terrainHeight + baseHeight;
-                        surrounding.SetLotHeight((float)terrainHeight + baseHeight, surrounding.LastLot);
+                        surrounding.LastLot.Height = (float)lotHeight + baseHeight;
+                        surrounding.SetLotHeight((float)lotHeight + baseHeight, surrounding.LastLot);
                     }
 
                     if (surrounding.LastLot.Height != 0)
@@ -203,9 +203,7 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
                         }
                         else if (info.distance <= path.Radius + 64f)
                         {
-                            // This divides by 64 - Radius, not 64, so the band shrinks as the
-                            // radius grows.
-                            float roadMod = Mathf.Clamp((float)(distance - path.Radius) / (float)(64 - path.Radius), 0f, 1f);
+                            float roadMod = Mathf.Clamp((float)(distance - path.Radius) / 64f, 0f, 1f);
                             roadMod *= roadMod;
                             modifier *= roadMod;
                             heightOffset = -0.5f;
@@ -226,7 +224,7 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
                         }
                         else if (info.distance <= path.Radius + 64f)
                         {
-                            float roadMod = Mathf.Clamp((float)(distance - path.Radius) / (float)(64 - path.Radius), 0f, 1f);
+                            float roadMod = Mathf.Clamp((float)(distance - path.Radius) / 64f, 0f, 1f);
                             roadMod *= roadMod;
                             modifier *= roadMod;
                             heightOffset = -0.5f;

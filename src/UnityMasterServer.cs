@@ -102,7 +102,7 @@ public class UnityMasterServerGetDataMono : SingletonMonoBehaviour<UnityMasterSe
 	// Awake
 	protected override void singletonAwake()
 	{
-		UnityEngine.Object.Destroy(this);
+		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
 	}
 
 	// MasterServer HostList

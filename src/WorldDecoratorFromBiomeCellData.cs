@@ -255,7 +255,10 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                     else if (pme.m_sModelName != null && pme.m_sModelName.Length > 0 && prefabDecorator != null)
                                     {
                                         Prefab prefab2 = prefabDecorator.GetPrefab(pme.m_sModelName);
-                                        prefab2.CopyIntoLocal(_world.ChunkClusters[0], new Vector3i(blockWorldPosX + i, num2, blockWorldPosZ + j), false);
+                                        if (prefab2 != null)
+                                        {
+                                            prefab2.CopyIntoLocal(_world.ChunkClusters[0], new Vector3i(blockWorldPosX + i, num2, blockWorldPosZ + j), false);
+                                        }
                                         chunk1.SetDecoAllowedAt(i, j, EnumDecoAllowed.NoBigNoSmall);
                                     }
                                 }
@@ -454,20 +457,20 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                                     else if (x2 >= 16 && z2 < 16)
                                                     {
                                                         chunk = cXp1Z;
-                                                        // Neighbour-chunk coordinates are reset to 0 rather
-                                                        // than wrapped.
-                                                        x2 = 0;
+                                                        // Neighbour-chunk coordinates are wrapped into that
+                                                        // chunk.
+                                                        x2 -= 16;
                                                     }
                                                     else if (x2 < 16 && z2 >= 16)
                                                     {
                                                         chunk = cXZp1;
-                                                        z2 = 0;
+                                                        z2 -= 16;
                                                     }
                                                     else
                                                     {
                                                         chunk = cXp1Zp1;
-                                                        x2 = 0;
-                                                        z2 = 0;
+                                                        x2 -= 16;
+                                                        z2 -= 16;
                                                     }
 
                                                     EnumDecoAllowed decoAllowed3 = chunk.GetDecoAllowedAt(x2, z2);

@@ -165,9 +165,11 @@ public class NetworkTests : GameTest
 		Assert.Equal(1, arrived.GetBlock(3, 9, 3).type);
 		NetworkTests.roundTrip(new NetPackage_Chunk(chunk)).Process(client, this.gameManager);
 		Assert.Contains("NetPackage_Chunk: chunk already loaded", this.Printed);
+		Assert.True(ChunkMemoryPools.PoolChunks.AllocSync(true).prop014d);
 		chunk.ClrIdx = 1;
 		NetworkTests.roundTrip(new NetPackage_Chunk(chunk)).Process(client, this.gameManager);
 		Assert.Contains("NetPackage_Chunk: not existing idx=1", this.Printed);
+		Assert.True(ChunkMemoryPools.PoolChunks.AllocSync(true).prop014d);
 	}
 
 	[Fact]
@@ -192,8 +194,8 @@ public class NetworkTests : GameTest
 			package.Process(null, requests);
 		}
 		Assert.Equal(new string[] { "enter 5 Player", "spawn 5 Player EntityPlayer" }, requests.calls);
-		this.connectionManager.RPC_RawData_Ch2(5, NetworkTests.frames(new NetPackage_Chunk(chunk)));
-		this.connectionManager.RPC_RawData_Ch1(5, NetworkTests.frames(new NetPackage_EntitySpawn(new EntityCreationData { entityClass = "EntityPlayer", id = 90, entityName = "Player" })));
+		this.connectionManager.RPC_RawData_Ch2(5, NetworkTests.frames(new NetPackage_Chunk(chunk)), new NetworkMessageInfo());
+		this.connectionManager.RPC_RawData_Ch1(5, NetworkTests.frames(new NetPackage_EntitySpawn(new EntityCreationData { entityClass = "EntityPlayer", id = 90, entityName = "Player" })), new NetworkMessageInfo());
 		NetworkTests.until(() => world.ChunkCache.Count == 1 && world.ChunkCache.GetChunkSync(0, 0).meshes != null && world.GetEntity(90) != null);
 		Assert.Equal(90, world.GetLocalPlayerId());
 		this.connectionManager.Shutdown();
@@ -211,7 +213,8 @@ public class NetworkTests : GameTest
 		Assert.Equal(new NetworkPlayer(7), call.Target);
 		Assert.Equal(clientId, call.Args[0]);
 		PackageQueue queue = this.connectionManager.GetNetConnection(clientId, 2);
-		this.connectionManager.RPC_RawData_Ch2(clientId, (byte[])call.Args[1]);
+		this.connectionManager.RPC_RawData_Ch2(clientId, NetworkTests.frames(new NetPackage_SimpleRPC(4, SimpleRPCType.Revive)), new NetworkMessageInfo(new NetworkPlayer(8)));
+		this.connectionManager.RPC_RawData_Ch2(clientId, (byte[])call.Args[1], new NetworkMessageInfo(new NetworkPlayer(7)));
 		List<Package> received = NetworkTests.receive(queue, 1);
 		Assert.Equal(3, ((NetPackage_SimpleRPC)received[0]).entityId);
 		ClientPackageQueue client = new ClientPackageQueue(view, clientId, 2, new BasePackageQueue.AddSingleTaskHandler(this.gameManager.AddSingleTask));

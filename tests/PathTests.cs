@@ -91,6 +91,34 @@ public class PathTests : GameTest
 	}
 
 	[Fact]
+	public void AWindowLetsABreakerOneCellTallThrough()
+	{
+		Block.list[22].tags.Add(BlockTags.Window);
+		this.wall(3, 22, 0);
+		this.walker.height = 0.9f;
+		ChunkBlockAccess access = new ChunkBlockAccess(1);
+		access.Init(this.world, 0, 0, 0, 15, 255, 15);
+		PathEntity found = new PathFinder(access, false, true, false, false, false, false).Calculate(this.walker, 12, 10, 8, 40f, false);
+		Assert.True(PathTests.reaches(found, 12, 8));
+	}
+
+	[Fact]
+	public void ASwimmerAlreadyAtItsTargetStillAvoidsWaterOnItsNextSearch()
+	{
+		ChunkBlockAccess access = new ChunkBlockAccess(1);
+		access.Init(this.world, 0, 0, 0, 15, 255, 15);
+		PathFinder finder = new PathFinder(access, false, false, true, true, false, false);
+		this.world.SetBlockRPC(new Vector3i(2, 10, 8), new BlockValue(3));
+		Assert.Null(finder.Calculate(this.walker, 2, 11, 8, 40f, false));
+		this.world.SetBlockRPC(new Vector3i(2, 10, 8), BlockValue.Air);
+		for (int z = 0; z < 16; z++)
+		{
+			this.world.SetBlockRPC(new Vector3i(7, 10, z), new BlockValue(3));
+		}
+		Assert.False(PathTests.reaches(finder.Calculate(this.walker, 12, 10, 8, 40f, false), 12, 8));
+	}
+
+	[Fact]
 	public void AWalledOffTargetGivesThePathToTheClosestNode()
 	{
 		for (int x = 10; x < 15; x++)

@@ -91,6 +91,14 @@ public class ServerListTests : GameTest
 		again.Connect(this.gameManager);
 		Assert.Equal(new string[] { "New", "Renamed", "Ruled" }, again.GetGameServerList().Select((GameServerInfo _i) => _i.GetValue(GameInfoString.GameName)).OrderBy((string _n) => _n));
 		Assert.Throws<InvalidOperationException>(() => again.AddGameServer(ServerListTests.info("Unknown", 1)));
+		((GameServer)ServicesGameServer.Instance.GameServer).Ip = SteamMasterServer.ToInt("127.100.100.100");
+		GameServerInfo unresolved = ServerListTests.info("Unresolved", 31000);
+		unresolved.SetValue(GameInfoString.IP, "no-such-host.invalid");
+		GameServerInfo far = ServerListTests.info("Far", 31000);
+		far.SetValue(GameInfoString.IP, "127.100.100.100");
+		GamePrefs.Set(EnumGamePrefs.FavoriteServersList, unresolved + "`" + far + "`");
+		again.Connect(this.gameManager);
+		Assert.Equal(new string[] { "Ruled", "Unresolved" }, again.GetGameServerList().Select((GameServerInfo _i) => _i.GetValue(GameInfoString.GameName)).OrderBy((string _n) => _n));
 		host.Disconnect();
 	}
 
@@ -128,6 +136,22 @@ public class ServerListTests : GameTest
 		client.Connect(this.gameManager);
 		Assert.DoesNotContain(client.GetGameServerList(), (GameServerInfo _i) => _i.GetValue(GameInfoString.GameName) == "Private");
 		listen.Disconnect();
+		GameServerInfo again = ServerListTests.info("Again", 32009);
+		listen.SetLocalGameInfo(again);
+		listen.Connect(this.gameManager);
+		IGameServer gameServer = ServicesGameServer.Instance.GameServer;
+		gameServer.LogOff();
+		IEnumerator first = listen.SetConnInfo();
+		while (first.MoveNext())
+		{
+			Engine.Frame(1f);
+		}
+		IEnumerator second = listen.SetConnInfo();
+		Assert.True(second.MoveNext());
+		gameServer.LogOnAnonymous();
+		ServerListTests.run(second);
+		Assert.Equal(gameServer.GetSteamID().AsUInt64.ToString(), again.GetValue(GameInfoString.SteamID));
+		listen.Disconnect();
 		Assert.Equal("10.1.2.3", SteamMasterServer.ToAddr(SteamMasterServer.ToInt("10.1.2.3")));
 		SingletonMonoBehaviour<ConnectionManager>.Instance.Shutdown();
 	}
@@ -149,9 +173,11 @@ public class ServerListTests : GameTest
 		master.SetLocalGameInfo(game);
 		this.gameManager.StartCoroutine(master.RegisterGame(game));
 		ServerListTests.until(() => MasterServer.ipAddress == "127.0.0.1");
+		Assert.Empty(master.GetGameServerList());
 		MasterServer.RequestHostList("test");
 		Assert.Equal("Hosted", new GameServerInfo(MasterServer.PollHostList().Single().comment).GetValue(GameInfoString.GameName));
-		Assert.Empty(master.GetGameServerList());
+		Engine.Frame(0.02f);
+		Assert.Equal("Hosted", master.GetGameServerList().Single().GetValue(GameInfoString.GameName));
 		master.Disconnect();
 		Assert.Empty(MasterServer.PollHostList());
 	}

@@ -112,6 +112,20 @@ public class WorldGenTests : GameTest
 	[Fact]
 	public void DecorationNeedsAllThreeNeighboursAndSubBiomesStayInBounds()
 	{
+		GameTest.LoadShippedBlocks();
+		PoiMapElement road = WorldBiomes.Instance.getPoiForColor(0x806f52);
+		BlockValue gravel = road.m_BlockValue;
+		road.m_BlockValue = BlockValue.Air;
+		road.m_sModelName = "missingModel";
+		try
+		{
+			Assert.Equal(49, WorldGenTests.generate(12345, 3).ChunkCache.Count);
+		}
+		finally
+		{
+			road.m_BlockValue = gravel;
+			road.m_sModelName = null;
+		}
 		World world = WorldGenTests.generate(12345, 0);
 		Assert.Contains("Adjacent chunk missing on decoration", this.Printed);
 		BiomeGeneratorFromBiomeCellData biomes = new BiomeGeneratorFromBiomeCellData(12345, null);

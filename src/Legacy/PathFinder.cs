@@ -101,6 +101,7 @@ namespace Legacy
             PathNode end = this.OpenNode(MathUtils.FastFloorD(targetX - (double)((float)entity.width / 2f)), MathUtils.FastFloorD(targetY), MathUtils.FastFloorD(targetZ - (double)((float)entity.depth / 2f)), BlockFace.None, 0f, null, 0f);
             if (start.Equals(end))
             {
+                this.avoidWater = savedAvoidWater;
                 return null;
             }
             // This node holds the body size in whole cells, not a position: width 0.6 gives 1 and
@@ -656,7 +657,7 @@ namespace Legacy
                     {
                         ySides |= BlockFaceFlag.Bottom;
                     }
-                    if (by < y + entitySize.Y)
+                    if (by < y + entitySize.Y - 1)
                     {
                         ySides |= BlockFaceFlag.Top;
                     }

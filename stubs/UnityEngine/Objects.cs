@@ -43,6 +43,13 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// Nothing is unloaded when a level loads here, so every object already outlives it.
+		/// </summary>
+		public static void DontDestroyOnLoad(Object _target)
+		{
+		}
+
 		public static Object FindObjectOfType(Type _type)
 		{
 			foreach (GameObject go in Engine.gameObjects)
