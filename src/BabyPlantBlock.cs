@@ -13,7 +13,7 @@ public class BabyPlantBlock : Block
 
 	public BabyPlantBlock()
 	{
-		fd0091 = true;
+		needsOnEntityWalk = true;
 	}
 
 	protected static string PropBabyPlant = "BabyPlant";
@@ -22,8 +22,8 @@ public class BabyPlantBlock : Block
 	{
 		// The box is inset 0.2 on each side but keeps full height. For a block at x=3 it spans 3.2
 		// to 3.8.
-		float num = 0.2f;
-		_result.Add(BoundsUtil.md0001((float)_x + num, (float)_y, (float)_z + num, (float)(_x + 1) - num, (float)(_y + 1), (float)(_z + 1) - num));
+		float inset = 0.2f;
+		_result.Add(BoundsUtil.md0001((float)_x + inset, (float)_y, (float)_z + inset, (float)(_x + 1) - inset, (float)(_y + 1), (float)(_z + 1) - inset));
 	}
 
 	/// <summary>
@@ -45,14 +45,14 @@ public class BabyPlantBlock : Block
 			return false;
 		}
 
-		int prop0051 = _world.GetBlock(_x, _y - 1, _z).prop0051;
-		// Type 0 below is skipped, as is a block tagged GrowablePlant. Only then is mdv0031 called
-		// and this block replaced.
-		if (prop0051 > 0 && !Block.fd0085[prop0051].md0052(BlockTags.GrowablePlant))
+		int type = _world.GetBlock(_x, _y - 1, _z).type;
+		// Type 0 below is skipped, as is a block tagged GrowablePlant. Only then is
+		// SpawnDestroyParticleEffect called and this block replaced.
+		if (type > 0 && !Block.list[type].HasTag(BlockTags.GrowablePlant))
 		{
-			Vector3i vector3i = new Vector3i(_x, _y, _z);
-			this.mdv0031(_world, _blockValue, new Vector3i(_x, _y, _z), _world.GetLightBrightness(new Vector3i(_x, _y, _z)), this.md004c(_blockValue, BlockFace.West), _e.fd008e);
-			_world.SetBlockRPC(vector3i, BlockValue.fd0030);
+			Vector3i blockPos = new Vector3i(_x, _y, _z);
+			this.SpawnDestroyParticleEffect(_world, _blockValue, new Vector3i(_x, _y, _z), _world.GetLightBrightness(new Vector3i(_x, _y, _z)), this.GetColorForFace(_blockValue, BlockFace.West), _e.fd008e);
+			_world.SetBlockRPC(blockPos, BlockValue.Air);
 		}
 		// This is true even when the block below stopped the removal.
 		return true;
@@ -66,70 +66,69 @@ public class BabyPlantBlock : Block
 	}
 
 	// Counts the connected blocks of this stack and stores the count in each of them
-	private void UpdateStackMeta(World2 par0001, Vector3i par0002)
+	private void UpdateStackMeta(World2 _world, Vector3i _blockPos)
 	{
 		// The count starts at 1 for this block, then grows by one for each matching block found
 		// above or below.
-		int num = 1;
-		int x = par0002.x;
-		int y = par0002.y;
-		int z = par0002.z;
+		int count = 1;
+		int x = _blockPos.x;
+		int z = _blockPos.z;
 
-		int num2 = par0002.y - 1;
+		int bottom = _blockPos.y - 1;
 		// The downward scan stops above y=1 and the upward scan stops below 256. A column of
-		// matching blocks at y=10..12, entered at y=11, ends with num2=9, num3=13 and num=3.
-		while (num2 > 1 && par0001.GetBlock(x, num2, z).prop0051 == this.fd0088)
+		// matching blocks at y=10..12, entered at y=11, ends with bottom=9, top=13 and count=3.
+		while (bottom > 1 && _world.GetBlock(x, bottom, z).type == this.blockID)
 		{
-			num2--;
-			num++;
+			bottom--;
+			count++;
 		}
 
-		int num3 = par0002.y + 1;
-		while (num3 < 256 && par0001.GetBlock(x, num3, z).prop0051 == this.fd0088)
+		int top = _blockPos.y + 1;
+		while (top < 256 && _world.GetBlock(x, top, z).type == this.blockID)
 		{
-			num3++;
-			num++;
+			top++;
+			count++;
 		}
 
-		// Every block from num2+1 to num3-1 gets the same count, so the whole stack agrees after
+		// Every block from bottom+1 to top-1 gets the same count, so the whole stack agrees after
 		// any change.
-		for (int i = num2 + 1; i < num3; i++)
+		for (int i = bottom + 1; i < top; i++)
 		{
-			BlockValue block = par0001.GetBlock(x, i, z);
-			block.prop0052 = (byte)num;
-			par0001.SetBlockRPC(new Vector3i(x, i, z), block);
+			BlockValue block = _world.GetBlock(x, i, z);
+			block.meta = (byte)count;
+			_world.SetBlockRPC(new Vector3i(x, i, z), block);
 		}
 	}
 
 	// Places the baby plant at the bottom of the stack and clears the blocks above it
-	private bool PlaceBabyPlant(World2 par0001, Vector3i par0002)
+	private bool PlaceBabyPlant(World2 _world, Vector3i _blockPos)
 	{
 		// Without a BabyPlant property nothing is placed and false is returned.
-		if (fd0089.Values.ContainsKey(BabyPlantBlock.PropBabyPlant))
+		if (properties.Values.ContainsKey(BabyPlantBlock.PropBabyPlant))
 		{
-			BlockValue cachPoint = ItemBase.GetItem(fd0089.Values[BabyPlantBlock.PropBabyPlant]).ToBlockValue();
-			int num = par0002.y - 1;
+			BlockValue babyPlant = ItemBase.GetItem(properties.Values[BabyPlantBlock.PropBabyPlant]).ToBlockValue();
+			int y = _blockPos.y - 1;
 
-			// This finds the lowest matching block in the column. The loop leaves num one below
+			// This finds the lowest matching block in the column. The loop leaves y one below
 			// it, and the increment moves it back up.
-			while (num > 1 && par0001.GetBlock(par0002.x, num, par0002.z).prop0051 == this.fd0088)
+			while (y > 1 && _world.GetBlock(_blockPos.x, y, _blockPos.z).type == this.blockID)
 			{
-				num--;
+				y--;
 			}
 
-			num++;
-			par0001.SetBlockRPC(new Vector3i(par0002.x, num, par0002.z), cachPoint);
-			num++;
+			y++;
+			_world.SetBlockRPC(new Vector3i(_blockPos.x, y, _blockPos.z), babyPlant);
+			y++;
 
 			// Above the placed block, matching blocks and blocks of the placed type are cleared
 			// upward. Clearing stops at the first other block or at y=256.
-			while (num < 256)
+			while (y < 256)
 			{
-				BlockValue cpy;
-				if ((cpy = par0001.GetBlock(par0002.x, num, par0002.z)).prop0051 != this.fd0088 && (cpy).prop0051 != cachPoint.prop0051)
+				BlockValue block = _world.GetBlock(_blockPos.x, y, _blockPos.z);
+				if (block.type != this.blockID && block.type != babyPlant.type)
 					break;
-				par0001.SetBlockRPC(new Vector3i(par0002.x, num, par0002.z), BlockValue.fd0030);
-				num++;
+				_world.SetBlockRPC(new Vector3i(_blockPos.x, y, _blockPos.z), BlockValue.Air);
+				y++;
 			}
 			return true;
 		}
@@ -138,15 +137,15 @@ public class BabyPlantBlock : Block
 
 	public override string GetActivationText(World2 _world, BlockValue _blockValue, Vector3i _blockPos, Entity _entityFocusing)
 	{
-		List<Block.scl0000> list = null;
-		int num = 0;
+		List<Block.ItemDrop> list = null;
+		int count = 0;
 
 		// Only the first Harvest drop entry counts. md0018 combines the stored stack count with
-		// that entry's fd0002, and a result of 0 hides the prompt.
+		// that entry's count, and a result of 0 hides the prompt.
 		if (this.itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out list)
-			&& (num = MathUtils.md0018((byte)_blockValue.prop0052, list[0].fd0002)) > 0)
+			&& (count = MathUtils.md0018(_blockValue.meta, list[0].count)) > 0)
 		{
-			return "Press <{0}> to pick up " + num + " " + list[0].fd0001;
+			return "Press <{0}> to pick up " + count + " " + list[0].name;
 		}
 
 		return null;
@@ -154,13 +153,13 @@ public class BabyPlantBlock : Block
 
 	public override bool OnBlockActivated(World2 _world, int _cIdx, Vector3i _blockPos, BlockValue _blockValue, Entity _player)
 	{
-		List<Block.scl0000> list = null;
+		List<Block.ItemDrop> list = null;
 		int count = 0;
 
 		if (this.itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out list) 
-			&& (count = MathUtils.md0018((byte)_blockValue.prop0052, list[0].fd0002)) > 0)
+			&& (count = MathUtils.md0018(_blockValue.meta, list[0].count)) > 0)
 		{
-			InventoryField inventoryField = new InventoryField(ItemBase.GetItem(list[0].fd0001), count);
+			InventoryField inventoryField = new InventoryField(ItemBase.GetItem(list[0].name), count);
 			// The block is only cleared once the transfer succeeds, so a failed transfer keeps the
 			// plant and yields nothing.
 			if (NGuiInvGrid.TransferItemStackToBagAndBeltNoUpdate(NGuiInvGridCrafting.Instance.uiBag, NGuiInvGridCrafting.Instance.uiQuickAccess, ref inventoryField))
@@ -168,11 +167,11 @@ public class BabyPlantBlock : Block
 				NGuiInvGridCrafting.Instance.uiBag.UpdateContent();
 				NGuiInvGridCrafting.Instance.uiQuickAccess.UpdateContent();
 				_player.PlayOneShot("item_pickup", false);
-				_world.SetBlockRPC(_blockPos, BlockValue.fd0030);
+				_world.SetBlockRPC(_blockPos, BlockValue.Air);
 				// Anything that did not fit is dropped at the player's position rather than lost.
 				if (!inventoryField.md0003())
 				{
-					_world.GetGameManager().DropEntityItemServer((int)inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), cl0010.fd0067, _player.fd00b7);
+					_world.GetGameManager().DropEntityItemServer(inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), cl0010.fd0067, _player.fd00b7);
 					_player.PlayOneShot("itemdropped", false);
 				}
 				return true;

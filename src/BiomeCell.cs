@@ -49,9 +49,9 @@ public class BiomeCell
 		Vector2 along = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
 		Vector2 across = new Vector2(-along.y, along.x);
 		bool highway = _random.Next(2) == 0;
-		BlockValue road = new BlockValue(Block.GetBlockByName(highway ? "asphalt" : "gravel").fd0088);
+		BlockValue road = new BlockValue(Block.GetBlockByName(highway ? "asphalt" : "gravel").blockID);
 		this.addPath(highway ? BiomeCell.PathType.Highway : BiomeCell.PathType.CountryRoad, highway ? 4f : 2.5f, road, highway, this.Center - across * (float)_random.Next(8, 17), along);
-		BlockValue water = new BlockValue(Block.GetBlockByName("water").fd0088);
+		BlockValue water = new BlockValue(Block.GetBlockByName("water").blockID);
 		this.addPath(BiomeCell.PathType.River, 6f + (float)_random.Next(4), water, false, this.Center - along * (float)_random.Next(45, 56), across);
 		this.SpawnPoint = this.Center + across * 40f + along * 20f;
 		for (int i = 0; i < 2; i++)
@@ -65,7 +65,7 @@ public class BiomeCell
 			lot.Township = (i == 0) ? BiomeCell.TownshipType.Town : BiomeCell.TownshipType.Wilderness;
 			lot.Type = (i == 0) ? BiomeCell.LotType.CityBlock : BiomeCell.LotType.Residential;
 			lot.FlattenGround = true;
-			lot.Surface = new BlockValue(Block.GetBlockByName((i == 0) ? "stone" : "dirt").fd0088);
+			lot.Surface = new BlockValue(Block.GetBlockByName((i == 0) ? "stone" : "dirt").blockID);
 			this.Lots.Add(lot);
 		}
 	}

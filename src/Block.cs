@@ -15,8 +15,6 @@ public class Block
 
 	public static Block[] list;
 
-	public static Block[] fd0085 { get { return Block.list; } }
-
 	/// <summary>
 	/// The class that makes each definition's block from the name it gives.
 	/// </summary>
@@ -29,26 +27,24 @@ public class Block
 	/// <summary>
 	/// This block's type: its index in Block.list.
 	/// </summary>
-	public int fd0088;
+	public int blockID;
 
 	public string blockName;
 
-	public bool fd0091;
+	public bool needsOnEntityWalk;
 
-	public BlockProperties fd0089 = new BlockProperties();
+	public BlockProperties properties = new BlockProperties();
 
-	public BlockShape fd008a;
+	public BlockShape shape;
 
 	/// <summary>
 	/// The block this one turns back into.
 	/// </summary>
-	public BlockValue fd008c;
+	public BlockValue revertBlock;
 
 	public MaterialBlock blockMaterial;
 
-	public MaterialBlock fd00ae { get { return this.blockMaterial; } }
-
-	public Dictionary<EnumDropEvent, List<Block.scl0000>> itemsToDrop = new Dictionary<EnumDropEvent, List<Block.scl0000>>();
+	public Dictionary<EnumDropEvent, List<Block.ItemDrop>> itemsToDrop = new Dictionary<EnumDropEvent, List<Block.ItemDrop>>();
 
 	public HashSet<BlockTags> tags = new HashSet<BlockTags>();
 
@@ -87,8 +83,8 @@ public class Block
 			MaterialBlock material = new MaterialBlock();
 			material.id = (string)element.Attribute("id");
 			material.IsLiquid = (bool?)element.Attribute("liquid") ?? false;
-			material.fd0019 = (bool?)element.Attribute("plantable") ?? false;
-			material.fd001c = (int?)element.Attribute("mass") ?? 0;
+			material.plantable = (bool?)element.Attribute("plantable") ?? false;
+			material.mass = (int?)element.Attribute("mass") ?? 0;
 			material.glue = (int?)element.Attribute("glue") ?? 0;
 			material.isTerrain = (bool?)element.Attribute("terrain") ?? false;
 			material.IsBlockTerrainSnapToMe = (bool?)element.Attribute("terrainsnap") ?? false;
@@ -112,15 +108,15 @@ public class Block
 				Log.Warning("Block '" + name + "' skipped: unknown class '" + className + "'");
 				continue;
 			}
-			block.fd0088 = (int)element.Attribute("id");
+			block.blockID = (int)element.Attribute("id");
 			block.blockName = name;
 			block.blockMaterial = materials[(string)element.Attribute("material")];
 			block.lightValue = (byte?)(int?)element.Attribute("light") ?? 0;
-			block.lightOpacity = (int?)element.Attribute("opacity") ?? ((block.fd0088 == 0) ? 0 : 255);
+			block.lightOpacity = (int?)element.Attribute("opacity") ?? ((block.blockID == 0) ? 0 : 255);
 			block.meshIndex = (int?)element.Attribute("mesh") ?? 0;
 			block.blockSpaceBelowRequired = (int?)element.Attribute("spacebelow") ?? 0;
 			block.isMultiBlock = (bool?)element.Attribute("multiblock") ?? false;
-			block.textureId = (int?)element.Attribute("texture") ?? block.fd0088;
+			block.textureId = (int?)element.Attribute("texture") ?? block.blockID;
 			string[] color = ((string)element.Attribute("color") ?? "1,1,1").Split(',');
 			block.tintColor = new Color(float.Parse(color[0], CultureInfo.InvariantCulture), float.Parse(color[1], CultureInfo.InvariantCulture), float.Parse(color[2], CultureInfo.InvariantCulture), 1f);
 			foreach (string tag in ((string)element.Attribute("tags") ?? string.Empty).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
@@ -129,21 +125,21 @@ public class Block
 			}
 			foreach (XElement property in element.Elements("property"))
 			{
-				block.fd0089.Values[(string)property.Attribute("name")] = (string)property.Attribute("value");
+				block.properties.Values[(string)property.Attribute("name")] = (string)property.Attribute("value");
 			}
 			foreach (XElement drop in element.Elements("drop"))
 			{
 				EnumDropEvent dropEvent = (EnumDropEvent)Enum.Parse(typeof(EnumDropEvent), (string)drop.Attribute("event"));
 				if (!block.itemsToDrop.ContainsKey(dropEvent))
 				{
-					block.itemsToDrop[dropEvent] = new List<Block.scl0000>();
+					block.itemsToDrop[dropEvent] = new List<Block.ItemDrop>();
 				}
-				block.itemsToDrop[dropEvent].Add(new Block.scl0000 { fd0001 = (string)drop.Attribute("name"), fd0002 = (int?)drop.Attribute("count") ?? 1 });
+				block.itemsToDrop[dropEvent].Add(new Block.ItemDrop { name = (string)drop.Attribute("name"), count = (int?)drop.Attribute("count") ?? 1 });
 			}
 			string shape = (string)element.Attribute("shape");
-			block.fd008a = (BlockShape)Activator.CreateInstance(Type.GetType("BlockShape" + (shape ?? string.Empty)));
-			block.fd008a.Init(block);
-			Block.list[block.fd0088] = block;
+			block.shape = (BlockShape)Activator.CreateInstance(Type.GetType("BlockShape" + (shape ?? string.Empty)));
+			block.shape.Init(block);
+			Block.list[block.blockID] = block;
 			byName[name] = block;
 		}
 		foreach (XElement element in definitions)
@@ -152,7 +148,7 @@ public class Block
 			Block block;
 			if (revert != null && byName.TryGetValue((string)element.Attribute("name"), out block))
 			{
-				block.fd008c = new BlockValue(byName[revert].fd0088);
+				block.revertBlock = new BlockValue(byName[revert].blockID);
 			}
 		}
 		foreach (Block block in Block.list)
@@ -179,25 +175,20 @@ public class Block
 		return this.tags.Contains(_tag);
 	}
 
-	public bool md0052(BlockTags _tag)
-	{
-		return this.HasTag(_tag);
-	}
-
 	/// <summary>
 	/// Set by a block that needs the world's block ticks.
 	/// </summary>
-	public void md001e(bool _b)
+	public void SetNeedsTicks(bool _b)
 	{
 		this.needsTicks = _b;
 	}
 
-	public Color md004c(BlockValue _blockValue, BlockFace _side)
+	public Color GetColorForFace(BlockValue _blockValue, BlockFace _side)
 	{
 		return this.tintColor;
 	}
 
-	public virtual void mdv0031(World2 _world, BlockValue _blockValue, Vector3i _blockPos, float _lightValue, Color _color, int _entityIdThatCaused)
+	public virtual void SpawnDestroyParticleEffect(World2 _world, BlockValue _blockValue, Vector3i _blockPos, float _lightValue, Color _color, int _entityIdThatCaused)
 	{
 		GameManager gameManager = _world.GetGameManager();
 		if (gameManager != null)
@@ -218,7 +209,7 @@ public class Block
 
 	public bool IsSolid(BlockValue _blockValue, BlockFace _face)
 	{
-		return !this.blockMaterial.IsLiquid && this.fd008a.fd0030;
+		return !this.blockMaterial.IsLiquid && this.shape.isSolid;
 	}
 
 	public BlockFaceFlag GetBlockedFaces(BlockValue _blockValue, float _rotation)
@@ -226,7 +217,7 @@ public class Block
 		BlockFaceFlag faces = BlockFaceFlag.None;
 		for (int face = 0; face < 6; face++)
 		{
-			if (this.fd008a.IsMovementBlocked(_blockValue, (BlockFace)face))
+			if (this.shape.IsMovementBlocked(_blockValue, (BlockFace)face))
 			{
 				faces |= BlockFaceFlags.FromBlockFace((BlockFace)face);
 			}
@@ -236,12 +227,12 @@ public class Block
 
 	public Vector3 GetSlopeOffset(BlockValue _blockValue, BlockFace _face, BlockFace _otherFace, float _rotation)
 	{
-		return this.fd008a.StepMoveOffsetFromCenter(_blockValue, _face, _otherFace, this.GetStepHeight(_blockValue, _face));
+		return this.shape.StepMoveOffsetFromCenter(_blockValue, _face, _otherFace, this.GetStepHeight(_blockValue, _face));
 	}
 
 	public float GetStepHeight(BlockValue _blockValue, BlockFace _crossingFace)
 	{
-		return this.fd008a.GetStepHeight(_blockValue, _crossingFace);
+		return this.shape.GetStepHeight(_blockValue, _crossingFace);
 	}
 
 	public bool IsLadder()
@@ -264,7 +255,7 @@ public class Block
 
 	public virtual void AddBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result)
 	{
-		foreach (Bounds bounds in this.fd008a.GetBounds(_blockValue))
+		foreach (Bounds bounds in this.shape.GetBounds(_blockValue))
 		{
 			Vector3 min = bounds.min;
 			Vector3 max = bounds.max;
@@ -316,13 +307,13 @@ public class Block
 	public virtual void OnBlockAdded(World2 _world, Chunk _chunk, Vector3i _blockPos, BlockValue _blockValue)
 	{
 		string model;
-		if (!this.fd0089.Values.TryGetValue("Model", out model))
+		if (!this.properties.Values.TryGetValue("Model", out model))
 		{
 			return;
 		}
 		GameObject go = new GameObject(model);
 		string light;
-		if (this.fd0089.Values.TryGetValue("ModelLight", out light))
+		if (this.properties.Values.TryGetValue("ModelLight", out light))
 		{
 			GameObject part = new GameObject(light);
 			part.transform.parent = go.transform;
@@ -372,7 +363,7 @@ public class Block
 
 	public virtual bool IsSolidTop()
 	{
-		return this.fd008a.fd0030;
+		return this.shape.isSolid;
 	}
 
 	public virtual BlockFace GetSupportFace()
@@ -387,7 +378,7 @@ public class Block
 
 	public virtual bool CanPassThrough(BlockValue _blockValue, BlockFace _crossingFace)
 	{
-		return this.blockMaterial.IsLiquid || this.fd008a.GetBounds(_blockValue).Length == 0;
+		return this.blockMaterial.IsLiquid || this.shape.GetBounds(_blockValue).Length == 0;
 	}
 
 	public virtual int GetLightAttenuation()
@@ -403,10 +394,10 @@ public class Block
 	/// <summary>
 	/// One drop: the item's name and how many.
 	/// </summary>
-	public struct scl0000
+	public struct ItemDrop
 	{
-		public string fd0001;
+		public string name;
 
-		public int fd0002;
+		public int count;
 	}
 }

@@ -102,7 +102,7 @@ public class BlockPhysics
 		foreach (Vector3i direction in allDirections)
 		{
 			Vector3i neighbour = removedPosition + direction;
-			if (world.GetBlock(neighbour).prop0051 == 0)
+			if (world.GetBlock(neighbour).type == 0)
 			{
                 continue;
 			}
@@ -144,7 +144,7 @@ public class BlockPhysics
 			foreach (Vector3i direction in allDirections)
 			{
 				Vector3i neighbour = current + direction;
-				if (world.GetBlock(neighbour).prop0051 != 0 && !visited.Contains(neighbour))
+				if (world.GetBlock(neighbour).type != 0 && !visited.Contains(neighbour))
 				{
 					visited.Add(neighbour);
 					if (visited.Count >= maxIsolationSize)
@@ -191,7 +191,7 @@ public class BlockPhysics
 			foreach (Vector3i position in currentLayer)
 			{
 				BlockValue block = this.world.GetBlock(position);
-				mass += ((Block.fd0085 != null) ? Block.fd0085[block.prop0051].fd00ae.fd001c : 0);
+				mass += ((Block.list != null) ? Block.list[block.type].blockMaterial.mass : 0);
 				Vector3i[] allDirectionsShuffled = Vector3i.AllDirectionsShuffled;
 				foreach (Vector3i direction in allDirectionsShuffled)
 				{
@@ -200,7 +200,7 @@ public class BlockPhysics
 					if (stability == 15)
 					{
 						BlockValue neighbourBlock = this.world.GetBlock(neighbour);
-						int connection = block.md001a(neighbourBlock);
+						int connection = block.GetConnectionStrength(neighbourBlock);
 						support += connection;
 						groundSupport += connection;
 						this.supportPositions.Add(neighbour);
@@ -216,7 +216,7 @@ public class BlockPhysics
 						}
 						else
 						{
-							support += block.md001a(this.world.GetBlock(neighbour));
+							support += block.GetConnectionStrength(this.world.GetBlock(neighbour));
 						}
 					}
 				}
@@ -272,7 +272,7 @@ public class BlockPhysics
 				if ((neighbourStability == stability + 1 || (neighbourStability == stability && direction.Equals(Vector3i.down))) && hashSet.Add(neighbour))
 				{
 					BlockValue neighbourBlock = this.world.GetBlock(neighbour);
-					_support += block.md001a(neighbourBlock);
+					_support += block.GetConnectionStrength(neighbourBlock);
 					if (direction.Equals(Vector3i.down))
 					{
 						_support += 100000;
@@ -439,7 +439,7 @@ public class BlockPhysics
 				{
 					// The block may have been removed since it was queued. Empty cells are
 					// skipped.
-					if (this.world.GetBlock(pendingFall.position).prop0051 != 0)
+					if (this.world.GetBlock(pendingFall.position).type != 0)
 					{
 						this.world.AddFallingBlock(pendingFall.position.x, pendingFall.position.y, pendingFall.position.z, false);
 					}
@@ -455,7 +455,7 @@ public class BlockPhysics
 
 	private int GetBlockMass(Vector3i _position)
 	{
-		return (Block.fd0085 != null) ? Block.fd0085[this.world.GetBlock(_position).prop0051].fd00ae.fd001c : 0;
+		return (Block.list != null) ? Block.list[this.world.GetBlock(_position).type].blockMaterial.mass : 0;
 	}
 
 	public class IntSextet

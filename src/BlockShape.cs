@@ -9,7 +9,7 @@ public class BlockShape
 	/// <summary>
 	/// The top is whole, so the shape supports what stands on it.
 	/// </summary>
-	public bool fd0030;
+	public bool isSolid;
 
 	protected Block block;
 

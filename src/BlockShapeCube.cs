@@ -9,7 +9,7 @@ public class BlockShapeCube : BlockShape
 
 	public BlockShapeCube()
 	{
-		this.fd0030 = true;
+		this.isSolid = true;
 	}
 
 	protected override void createVertices()
@@ -38,7 +38,7 @@ public class BlockShapeCube : BlockShape
 	public virtual bool isRenderFace(BlockValue _blockValue, BlockFace _face, BlockValue _adjBlockValue)
 	{
 		Block adjBlock = Block.list[_adjBlockValue.type];
-		BlockShapeCube adjShape = (adjBlock != null) ? (adjBlock.fd008a as BlockShapeCube) : null;
+		BlockShapeCube adjShape = (adjBlock != null) ? (adjBlock.shape as BlockShapeCube) : null;
 		if (_adjBlockValue.type == 0 || adjShape == null || adjBlock.meshIndex != this.meshIndex)
 		{
 			return true;

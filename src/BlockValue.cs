@@ -5,20 +5,14 @@ public struct BlockValue
 {
 	public static BlockValue Air = default(BlockValue);
 
-	public static BlockValue fd0030 { get { return BlockValue.Air; } }
-
 	public int type { get; set; }
 
-	public int prop0051 { get { return this.type; } set { this.type = value; } }
-
 	public byte meta { get; set; }
-
-	public byte prop0052 { get { return this.meta; } set { this.meta = value; } }
 
 	/// <summary>
 	/// A second data byte; farmland sets it to 1 while watered.
 	/// </summary>
-	public byte prop0057 { get; set; }
+	public byte meta2 { get; set; }
 
 	public byte rotation { get; set; }
 
@@ -36,7 +30,7 @@ public struct BlockValue
 	{
 		get
 		{
-			return (this.type & 0xFFFF) | (this.meta << 16) | ((this.rotation & 15) << 24) | ((this.prop0057 & 15) << 28);
+			return (this.type & 0xFFFF) | (this.meta << 16) | ((this.rotation & 15) << 24) | ((this.meta2 & 15) << 28);
 		}
 		set
 		{
@@ -44,7 +38,7 @@ public struct BlockValue
 			this.type = value & 0xFFFF;
 			this.meta = (byte)((value >> 16) & 0xFF);
 			this.rotation = (byte)((value >> 24) & 15);
-			this.prop0057 = (byte)((value >> 28) & 15);
+			this.meta2 = (byte)((value >> 28) & 15);
 		}
 	}
 
@@ -57,14 +51,14 @@ public struct BlockValue
 	/// <summary>
 	/// How strongly this block holds the other one: the weaker glue of their two materials.
 	/// </summary>
-	public int md001a(BlockValue _other)
+	public int GetConnectionStrength(BlockValue _other)
 	{
 		return System.Math.Min(Block.list[this.type].blockMaterial.glue, Block.list[_other.type].blockMaterial.glue);
 	}
 
 	public bool Equals(BlockValue _other)
 	{
-		return this.type == _other.type && this.meta == _other.meta && this.prop0057 == _other.prop0057 && this.rotation == _other.rotation && this.ischild == _other.ischild && this.parentoffset == _other.parentoffset && this.cost == _other.cost;
+		return this.type == _other.type && this.meta == _other.meta && this.meta2 == _other.meta2 && this.rotation == _other.rotation && this.ischild == _other.ischild && this.parentoffset == _other.parentoffset && this.cost == _other.cost;
 	}
 
 	public override string ToString()

@@ -195,7 +195,7 @@ public class Chunk : IChunk
 				continue;
 			}
 			Vector3i pos = this.ToWorldPos(new Vector3i(idx & 15, idx >> 8, (idx >> 4) & 15));
-			BlockShapeCube cube = block.fd008a as BlockShapeCube;
+			BlockShapeCube cube = block.shape as BlockShapeCube;
 			bool visible = cube == null || cube.IsRenderDecoration();
 			for (int face = 0; face < 6; face++)
 			{
@@ -218,7 +218,7 @@ public class Chunk : IChunk
 			}
 			else
 			{
-				block.fd008a.renderFull(bv, pos.ToVector3(), null, lighting, result);
+				block.shape.renderFull(bv, pos.ToVector3(), null, lighting, result);
 			}
 		}
 		this.meshes = result;
@@ -354,7 +354,7 @@ public class Chunk : IChunk
 			{
 				bw.Write(bv.type);
 				bw.Write(bv.meta);
-				bw.Write(bv.prop0057);
+				bw.Write(bv.meta2);
 				bw.Write(bv.rotation);
 				bw.Write((byte)((bv.ischild ? 8 : 0) | (int)bv.parentoffset));
 				bw.Write(bv.cost);
@@ -392,7 +392,7 @@ public class Chunk : IChunk
 			{
 				BlockValue bv = new BlockValue(br.ReadInt32());
 				bv.meta = br.ReadByte();
-				bv.prop0057 = br.ReadByte();
+				bv.meta2 = br.ReadByte();
 				bv.rotation = br.ReadByte();
 				byte flags = br.ReadByte();
 				bv.ischild = (flags & 8) != 0;

@@ -2,7 +2,7 @@ public abstract class ConnectedBlock : Block
 {
 	protected ConnectedBlock()
 	{
-		this.md001e(true);
+		this.SetNeedsTicks(true);
 	}
 
 	public override bool CanPassThrough(BlockValue _blockValue, BlockFace crossingFace)
@@ -12,21 +12,21 @@ public abstract class ConnectedBlock : Block
 
 	public int GetConnectedMetadata(World2 _world, int _x, int _y, int _z, BlockValue _blockValue)
 	{
-		// A block whose fd00ae differs from this one's reports -1, meaning not connected.
-		if (Block.fd0085[_blockValue.prop0051].fd00ae != this.fd00ae)
+		// A block whose blockMaterial differs from this one's reports -1, meaning not connected.
+		if (Block.list[_blockValue.type].blockMaterial != this.blockMaterial)
 		{
 			return -1;
 		}
-		return _blockValue.prop0052;
+		return _blockValue.meta;
 	}
 
 	public int GetConnectedMetadata(IBlockAccess _blockAccess, int _x, int _y, int _z, BlockValue _blockValue)
 	{
-		if (Block.fd0085[_blockValue.prop0051].fd00ae != this.fd00ae)
+		if (Block.list[_blockValue.type].blockMaterial != this.blockMaterial)
 		{
 			return -1;
 		}
-		int num = (int)_blockValue.prop0052;
+		int num = (int)_blockValue.meta;
 		// Only this overload folds values of 8 and above to 0. The World2 overload returns the raw
 		// value.
 		if (num >= 8)
@@ -38,9 +38,9 @@ public abstract class ConnectedBlock : Block
 
 	public override int GetLightAttenuation()
 	{
-		if (this.fd00ae.fd0012)
+		if (this.blockMaterial.IsLiquid)
 		{
-			// Blocks with the fd0012 flag set dim light by 40, and others by nothing.
+			// Blocks with the IsLiquid flag set dim light by 40, and others by nothing.
 			return 40;
 		}
 		return 0;

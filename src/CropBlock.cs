@@ -4,27 +4,27 @@ public class CropBlock : Block
 {
 	public CropBlock()
 	{
-		md001e(true);
+		SetNeedsTicks(true);
 	}
 
 	public override void OnBlockTick(World2 _world, int _clrIdx, Vector3i _blockPos, BlockValue _blockValue, bool _bSchUp)
 	{
 		BlockValue block = _world.GetBlock(_clrIdx, _blockPos);
-		// Water in range refills the value to 7 and sets prop0057 to 1. Away from water it drops
+		// Water in range refills the value to 7 and sets meta2 to 1. Away from water it drops
 		// by one per tick, so a full block lasts 7 ticks before it can revert.
 		if (IsNearWater(_world, _blockPos.x, _blockPos.y, _blockPos.z))
 		{
-			if (block.prop0052 != 7)
+			if (block.meta != 7)
 			{
-				block.prop0052 = 7;
-				block.prop0057 = 1;
+				block.meta = 7;
+				block.meta2 = 1;
 				_world.SetBlockRPC(_clrIdx, _blockPos, block);
 			}
 		}
-		else if (block.prop0052 > 0)
+		else if (block.meta > 0)
 		{
-			block.prop0052 -= 1;
-			block.prop0057 = 0;
+			block.meta -= 1;
+			block.meta2 = 0;
 			_world.SetBlockRPC(_clrIdx, _blockPos, block);
 		}
 		else if (!this.HasPlantAbove(_world, _blockPos.x, _blockPos.y, _blockPos.z))
@@ -43,15 +43,15 @@ public class CropBlock : Block
 		}
 	}
 
-	private bool HasPlantAbove(World2 par0001, int par0002, int par0003, int par0004)
+	private bool HasPlantAbove(World2 _world, int _x, int _y, int _z)
 	{
 		// With a radius of 0 only the single block directly above is checked.
 		int num = 0;
-		for (int i = par0002 - num; i <= par0002 + num; i++)
+		for (int i = _x - num; i <= _x + num; i++)
 		{
-			for (int j = par0004 - num; j <= par0004 + num; j++)
+			for (int j = _z - num; j <= _z + num; j++)
 			{
-				if (Block.fd0085[par0001.GetBlock(i, par0003 + 1, j).prop0051].md0052(BlockTags.GrowablePlant))
+				if (Block.list[_world.GetBlock(i, _y + 1, j).type].HasTag(BlockTags.GrowablePlant))
 				{
 					return true;
 				}
@@ -60,17 +60,17 @@ public class CropBlock : Block
 		return false;
 	}
 
-	private bool IsNearWater(World2 par0001, int par0002, int par0003, int par0004)
+	private bool IsNearWater(World2 _world, int _x, int _y, int _z)
 	{
 		// The search covers a 9x9 area on the block's own layer and the layer above it, 162 blocks
 		// in all.
-		for (int i = par0002 - 4; i <= par0002 + 4; i++)
+		for (int i = _x - 4; i <= _x + 4; i++)
 		{
-			for (int j = par0003; j <= par0003 + 1; j++)
+			for (int j = _y; j <= _y + 1; j++)
 			{
-				for (int k = par0004 - 4; k <= par0004 + 4; k++)
+				for (int k = _z - 4; k <= _z + 4; k++)
 				{
-					if (Block.fd0085[par0001.GetBlock(i, j, k).prop0051].fd00ae.fd0012)
+					if (Block.list[_world.GetBlock(i, j, k).type].blockMaterial.IsLiquid)
 					{
 						return true;
 					}
@@ -80,17 +80,17 @@ public class CropBlock : Block
 		return false;
 	}
 
-	private void RevertBlock(World2 par0001, Vector3i par0002)
+	private void RevertBlock(World2 _world, Vector3i _blockPos)
 	{
-		par0001.SetBlockRPC(par0002, this.fd008c);
+		_world.SetBlockRPC(_blockPos, this.revertBlock);
 	}
 
 	public override void OnNeighborChanged(World2 _world, int _clrIdx, Vector3i _myBlockPos, BlockValue _myBlockValue, Vector3i _blockPosThatChanged, BlockValue _newNeighborBlockValue, BlockValue _oldNeighborBlockValue)
 	{
 		base.OnNeighborChanged(_world, _clrIdx, _myBlockPos, _myBlockValue, _blockPosThatChanged, _newNeighborBlockValue, _oldNeighborBlockValue);
-		int typeAbove = _world.GetBlock(_clrIdx, _myBlockPos + Vector3i.up).prop0051;
-		// Air (type 0) above is allowed. Any other block lacking the fd0019 flag reverts the crop.
-		if (typeAbove != 0 && !Block.fd0085[typeAbove].fd00ae.fd0019)
+		int typeAbove = _world.GetBlock(_clrIdx, _myBlockPos + Vector3i.up).type;
+		// Air (type 0) above is allowed. Any other block lacking the plantable flag reverts the crop.
+		if (typeAbove != 0 && !Block.list[typeAbove].blockMaterial.plantable)
 		{
 			this.RevertBlock(_world, _myBlockPos);
 		}

@@ -34,7 +34,7 @@ public class DoorBlock : Block
 		// When the block below is a door, the owner goes on the lower half's tile entity, so both
 		// halves share one owner.
 		BlockValue block = _world.GetBlock(_clrIdx, _blockPos.x, _blockPos.y - 1, _blockPos.z);
-		if (Block.fd0085[block.prop0051].md0052(BlockTags.Door))
+		if (Block.list[block.type].HasTag(BlockTags.Door))
 		{
 			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
 		}
@@ -52,7 +52,7 @@ public class DoorBlock : Block
 		// The top half of a door delegates to the bottom half. Each step moves down one block
 		// while a door is below.
 		BlockValue block = _world.GetBlock(_blockPos.x, _blockPos.y - 1, _blockPos.z);
-		if (Block.fd0085[block.prop0051].md0052(BlockTags.Door))
+		if (Block.list[block.type].HasTag(BlockTags.Door))
 		{
 			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
 			return this.GetActivationText(_world, _blockValue, _blockPos, _entityFocusing);
@@ -63,7 +63,7 @@ public class DoorBlock : Block
 			return string.Empty;
 		}
 		// Windows show no prompt, even for allowed users.
-		if (Block.fd0085[_blockValue.prop0051].md0052(BlockTags.Window))
+		if (Block.list[_blockValue.type].HasTag(BlockTags.Window))
 		{
 			return null;
 		}

@@ -37,7 +37,7 @@ public class ItemBase
 			string block = (string)element.Attribute("block");
 			if (block != null)
 			{
-				item.blockType = Block.GetBlockByName(block).fd0088;
+				item.blockType = Block.GetBlockByName(block).blockID;
 			}
 			ItemBase.byName[item.name] = item;
 			ItemBase.byId[item.id] = item;
@@ -54,7 +54,7 @@ public class ItemBase
 		Block block = Block.GetBlockByName(_name);
 		if (block != null)
 		{
-			return new ItemValue { rawData = block.fd0088 };
+			return new ItemValue { rawData = block.blockID };
 		}
 		Log.Error("Unknown item '" + _name + "'");
 		return null;

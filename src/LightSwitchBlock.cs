@@ -18,8 +18,8 @@ public class LightSwitchBlock : Block
 
 	public override byte GetLightValue(BlockValue _blockValue)
 	{
-		// Bit value 2 of prop0052 is the on flag, and the other bits are ignored here.
-		if ((_blockValue.prop0052 & 2) == 0)
+		// Bit value 2 of meta is the on flag, and the other bits are ignored here.
+		if ((_blockValue.meta & 2) == 0)
 		{
 			return 0;
 		}
@@ -30,7 +30,7 @@ public class LightSwitchBlock : Block
 	{
 		if (_world.IsEditor())
 		{
-			if ((_blockValue.prop0052 & 2) != 0)
+			if ((_blockValue.meta & 2) != 0)
 			{
 				return "Switch light off";
 			}
@@ -54,11 +54,11 @@ public class LightSwitchBlock : Block
 				{
 					// b is the inverted flag. 253 clears bit value 2 and the shift sets it back.
 					// For a value of 3, b=0 and the result is 1.
-					byte b = (byte)(1 - ((_blockValue.prop0052 & 2) >> 1));
-					_blockValue.prop0052 &= 253;
-					_blockValue.prop0052 |= (byte)((int)b << 1);
+					byte b = (byte)(1 - ((_blockValue.meta & 2) >> 1));
+					_blockValue.meta &= 253;
+					_blockValue.meta |= (byte)((int)b << 1);
 					// This assumes a child named "Light" with a LightLOD component.
-					entityBlockCreationData.transform.Find("Light").GetComponent<LightLOD>().SwitchOnOff((_blockValue.prop0052 & 2) != 0);
+					entityBlockCreationData.transform.Find("Light").GetComponent<LightLOD>().SwitchOnOff((_blockValue.meta & 2) != 0);
 					_world.SetBlockRPC(_blockPos, _blockValue);
 					return true;
 				}

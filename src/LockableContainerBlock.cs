@@ -41,7 +41,7 @@ public class LockableContainerBlock : cl0019
 	public override byte GetLightValue(BlockValue _blockValue)
 	{
 		// Any nonzero value gives full light 15, and 0 gives none.
-		if (_blockValue.prop0052 != 0)
+		if (_blockValue.meta != 0)
 		{
 			return 15;
 		}
@@ -75,12 +75,12 @@ public class LockableContainerBlock : cl0019
 		bool flag = _world.GetGameManager().HasBlockParticleEffect(_blockPos);
 		// Particles are only added or removed when their presence disagrees with the value, so
 		// repeated calls never duplicate or double-remove them.
-		if (_blockValue.prop0052 != 0 && !flag)
+		if (_blockValue.meta != 0 && !flag)
 		{
 			this.addParticles(_world, _blockPos.x, _blockPos.y, _blockPos.z, _blockValue);
 			return;
 		}
-		if (_blockValue.prop0052 == 0 && flag)
+		if (_blockValue.meta == 0 && flag)
 		{
 			this.removeParticles(_world, _blockPos.x, _blockPos.y, _blockPos.z, _blockValue);
 		}

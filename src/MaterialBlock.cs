@@ -7,17 +7,15 @@ public class MaterialBlock
 
 	public bool IsLiquid;
 
-	public bool fd0012 { get { return this.IsLiquid; } }
-
 	/// <summary>
 	/// A block of this material may stand on farmland.
 	/// </summary>
-	public bool fd0019;
+	public bool plantable;
 
 	/// <summary>
 	/// The mass of one block.
 	/// </summary>
-	public int fd001c;
+	public int mass;
 
 	/// <summary>
 	/// How strongly a block of this material holds on to its neighbours.

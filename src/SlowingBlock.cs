@@ -10,8 +10,8 @@ public class SlowingBlock : Block
 	public override void AddBounds(BlockValue _blockValue, int _x, int _y, int _z, float _distortedY, List<Bounds> _result)
 	{
 		// The box is inset 1/16 on the four sides and the top, so entities sink slightly into it.
-		float num = 0.0625f;
-		_result.Add(BoundsUtil.md0001((float)_x + num, (float)_y, (float)_z + num, (float)(_x + 1) - num, (float)(_y + 1) - num, (float)(_z + 1) - num));
+		float inset = 0.0625f;
+		_result.Add(BoundsUtil.md0001((float)_x + inset, (float)_y, (float)_z + inset, (float)(_x + 1) - inset, (float)(_y + 1) - inset, (float)(_z + 1) - inset));
 	}
 
 	public override IList<Bounds> GetBounds(BlockValue _blockValue, Vector3 _blockPos)

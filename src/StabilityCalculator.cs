@@ -54,9 +54,9 @@ internal class StabilityCalculator
 		if (stability == 15)
 		{
 			int blockType;
-			// Walks upward while the cell holds a block whose type does not have the fd0012 flag,
+			// Walks upward while the cell holds a block whose type does not have the IsLiquid flag,
 			// so a stack placed on grounded support all becomes 15.
-			for (blockType = this.world.GetBlock(x, y, z).prop0051; blockType > 0 && !Block.fd0085[blockType].fd00ae.fd0012; blockType = this.world.GetBlock(x, y, z).prop0051)
+			for (blockType = this.world.GetBlock(x, y, z).type; blockType > 0 && !Block.list[blockType].blockMaterial.IsLiquid; blockType = this.world.GetBlock(x, y, z).type)
 			{
 				this.world.SetStability(x, y, z, 15);
 				changedPositions.Add(new Vector3i(x, y, z));
@@ -123,8 +123,8 @@ internal class StabilityCalculator
 			int nz = _z + offset.z;
 			Vector3i neighbour = new Vector3i(nx, ny, nz);
 			_changedPositions.Add(neighbour);
-			int blockType = this.world.GetBlock(nx, ny, nz).prop0051;
-			if (blockType > 0 && !Block.fd0085[blockType].fd00ae.fd0012)
+			int blockType = this.world.GetBlock(nx, ny, nz).type;
+			if (blockType > 0 && !Block.list[blockType].blockMaterial.IsLiquid)
 			{
 				int expectedStability = stability - 1;
 				int neighbourStability = this.world.GetStability(nx, ny, nz);
@@ -156,8 +156,8 @@ internal class StabilityCalculator
 			int ny = _y + offset.y;
 			int nz = _z + offset.z;
 			_changedPositions.Add(new Vector3i(nx, ny, nz));
-			int blockType = this.world.GetBlock(nx, ny, nz).prop0051;
-			if (blockType > 0 && !Block.fd0085[blockType].fd00ae.fd0012)
+			int blockType = this.world.GetBlock(nx, ny, nz).type;
+			if (blockType > 0 && !Block.list[blockType].blockMaterial.IsLiquid)
 			{
 				int newStability = _stability - 1;
 				int stability = this.world.GetStability(nx, ny, nz);

@@ -8,16 +8,16 @@ public class SupportedBlock : Block
 	{
 		// Only the block directly below matters. Neighbours at the side or above never remove this
 		// block.
-		if (_blockPosThatChanged.x == _myBlockPos.x && _blockPosThatChanged.z == _myBlockPos.z && _blockPosThatChanged.y == _myBlockPos.y - 1 && !Block.fd0085[_newNeighborBlockValue.prop0051].fd008a.fd0030)
+		if (_blockPosThatChanged.x == _myBlockPos.x && _blockPosThatChanged.z == _myBlockPos.z && _blockPosThatChanged.y == _myBlockPos.y - 1 && !Block.list[_newNeighborBlockValue.type].shape.isSolid)
 		{
-			world.SetBlockRPC(_myBlockPos, BlockValue.fd0030);
+			world.SetBlockRPC(_myBlockPos, BlockValue.Air);
 		}
 	}
 
 	public override BlockValue RandomizeData(BlockValue _blockValue, System.Random _random)
 	{
 		// Next(15) yields 0..14, never 15.
-		_blockValue.prop0052 = (byte)_random.Next(15);
+		_blockValue.meta = (byte)_random.Next(15);
 		return _blockValue;
 	}
 }

@@ -153,7 +153,7 @@ public class World : World2
 		BlockValue feetValue = this.GetBlock(feet);
 		Block feetBlock = Block.list[feetValue.type];
 		feetBlock.SlowEntity(this, feet.x, feet.y, feet.z, feetValue, _e);
-		if (feetBlock.fd0091)
+		if (feetBlock.needsOnEntityWalk)
 		{
 			feetBlock.OnEntityWalk(this, feet.x, feet.y, feet.z, feetValue, _e);
 		}

@@ -115,7 +115,7 @@ public class WorldBiomes
 
 	private static BlockValue block(string _name)
 	{
-		return new BlockValue(Block.GetBlockByName(_name).fd0088);
+		return new BlockValue(Block.GetBlockByName(_name).blockID);
 	}
 
 	private static Vector3i position(string _xyz)

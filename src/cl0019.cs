@@ -18,7 +18,7 @@ public class cl0019 : Block
 
 	protected virtual void checkParticles(World2 _world, int _clrIdx, Vector3i _blockPos, BlockValue _blockValue)
 	{
-		if (_blockValue.prop0052 != 0)
+		if (_blockValue.meta != 0)
 		{
 			this.addParticles(_world, _blockPos.x, _blockPos.y, _blockPos.z, _blockValue);
 			return;
@@ -29,7 +29,7 @@ public class cl0019 : Block
 	protected void addParticles(World2 _world, int _x, int _y, int _z, BlockValue _blockValue)
 	{
 		string name;
-		if (!this.fd0089.Values.TryGetValue("ParticleName", out name))
+		if (!this.properties.Values.TryGetValue("ParticleName", out name))
 		{
 			name = this.blockName;
 		}

@@ -25,14 +25,14 @@ public class BlockDefinitionTests : GameTest
 		Assert.Null(Block.list[2]);
 		Assert.IsType<cl0015>(Block.list[3]);
 		Assert.Contains("Block 'ghost' skipped: unknown class 'NoSuchBlock'", this.Printed);
-		Block crop = Block.fd0085[1];
-		Assert.Equal(1, crop.fd0088);
-		Assert.Equal(3, crop.fd008c.prop0051);
-		Assert.True(crop.md0052(BlockTags.GrowablePlant));
-		Assert.True(crop.fd00ae.fd0012);
-		Assert.Equal(7, crop.fd00ae.fd001c);
-		Assert.Equal(3, crop.itemsToDrop[EnumDropEvent.Harvest][0].fd0002);
-		Assert.Equal("seed", crop.fd0089.Values["BabyPlant"]);
+		Block crop = Block.list[1];
+		Assert.Equal(1, crop.blockID);
+		Assert.Equal(3, crop.revertBlock.type);
+		Assert.True(crop.HasTag(BlockTags.GrowablePlant));
+		Assert.True(crop.blockMaterial.IsLiquid);
+		Assert.Equal(7, crop.blockMaterial.mass);
+		Assert.Equal(3, crop.itemsToDrop[EnumDropEvent.Harvest][0].count);
+		Assert.Equal("seed", crop.properties.Values["BabyPlant"]);
 		Assert.True(crop.needsTicks);
 	}
 

@@ -21,12 +21,12 @@ public class BlockTests : GameTest
 		world.SetBlockRPC(BlockTests.farm, new BlockValue(4));
 		world.SetBlockRPC(new Vector3i(9, 9, 5), new BlockValue(3));
 		world.Tick(1f);
-		Assert.Equal(7, world.GetBlock(BlockTests.farm).prop0052);
-		Assert.Equal(1, world.GetBlock(BlockTests.farm).prop0057);
+		Assert.Equal(7, world.GetBlock(BlockTests.farm).meta);
+		Assert.Equal(1, world.GetBlock(BlockTests.farm).meta2);
 		world.SetBlockRPC(new Vector3i(9, 9, 5), new BlockValue(1));
 		world.Tick(1f);
-		Assert.Equal(6, world.GetBlock(BlockTests.farm).prop0052);
-		Assert.Equal(0, world.GetBlock(BlockTests.farm).prop0057);
+		Assert.Equal(6, world.GetBlock(BlockTests.farm).meta);
+		Assert.Equal(0, world.GetBlock(BlockTests.farm).meta2);
 	}
 
 	[Theory]
@@ -41,7 +41,7 @@ public class BlockTests : GameTest
 		world.SetBlockRPC(BlockTests.farm, BlockTests.block(4, 3));
 		world.SetBlockRPC(new Vector3i(_x, _y, _z), new BlockValue(3));
 		world.Tick(1f);
-		Assert.Equal(_watered ? 7 : 2, world.GetBlock(BlockTests.farm).prop0052);
+		Assert.Equal(_watered ? 7 : 2, world.GetBlock(BlockTests.farm).meta);
 	}
 
 	[Fact]
@@ -82,7 +82,7 @@ public class BlockTests : GameTest
 		{
 			world.SetBlockRPC(new Vector3i(5, y, 5), new BlockValue(5));
 		}
-		Assert.All(new int[] { 10, 11, 12 }, (int _y) => Assert.Equal(3, world.GetBlock(5, _y, 5).prop0052));
+		Assert.All(new int[] { 10, 11, 12 }, (int _y) => Assert.Equal(3, world.GetBlock(5, _y, 5).meta));
 		EntityPlayer player = GameTest.Player(world, "picker", new Vector3(5f, 10f, 4f));
 		new GameObject("Inventory").AddComponent<NGuiInvGridCrafting>().Init(player);
 		Block corn = Block.list[5];
@@ -105,7 +105,7 @@ public class BlockTests : GameTest
 		EntityItem dropped = world.GetEntities().OfType<EntityItem>().Single();
 		Assert.Equal(3, dropped.itemStack.count);
 		Assert.Equal(cornItem.rawData, dropped.itemStack.itemValue.rawData);
-		Assert.Equal(1, world.GetBlock(5, 12, 5).prop0052);
+		Assert.Equal(1, world.GetBlock(5, 12, 5).meta);
 		Assert.False(corn.OnBlockActivated(world, 0, new Vector3i(5, 10, 5), world.GetBlock(5, 10, 5), player));
 		Assert.Equal(5, world.GetBlock(5, 10, 5).type);
 	}
@@ -177,7 +177,7 @@ public class BlockTests : GameTest
 		Assert.True(lamp.OnBlockActivated(world, 0, pos, world.GetBlock(pos), player));
 		LightLOD light = world.ChunkCache.GetChunkSync(0, 0).GetBlockEntity(pos).transform.Find("Light").GetComponent<LightLOD>();
 		Assert.True(light.isOn);
-		Assert.Equal(2, world.GetBlock(pos).prop0052);
+		Assert.Equal(2, world.GetBlock(pos).meta);
 		Assert.Equal(15, lamp.GetLightValue(world.GetBlock(pos)));
 		Assert.Equal("Switch light off", lamp.GetActivationText(world, world.GetBlock(pos), pos, player));
 		Assert.Equal(1f, world.GetLightBrightness(pos + Vector3i.up));
@@ -227,7 +227,7 @@ public class BlockTests : GameTest
 		world.SetBlockRPC(new Vector3i(5, 9, 5), BlockValue.Air);
 		Assert.Equal(0, world.GetBlock(torch).type);
 		System.Random random = new System.Random(3);
-		int[] metas = Enumerable.Range(0, 500).Select((int _i) => (int)Block.list[9].OnBlockPlaced(new BlockValue(9), random).prop0052).ToArray();
+		int[] metas = Enumerable.Range(0, 500).Select((int _i) => (int)Block.list[9].OnBlockPlaced(new BlockValue(9), random).meta).ToArray();
 		Assert.Equal(0, metas.Min());
 		Assert.Equal(14, metas.Max());
 	}

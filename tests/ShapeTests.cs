@@ -36,7 +36,7 @@ public class ShapeTests : GameTest
 	public void ShapesRotateThroughTheirCycles(int _type, bool _left, int _from, int _to)
 	{
 		GameTest.LoadShippedBlocks();
-		Assert.Equal(_to, Block.list[_type].fd008a.Rotate(_left, _from));
+		Assert.Equal(_to, Block.list[_type].shape.Rotate(_left, _from));
 	}
 
 	[Fact]
@@ -58,11 +58,11 @@ public class ShapeTests : GameTest
 		Assert.Equal(1f, pole.GetStepHeight(ShapeTests.rotated(16, 12), BlockFace.North));
 		Assert.Equal(1f, pole.GetStepHeight(ShapeTests.rotated(16, 4), BlockFace.West));
 		Assert.Equal(0f, pole.GetStepHeight(ShapeTests.rotated(16, 4), BlockFace.East));
-		Assert.Equal(BlockFaceFlag.West | BlockFaceFlag.South, pole.fd008a.JumpFaces(ShapeTests.rotated(16, 0), 0f));
+		Assert.Equal(BlockFaceFlag.West | BlockFaceFlag.South, pole.shape.JumpFaces(ShapeTests.rotated(16, 0), 0f));
 		ShapeTests.assertBox(Block.list[19].GetBounds(ShapeTests.rotated(19, 13), Vector3.zero)[0], 0.125f, 0.25f, 0.125f, 0.375f, 0.5f, 0.375f);
-		Assert.Equal(new Vector3(0.4f, 0.2f, 0.5f), Block.list[19].fd008a.GetPreviewPosition());
+		Assert.Equal(new Vector3(0.4f, 0.2f, 0.5f), Block.list[19].shape.GetPreviewPosition());
 		Block corner = Block.list[15];
-		Assert.Equal(BlockFaceFlag.South | BlockFaceFlag.East, corner.fd008a.JumpFaces(ShapeTests.rotated(15, 4), 0f));
+		Assert.Equal(BlockFaceFlag.South | BlockFaceFlag.East, corner.shape.JumpFaces(ShapeTests.rotated(15, 4), 0f));
 		Assert.Equal(BlockFaceFlag.All, corner.GetBlockedFaces(ShapeTests.rotated(15, 0), 0f));
 		Assert.Equal(2, corner.GetBounds(ShapeTests.rotated(15, 0), Vector3.zero).Count);
 		Block ramp = Block.list[20];
@@ -75,8 +75,8 @@ public class ShapeTests : GameTest
 		ShapeTests.assertBox(boxes[0], 0.3f, 0f, 0f, 1f, 0.3f, 1f);
 		Assert.Equal(0.3f, ramp.GetStepHeight(ShapeTests.rotated(20, 0), BlockFace.South));
 		Assert.Equal(1f, ramp.GetStepHeight(ShapeTests.rotated(20, 0), BlockFace.North));
-		Assert.Equal(5, ((BlockShapeCube)ramp.fd008a).RotateY(false, ShapeTests.rotated(20, 5)).rotation);
-		Quaternion rotation = Block.list[18].fd008a.GetRotation(ShapeTests.rotated(18, 9));
+		Assert.Equal(5, ((BlockShapeCube)ramp.shape).RotateY(false, ShapeTests.rotated(20, 5)).rotation);
+		Quaternion rotation = Block.list[18].shape.GetRotation(ShapeTests.rotated(18, 9));
 		Assert.Equal(Vector3.right, rotation * Vector3.forward);
 	}
 

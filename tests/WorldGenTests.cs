@@ -15,7 +15,7 @@ public class WorldGenTests : GameTest
 
 	private static int count(World _world, string _blockName)
 	{
-		int type = Block.GetBlockByName(_blockName).fd0088;
+		int type = Block.GetBlockByName(_blockName).blockID;
 		int found = 0;
 		foreach (Chunk chunk in _world.ChunkCache.GetChunks())
 		{
@@ -54,7 +54,7 @@ public class WorldGenTests : GameTest
 		Assert.True(WorldGenTests.count(world, "asphalt") + WorldGenTests.count(world, "gravel") > 20);
 		Assert.True(WorldGenTests.count(world, "water") > 20);
 		Assert.True(WorldGenTests.count(world, "tallGrass") + WorldGenTests.count(world, "flower") + WorldGenTests.count(world, "boulder") + WorldGenTests.count(world, "tree") > 20);
-		int tree = Block.GetBlockByName("tree").fd0088;
+		int tree = Block.GetBlockByName("tree").blockID;
 		byte[] treeStability = world.ChunkCache.GetChunks().SelectMany((Chunk _c) => Enumerable.Range(0, 65536).Where((int _i) => _c.GetBlock(_i & 15, _i >> 8, (_i >> 4) & 15).type == tree).Select((int _i) => _c.GetStability(_i & 15, _i >> 8, (_i >> 4) & 15))).ToArray();
 		Assert.NotEmpty(treeStability);
 		Assert.All(treeStability, (byte _s) => Assert.Equal(15, _s));

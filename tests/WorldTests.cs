@@ -39,7 +39,7 @@ public class WorldTests : GameTest
 		world.SetBlockRPC(new Vector3i(5, 10, 5), new BlockValue(13));
 		world.SetBlockRPC(new Vector3i(5, 11, 5), new BlockValue(13));
 		BlockValue changed = world.GetBlock(5, 11, 5);
-		changed.prop0052 = 4;
+		changed.meta = 4;
 		world.SetBlockRPC(new Vector3i(5, 11, 5), changed);
 		world.SetBlockRPC(new Vector3i(5, 10, 5), BlockValue.Air);
 		Assert.Equal(new string[]
@@ -52,7 +52,7 @@ public class WorldTests : GameTest
 			"removed 5, 10, 5",
 			"neighbour of 5, 11, 5 at 5, 10, 5"
 		}, recording.calls);
-		Assert.Equal(4, world.GetBlock(5, 11, 5).prop0052);
+		Assert.Equal(4, world.GetBlock(5, 11, 5).meta);
 		Assert.Equal(11, world.ChunkCache.GetChunkSync(0, 0).GetHeight(5, 5));
 		Assert.Equal(0, world.GetBlock(5, 300, 5).type);
 		Assert.Equal(0, world.GetBlock(40, 5, 5).type);
