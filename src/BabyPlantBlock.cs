@@ -23,7 +23,7 @@ public class BabyPlantBlock : Block
 		// The box is inset 0.2 on each side but keeps full height. For a block at x=3 it spans 3.2
 		// to 3.8.
 		float inset = 0.2f;
-		_result.Add(BoundsUtil.md0001((float)_x + inset, (float)_y, (float)_z + inset, (float)(_x + 1) - inset, (float)(_y + 1), (float)(_z + 1) - inset));
+		_result.Add(BoundsUtil.GetCube((float)_x + inset, (float)_y, (float)_z + inset, (float)(_x + 1) - inset, (float)(_y + 1), (float)(_z + 1) - inset));
 	}
 
 	/// <summary>
@@ -51,7 +51,7 @@ public class BabyPlantBlock : Block
 		if (type > 0 && !Block.list[type].HasTag(BlockTags.GrowablePlant))
 		{
 			Vector3i blockPos = new Vector3i(_x, _y, _z);
-			this.SpawnDestroyParticleEffect(_world, _blockValue, new Vector3i(_x, _y, _z), _world.GetLightBrightness(new Vector3i(_x, _y, _z)), this.GetColorForFace(_blockValue, BlockFace.West), _e.fd008e);
+			this.SpawnDestroyParticleEffect(_world, _blockValue, new Vector3i(_x, _y, _z), _world.GetLightBrightness(new Vector3i(_x, _y, _z)), this.GetColorForFace(_blockValue, BlockFace.West), _e.entityId);
 			_world.SetBlockRPC(blockPos, BlockValue.Air);
 		}
 		// This is true even when the block below stopped the removal.
@@ -140,10 +140,10 @@ public class BabyPlantBlock : Block
 		List<Block.ItemDrop> list = null;
 		int count = 0;
 
-		// Only the first Harvest drop entry counts. md0018 combines the stored stack count with
-		// that entry's count, and a result of 0 hides the prompt.
+		// Only the first Harvest drop entry counts. GetPickupCount combines the stored stack count
+		// with that entry's count, and a result of 0 hides the prompt.
 		if (this.itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out list)
-			&& (count = MathUtils.md0018(_blockValue.meta, list[0].count)) > 0)
+			&& (count = MathUtils.GetPickupCount(_blockValue.meta, list[0].count)) > 0)
 		{
 			return "Press <{0}> to pick up " + count + " " + list[0].name;
 		}
@@ -157,7 +157,7 @@ public class BabyPlantBlock : Block
 		int count = 0;
 
 		if (this.itemsToDrop.TryGetValue(EnumDropEvent.Harvest, out list) 
-			&& (count = MathUtils.md0018(_blockValue.meta, list[0].count)) > 0)
+			&& (count = MathUtils.GetPickupCount(_blockValue.meta, list[0].count)) > 0)
 		{
 			InventoryField inventoryField = new InventoryField(ItemBase.GetItem(list[0].name), count);
 			// The block is only cleared once the transfer succeeds, so a failed transfer keeps the
@@ -169,9 +169,9 @@ public class BabyPlantBlock : Block
 				_player.PlayOneShot("item_pickup", false);
 				_world.SetBlockRPC(_blockPos, BlockValue.Air);
 				// Anything that did not fit is dropped at the player's position rather than lost.
-				if (!inventoryField.md0003())
+				if (!inventoryField.IsEmpty())
 				{
-					_world.GetGameManager().DropEntityItemServer(inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), cl0010.fd0067, _player.fd00b7);
+					_world.GetGameManager().DropEntityItemServer(inventoryField.itemValue.rawData, inventoryField.count, _player.GetPosition(), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), Constants.DroppedItemLifetime, _player.entityId);
 					_player.PlayOneShot("itemdropped", false);
 				}
 				return true;

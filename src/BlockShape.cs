@@ -171,6 +171,6 @@ public class BlockShape
 			min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), Mathf.Min(min.z, p.z));
 			max = new Vector3(Mathf.Max(max.x, p.x), Mathf.Max(max.y, p.y), Mathf.Max(max.z, p.z));
 		}
-		return new Bounds[] { BoundsUtil.md0001(min.x, min.y, min.z, max.x, max.y, max.z) };
+		return new Bounds[] { BoundsUtil.GetCube(min.x, min.y, min.z, max.x, max.y, max.z) };
 	}
 }

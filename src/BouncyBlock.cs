@@ -10,7 +10,7 @@ public class BouncyBlock: Block
 	{
 		// The vertical component is set to 3 outright, not added, so the bounce height does not
 		// depend on the falling speed.
-		entity.fd00a2.y = 3f;
+		entity.motion.y = 3f;
 	}
 
 	public override BlockFace GetSupportFace()

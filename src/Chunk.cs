@@ -64,7 +64,7 @@ public class Chunk : IChunk
 	/// <summary>
 	/// Set on a chunk that came over the network.
 	/// </summary>
-	public bool prop014d { get; set; }
+	public bool IsFromNetwork { get; set; }
 
 	public static long MakeKey(int _chunkX, int _chunkZ)
 	{

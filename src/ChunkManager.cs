@@ -32,8 +32,8 @@ public class ChunkManager
 		public List<long> GetChunkKeys()
 		{
 			List<long> keys = new List<long>();
-			int cx = World.md003e(this.position.x);
-			int cz = World.md003e(this.position.z);
+			int cx = World.toChunkXZ(this.position.x);
+			int cz = World.toChunkXZ(this.position.z);
 			for (int x = cx - this.viewDim; x <= cx + this.viewDim; x++)
 			{
 				for (int z = cz - this.viewDim; z <= cz + this.viewDim; z++)

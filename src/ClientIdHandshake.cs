@@ -10,7 +10,7 @@ public class ClientIdHandshake
 	/// Reads the client id that Write wrote; -1, which no client has, when the connection ends
 	/// before it.
 	/// </summary>
-	public static int md0001(Stream _stream)
+	public static int Read(Stream _stream)
 	{
 		byte[] buffer = new byte[4];
 		try

@@ -64,11 +64,6 @@ public class Entity : EntityView
 
 	public bool bNetworkUpdatePlayerModifier;
 
-	/// <summary>
-	/// The id that what this entity drops is credited to: its own.
-	/// </summary>
-	public int fd00b7 { get { return this.entityId; } }
-
 	public Bounds boundingBox;
 
 	public float width = 0.6f;

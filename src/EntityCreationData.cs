@@ -31,7 +31,7 @@ public class EntityCreationData
 		this.pos = new Vector3(_br.ReadSingle(), _br.ReadSingle(), _br.ReadSingle());
 		this.rot = new Vector3(_br.ReadSingle(), _br.ReadSingle(), _br.ReadSingle());
 		this.entityName = _br.ReadString();
-		this.itemStack.md0006(_br);
+		this.itemStack.Read(_br);
 		this.lifetime = _br.ReadSingle();
 	}
 
@@ -46,7 +46,7 @@ public class EntityCreationData
 		_bw.Write(this.rot.y);
 		_bw.Write(this.rot.z);
 		_bw.Write(this.entityName);
-		this.itemStack.md0007(_bw);
+		this.itemStack.Write(_bw);
 		_bw.Write(this.lifetime);
 	}
 }

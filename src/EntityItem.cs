@@ -15,7 +15,7 @@ public class EntityItem : Entity
 		this.lifetime -= Time.deltaTime;
 		if (this.lifetime <= 0f && this.world != null)
 		{
-			this.world.md005e(this.entityId, EnumRemoveEntityReason.Despawned);
+			this.world.RemoveEntity(this.entityId, EnumRemoveEntityReason.Despawned);
 		}
 	}
 }

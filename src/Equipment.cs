@@ -13,7 +13,7 @@ public class Equipment
 		equipment.slots = new InventoryField[_br.ReadByte()];
 		for (int i = 0; i < equipment.slots.Length; i++)
 		{
-			equipment.slots[i].md0006(_br);
+			equipment.slots[i].Read(_br);
 		}
 		return equipment;
 	}
@@ -23,7 +23,7 @@ public class Equipment
 		_bw.Write((byte)this.slots.Length);
 		foreach (InventoryField slot in this.slots)
 		{
-			slot.md0007(_bw);
+			slot.Write(_bw);
 		}
 	}
 

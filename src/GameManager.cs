@@ -307,7 +307,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		{
 			foreach (EntityView entity in this.World.GetEntities())
 			{
-				this.World.md005e(entity.entityId, EnumRemoveEntityReason.Unloaded);
+				this.World.RemoveEntity(entity.entityId, EnumRemoveEntityReason.Unloaded);
 			}
 		}
 		foreach (GameObject effect in this.blockParticles.Values)
@@ -333,7 +333,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void RemoveEntityServer(int _entityId, EnumRemoveEntityReason _reason)
 	{
-		this.World.md005e(_entityId, _reason);
+		this.World.RemoveEntity(_entityId, _reason);
 		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
 		if (connectionManager.connectedClients != null)
 		{
@@ -343,7 +343,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void RemoveEntityClient(int _entityId, EnumRemoveEntityReason _reason)
 	{
-		this.World.md005e(_entityId, _reason);
+		this.World.RemoveEntity(_entityId, _reason);
 	}
 
 	public void PlayerLogin(NetworkViewID _viewId, NetworkPlayer _networkPlayer, string _playerName, string _playerID, string _token, string _compatibilityVersion)
@@ -475,7 +475,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		ecd.itemStack = new InventoryField(new ItemValue { rawData = _itemRawData }, _count);
 		ecd.lifetime = _lifetime;
 		EntityView entity = EntityFactory.CreateEntity(ecd);
-		entity.fd00a2 = _initialMotion;
+		entity.motion = _initialMotion;
 		this.World.SpawnEntityInWorld(entity, true);
 		ConnectionManager connectionManager = SingletonMonoBehaviour<ConnectionManager>.Instance;
 		if (connectionManager.connectedClients != null)
@@ -489,7 +489,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		EntityView entity = this.World.GetEntity(_entityId);
 		if (entity != null)
 		{
-			entity.fd00a2 += _addVel;
+			entity.motion += _addVel;
 		}
 	}
 
@@ -523,9 +523,9 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		NGuiInvGridCrafting.Instance.uiBag.UpdateContent();
 		NGuiInvGridCrafting.Instance.uiQuickAccess.UpdateContent();
 		player.PlayOneShot("item_pickup", false);
-		if (item.itemStack.md0003())
+		if (item.itemStack.IsEmpty())
 		{
-			this.World.md005e(_itemId, EnumRemoveEntityReason.Despawned);
+			this.World.RemoveEntity(_itemId, EnumRemoveEntityReason.Despawned);
 		}
 	}
 
@@ -602,9 +602,9 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		}
 		for (int i = 0; i < container.items.Length; i++)
 		{
-			if (!container.items[i].md0003())
+			if (!container.items[i].IsEmpty())
 			{
-				this.DropEntityItemServer(container.items[i].itemValue.rawData, container.items[i].count, new Vector3((float)_x + 0.5f, (float)_y + 1f, (float)_z + 0.5f), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), cl0010.fd0067, _entityId);
+				this.DropEntityItemServer(container.items[i].itemValue.rawData, container.items[i].count, new Vector3((float)_x + 0.5f, (float)_y + 1f, (float)_z + 0.5f), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), Constants.DroppedItemLifetime, _entityId);
 				container.items[i] = default(InventoryField);
 			}
 		}

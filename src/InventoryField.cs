@@ -18,19 +18,19 @@ public struct InventoryField
 	/// <summary>
 	/// Nothing is left in the slot.
 	/// </summary>
-	public bool md0003()
+	public bool IsEmpty()
 	{
 		return this.itemValue == null || this.count <= 0;
 	}
 
-	public void md0006(BinaryReader _br)
+	public void Read(BinaryReader _br)
 	{
 		int rawData = _br.ReadInt32();
 		this.count = _br.ReadInt32();
 		this.itemValue = (rawData < 0) ? null : new ItemValue { rawData = rawData };
 	}
 
-	public void md0007(BinaryWriter _bw)
+	public void Write(BinaryWriter _bw)
 	{
 		_bw.Write((this.itemValue == null) ? -1 : this.itemValue.rawData);
 		_bw.Write(this.count);

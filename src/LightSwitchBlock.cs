@@ -45,7 +45,7 @@ public class LightSwitchBlock : Block
 		{
 			// The block is toggled only in the editor, with a loaded chunk and a block entity that
 			// has a transform.
-			IChunk chunkSync = _world.GetChunkSync(World.md003e(_blockPos.x), World.md003f(_blockPos.y), World.md003e(_blockPos.z));
+			IChunk chunkSync = _world.GetChunkSync(World.toChunkXZ(_blockPos.x), World.toChunkY(_blockPos.y), World.toChunkXZ(_blockPos.z));
 			if (chunkSync != null)
 			{
 				EntityBlockCreationData blockEntity;

@@ -66,7 +66,7 @@ public class LockableContainerBlock : cl0019
 		_player.AimingGun = false;
 		Vector3i vector3i = tileEntity.ToWorldPos();
 		// The server receives the tile entity's world position and id and handles the actual lock.
-		_world.GetGameManager().TELockServer(vector3i.x, vector3i.y, vector3i.z, tileEntity.entityId, _player.fd008e);
+		_world.GetGameManager().TELockServer(vector3i.x, vector3i.y, vector3i.z, tileEntity.entityId, _player.entityId);
 		return true;
 	}
 

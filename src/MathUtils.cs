@@ -13,7 +13,7 @@ public class MathUtils
 	/// <summary>
 	/// How many items a pickup gives: the stack height stored in meta times the drop's count.
 	/// </summary>
-	public static int md0018(byte _meta, int _count)
+	public static int GetPickupCount(byte _meta, int _count)
 	{
 		return (int)_meta * _count;
 	}

@@ -19,7 +19,7 @@ public class NGuiInvGrid : MonoBehaviour
 	/// </summary>
 	public static bool TransferItemStackToBagAndBeltNoUpdate(NGuiInvGrid _bag, NGuiInvGrid _belt, ref InventoryField _stack)
 	{
-		if (_stack.md0003())
+		if (_stack.IsEmpty())
 		{
 			return false;
 		}
@@ -32,8 +32,8 @@ public class NGuiInvGrid : MonoBehaviour
 			{
 				for (int i = 0; i < slots.Length && _stack.count > 0; i++)
 				{
-					bool same = !slots[i].md0003() && slots[i].itemValue.rawData == _stack.itemValue.rawData;
-					if (pass == 0 ? !same : !slots[i].md0003())
+					bool same = !slots[i].IsEmpty() && slots[i].itemValue.rawData == _stack.itemValue.rawData;
+					if (pass == 0 ? !same : !slots[i].IsEmpty())
 					{
 						continue;
 					}

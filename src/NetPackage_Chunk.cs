@@ -48,7 +48,7 @@ public class NetPackage_Chunk : Package
 			}
 			return;
 		}
-		this.chunk.prop014d = true;
+		this.chunk.IsFromNetwork = true;
 		ChunkCluster chunkCluster = _world.ChunkClusters[(int)this.chunk.ClrIdx];
 		if (chunkCluster == null)
 		{

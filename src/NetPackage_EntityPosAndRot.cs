@@ -38,9 +38,9 @@ public class NetPackage_EntityPosAndRot : Package
 		EntityView entity = _world.GetEntity(this.entityId);
 		if (entity != null)
 		{
-			entity.fd00a0 = VectorUtil.md000b(this.pos);
-			entity.md0044(this.pos, this.rot, 3);
-			entity.fd0090 = this.onGround;
+			entity.netPos = VectorUtil.ToNetPos(this.pos);
+			entity.SetPosAndRotOverSteps(this.pos, this.rot, 3);
+			entity.onGround = this.onGround;
 		}
 	}
 
@@ -55,10 +55,10 @@ public class NetPackage_EntityPosAndRot : Package
 
 	public NetPackage_EntityPosAndRot(EntityView _entity)
 	{
-		this.entityId = _entity.fd008e;
+		this.entityId = _entity.entityId;
 		this.pos = _entity.position;
 		this.rot = _entity.rotation;
-		this.onGround = _entity.fd0090;
+		this.onGround = _entity.onGround;
 	}
 
 	protected int entityId;

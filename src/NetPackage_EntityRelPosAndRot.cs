@@ -35,15 +35,15 @@ public class NetPackage_EntityRelPosAndRot : NetPackage_EntityRotation
 		{
 			return;
 		}
-		if (entity.AttachedEntities != null && _world.GetLocalPlayerId() == entity.AttachedEntities.fd008e)
+		if (entity.AttachedEntities != null && _world.GetLocalPlayerId() == entity.AttachedEntities.entityId)
 		{
 			return;
 		}
-		entity.fd00a0 += this.deltaPos;
-		Vector3 pos = entity.fd00a0.ToVector3() / 32f;
+		entity.netPos += this.deltaPos;
+		Vector3 pos = entity.netPos.ToVector3() / 32f;
 		Vector3 rot = new Vector3((float)this.rot.x * 360f / 256f, (float)this.rot.y * 360f / 256f, (float)this.rot.z * 360f / 256f);
-		entity.md0044(pos, rot, 3);
-		entity.fd0090 = this.onGround;
+		entity.SetPosAndRotOverSteps(pos, rot, 3);
+		entity.onGround = this.onGround;
 	}
 
 	public override int GetEstimatedPackageSize()

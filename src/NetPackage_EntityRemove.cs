@@ -24,7 +24,7 @@ public class NetPackage_EntityRemove : Package
 	{
 		if (_world != null)
 		{
-			_world.md005e(entityId, (EnumRemoveEntityReason) reason);
+			_world.RemoveEntity(entityId, (EnumRemoveEntityReason) reason);
 		}
 	}
 

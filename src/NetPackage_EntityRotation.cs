@@ -34,12 +34,12 @@ public class NetPackage_EntityRotation : Package
 		{
 			return;
 		}
-		if (entity.AttachedEntities != null && _world.GetLocalPlayerId() == entity.AttachedEntities.fd008e)
+		if (entity.AttachedEntities != null && _world.GetLocalPlayerId() == entity.AttachedEntities.entityId)
 		{
 			return;
 		}
 		Vector3 rot = new Vector3((float)this.rot.x * 360f / 256f, (float)this.rot.y * 360f / 256f, (float)this.rot.z * 360f / 256f);
-		entity.md0043(rot, 3);
+		entity.SetRotOverSteps(rot, 3);
 	}
 
 	public override int GetEstimatedPackageSize()

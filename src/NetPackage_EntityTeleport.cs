@@ -16,12 +16,12 @@ public class NetPackage_EntityTeleport : NetPackage_EntityPosAndRot
 		EntityView entity = _world.GetEntity(this.entityId);
 		if (entity != null)
 		{
-			entity.fd00a0 = VectorUtil.md000b(this.pos);
-			entity.md0044(this.pos, this.rot, 0);
-			entity.md0040(this.pos);
-			entity.mdv0036(this.rot);
+			entity.netPos = VectorUtil.ToNetPos(this.pos);
+			entity.SetPosAndRotOverSteps(this.pos, this.rot, 0);
+			entity.SetPosition(this.pos);
+			entity.SetRotation(this.rot);
 			entity.SetLastTickPos(this.pos);
-			entity.fd0090 = this.onGround;
+			entity.onGround = this.onGround;
 			return;
 		}
 		Log.Out(string.Concat(new object[]

@@ -34,7 +34,7 @@ public class NetPackage_PlayerStats : Package
 		credit = _reader.ReadInt32();
 		killedZombies = _reader.ReadInt16();
 		killedPlayers = _reader.ReadInt16();
-		holdingItem.md0006(_reader);
+		holdingItem.Read(_reader);
 		holdingItemIdx = _reader.ReadByte();
 		health = (int)_reader.ReadInt16();
 		teamNumber = (int)_reader.ReadByte();
@@ -83,7 +83,7 @@ public class NetPackage_PlayerStats : Package
 		_writer.Write(credit);
 		_writer.Write((short) killedZombies);
 		_writer.Write((short) killedPlayers);
-		holdingItem.md0007(_writer);
+		holdingItem.Write(_writer);
 		_writer.Write(holdingItemIdx);
 		_writer.Write((short) health);
 		_writer.Write((byte) teamNumber);
@@ -146,7 +146,7 @@ public class NetPackage_PlayerStats : Package
 			EntityView entity2 = null;
 			if (attachedToEntityId != -1)
 			{
-				if (entityAlive.AttachedToEntity == null || entityAlive.AttachedToEntity.fd008e != attachedToEntityId)
+				if (entityAlive.AttachedToEntity == null || entityAlive.AttachedToEntity.entityId != attachedToEntityId)
 				{
 					if ((entity2 = _world.GetEntity(attachedToEntityId)) != null)
 					{
@@ -196,7 +196,7 @@ public class NetPackage_PlayerStats : Package
 
 	public NetPackage_PlayerStats(Entity _entity)
 	{
-		entityId = _entity.fd008e;
+		entityId = _entity.entityId;
 		rightArmAnimationAttack = _entity.RightArmAnimationAttack;
 		rightArmAnimationUse = _entity.RightArmAnimationUse;
 		jetpackActive = _entity.JetpackActive;
@@ -226,7 +226,7 @@ public class NetPackage_PlayerStats : Package
 		flashlightOn = _entity.inventory.IsFlashlightOn;
 		equipment = _entity.equipment.CloneForSerialize();
 		spawnPoints = _entity.SpawnPoints.GetCopy();
-		attachedToEntityId = ((_entity.AttachedToEntity != null) ? _entity.AttachedToEntity.fd008e : -1);
+		attachedToEntityId = ((_entity.AttachedToEntity != null) ? _entity.AttachedToEntity.entityId : -1);
 		entityName = _entity.EntityName;
 	}
 

@@ -11,7 +11,7 @@ public class SlowingBlock : Block
 	{
 		// The box is inset 1/16 on the four sides and the top, so entities sink slightly into it.
 		float inset = 0.0625f;
-		_result.Add(BoundsUtil.md0001((float)_x + inset, (float)_y, (float)_z + inset, (float)(_x + 1) - inset, (float)(_y + 1) - inset, (float)(_z + 1) - inset));
+		_result.Add(BoundsUtil.GetCube((float)_x + inset, (float)_y, (float)_z + inset, (float)(_x + 1) - inset, (float)(_y + 1) - inset, (float)(_z + 1) - inset));
 	}
 
 	public override IList<Bounds> GetBounds(BlockValue _blockValue, Vector3 _blockPos)
@@ -23,8 +23,8 @@ public class SlowingBlock : Block
 
 	public override bool SlowEntity(World2 _world, int _x, int _y, int _z, BlockValue _blockValue, EntityView _e)
 	{
-		// Each call takes 5 from fd00ad and clamps at 0, so it never goes negative.
-		_e.fd00ad = Mathf.Max(_e.fd00ad - 5f, 0f);
+		// Each call takes 5 from speed and clamps at 0, so it never goes negative.
+		_e.speed = Mathf.Max(_e.speed - 5f, 0f);
 		return true;
 	}
 }

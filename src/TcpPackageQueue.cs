@@ -15,7 +15,7 @@ public class TcpPackageQueue : PackageQueue {
 
 	protected void mythread_CommReader(object _stream) {
 		Stream stream = (Stream)_stream;
-		this.ClientId = ClientIdHandshake.md0001(stream);
+		this.ClientId = ClientIdHandshake.Read(stream);
 		if (!SingletonMonoBehaviour<ConnectionManager>.Instance.SetNetConnection(this.ClientId, this.channel, this))
 		{
 			Log.Out("Closing connection with unknown client id: " + this.ClientId);

@@ -72,7 +72,7 @@ public class World : World2
 			{
 				this.UpdateEntity((Entity)entity, _deltaTime);
 				EntityFallingBlock falling = entity as EntityFallingBlock;
-				if (falling != null && (falling.fd0090 || falling.position.y < 0f))
+				if (falling != null && (falling.onGround || falling.position.y < 0f))
 				{
 					this.landFallingBlock(falling);
 				}
@@ -88,10 +88,10 @@ public class World : World2
 	/// </summary>
 	public void UpdateEntity(Entity _e, float _deltaTime)
 	{
-		bool wasOnGround = _e.fd0090;
-		_e.fd00a2.y -= World.Gravity * _deltaTime;
+		bool wasOnGround = _e.onGround;
+		_e.motion.y -= World.Gravity * _deltaTime;
 		Vector3 pos = _e.position;
-		Vector3 move = _e.fd00a2 * _deltaTime;
+		Vector3 move = _e.motion * _deltaTime;
 		bool onGround = false;
 		float y = pos.y + move.y;
 		foreach (Bounds box in this.collidersAround(_e, pos, Mathf.Min(y, pos.y), Mathf.Max(y, pos.y) + _e.height))
@@ -104,12 +104,12 @@ public class World : World2
 			else if (move.y > 0f && box.min.y >= pos.y + _e.height - 0.001f && box.min.y < y + _e.height)
 			{
 				y = box.min.y - _e.height;
-				_e.fd00a2.y = 0f;
+				_e.motion.y = 0f;
 			}
 		}
 		if (onGround)
 		{
-			_e.fd00a2.y = 0f;
+			_e.motion.y = 0f;
 		}
 		pos.y = y;
 		Vector3 along = new Vector3(move.x, 0f, 0f);
@@ -120,11 +120,11 @@ public class World : World2
 			{
 				if (axis == 0)
 				{
-					_e.fd00a2.x = 0f;
+					_e.motion.x = 0f;
 				}
 				else
 				{
-					_e.fd00a2.z = 0f;
+					_e.motion.z = 0f;
 				}
 			}
 			else
@@ -134,7 +134,7 @@ public class World : World2
 			along = new Vector3(0f, 0f, move.z);
 		}
 		_e.position = pos;
-		_e.fd0090 = onGround;
+		_e.onGround = onGround;
 		_e.boundingBox = World.entityBox(_e, pos);
 		_e.transform.position = pos;
 		int x = MathUtils.FastFloor(pos.x);
@@ -164,7 +164,7 @@ public class World : World2
 	/// </summary>
 	private void landFallingBlock(EntityFallingBlock _falling)
 	{
-		this.md005e(_falling.entityId, EnumRemoveEntityReason.Despawned);
+		this.RemoveEntity(_falling.entityId, EnumRemoveEntityReason.Despawned);
 		if (_falling.position.y < 0f)
 		{
 			return;
@@ -179,7 +179,7 @@ public class World : World2
 
 	private static Bounds entityBox(Entity _e, Vector3 _pos)
 	{
-		return BoundsUtil.md0001(_pos.x - _e.width / 2f, _pos.y, _pos.z - _e.depth / 2f, _pos.x + _e.width / 2f, _pos.y + _e.height, _pos.z + _e.depth / 2f);
+		return BoundsUtil.GetCube(_pos.x - _e.width / 2f, _pos.y, _pos.z - _e.depth / 2f, _pos.x + _e.width / 2f, _pos.y + _e.height, _pos.z + _e.depth / 2f);
 	}
 
 	/// <summary>
@@ -214,7 +214,7 @@ public class World : World2
 					}
 					else if (block.IsSolidTop())
 					{
-						result.Add(BoundsUtil.md0001((float)bx, (float)by + 1f, (float)bz, (float)bx + 1f, (float)by + 1f, (float)bz + 1f));
+						result.Add(BoundsUtil.GetCube((float)bx, (float)by + 1f, (float)bz, (float)bx + 1f, (float)by + 1f, (float)bz + 1f));
 					}
 				}
 			}
@@ -234,8 +234,8 @@ public class World : World2
 		BiomeGeneratorFromBiomeCellData biomes = new BiomeGeneratorFromBiomeCellData(this.Seed, prefabs);
 		Vector2 spawn = BiomeGrid.Instance.GetBiomeCellByWorldPos(BiomeGrid.CellSize / 2, BiomeGrid.CellSize / 2).SpawnPoint;
 		this.SpawnPosition = new Vector3i((int)spawn.x, 0, (int)spawn.y);
-		int _chunkX = World.md003e(this.SpawnPosition.x);
-		int _chunkZ = World.md003e(this.SpawnPosition.z);
+		int _chunkX = World.toChunkXZ(this.SpawnPosition.x);
+		int _chunkZ = World.toChunkXZ(this.SpawnPosition.z);
 		TerrainFromBiomeCellData terrain = new TerrainFromBiomeCellData();
 		terrain.Init(this, biomes, this.Seed);
 		WorldDecoratorFromBiomeCellData decorator = new WorldDecoratorFromBiomeCellData(biomes, prefabs);
@@ -311,7 +311,7 @@ public class World : World2
 	/// <summary>
 	/// Removes an entity from the world and the scene.
 	/// </summary>
-	public void md005e(int _entityId, EnumRemoveEntityReason _reason)
+	public void RemoveEntity(int _entityId, EnumRemoveEntityReason _reason)
 	{
 		EntityView entity = this.GetEntity(_entityId);
 		if (entity == null)
@@ -326,7 +326,7 @@ public class World : World2
 	/// <summary>
 	/// The chunk of a world x or z.
 	/// </summary>
-	public static int md003e(int _v)
+	public static int toChunkXZ(int _v)
 	{
 		return _v >> 4;
 	}
@@ -334,7 +334,7 @@ public class World : World2
 	/// <summary>
 	/// The chunk of a world y: chunks are 256 high.
 	/// </summary>
-	public static int md003f(int _v)
+	public static int toChunkY(int _v)
 	{
 		return _v >> 8;
 	}

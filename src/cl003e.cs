@@ -19,7 +19,7 @@ public class cl003e : TileEntityBase
 		this.entityId = _br.ReadInt32();
 		for (int i = 0; i < this.items.Length; i++)
 		{
-			this.items[i].md0006(_br);
+			this.items[i].Read(_br);
 		}
 	}
 
@@ -29,7 +29,7 @@ public class cl003e : TileEntityBase
 		_bw.Write(this.entityId);
 		foreach (InventoryField item in this.items)
 		{
-			item.md0007(_bw);
+			item.Write(_bw);
 		}
 	}
 

@@ -239,19 +239,19 @@ public class BlockTests : GameTest
 		world.SetBlockRPC(new Vector3i(5, 9, 5), new BlockValue(10));
 		Entity jumper = GameTest.Player(world, "jumper", new Vector3(5.5f, 10f, 5.5f));
 		world.UpdateEntity(jumper, 0.02f);
-		Assert.True(jumper.fd0090);
-		Assert.Equal(3f, jumper.fd00a2.y);
+		Assert.True(jumper.onGround);
+		Assert.Equal(3f, jumper.motion.y);
 		world.UpdateEntity(jumper, 0.02f);
 		Assert.True(jumper.position.y > 10f);
 		world.SetBlockRPC(new Vector3i(2, 9, 2), new BlockValue(11));
 		Entity wader = GameTest.Player(world, "wader", new Vector3(2.5f, 11f, 2.5f));
-		wader.fd00ad = 12f;
+		wader.speed = 12f;
 		for (int i = 0; i < 40; i++)
 		{
 			world.UpdateEntity(wader, 0.02f);
 		}
 		Assert.Equal(9f + 15f / 16f, wader.position.y, 3);
-		Assert.Equal(0f, wader.fd00ad);
+		Assert.Equal(0f, wader.speed);
 		Bounds box = Block.list[11].GetBounds(new BlockValue(11), new Vector3(2f, 9f, 2f))[0];
 		Assert.Equal(new Vector3(2.0625f, 9f, 2.0625f), box.min);
 		Assert.Equal(new Vector3(2.9375f, 9.9375f, 2.9375f), box.max);

@@ -120,9 +120,9 @@ public class NetworkTests : GameTest
 		Assert.Contains(ann, world.playerEntities.list);
 		EntityView moved = new GameObject("probe").AddComponent<EntityView>();
 		moved.position = new Vector3(9f, 12f, 6f);
-		moved.fd008e = 40;
+		moved.entityId = 40;
 		NetworkTests.roundTrip(new NetPackage_EntityPosAndRot(moved)).Process(world, this.gameManager);
-		Assert.Equal(new Vector3i(288, 384, 192), ann.fd00a0);
+		Assert.Equal(new Vector3i(288, 384, 192), ann.netPos);
 		Engine.Frame(0.02f);
 		Engine.Frame(0.02f);
 		Engine.Frame(0.02f);
@@ -161,15 +161,15 @@ public class NetworkTests : GameTest
 		Chunk chunk = this.gameManager.World.ChunkCache.GetChunkSync(0, 0);
 		NetworkTests.roundTrip(new NetPackage_Chunk(chunk)).Process(client, this.gameManager);
 		Chunk arrived = client.ChunkCache.GetChunkSync(0, 0);
-		Assert.True(arrived.prop014d);
+		Assert.True(arrived.IsFromNetwork);
 		Assert.Equal(1, arrived.GetBlock(3, 9, 3).type);
 		NetworkTests.roundTrip(new NetPackage_Chunk(chunk)).Process(client, this.gameManager);
 		Assert.Contains("NetPackage_Chunk: chunk already loaded", this.Printed);
-		Assert.True(ChunkMemoryPools.PoolChunks.AllocSync(true).prop014d);
+		Assert.True(ChunkMemoryPools.PoolChunks.AllocSync(true).IsFromNetwork);
 		chunk.ClrIdx = 1;
 		NetworkTests.roundTrip(new NetPackage_Chunk(chunk)).Process(client, this.gameManager);
 		Assert.Contains("NetPackage_Chunk: not existing idx=1", this.Printed);
-		Assert.True(ChunkMemoryPools.PoolChunks.AllocSync(true).prop014d);
+		Assert.True(ChunkMemoryPools.PoolChunks.AllocSync(true).IsFromNetwork);
 	}
 
 	[Fact]

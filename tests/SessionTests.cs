@@ -163,7 +163,7 @@ public class SessionTests : GameTest
 		World world = this.gameManager.World;
 		EntityPlayer ann = GameTest.Player(world, "Ann", new Vector3(5.5f, 10f, 5.5f));
 		this.rpc("RPC_AddVelocityToEntity", ann.entityId, new Vector3(0f, 2f, 0f));
-		Assert.Equal(2f, ann.fd00a2.y);
+		Assert.Equal(2f, ann.motion.y);
 		this.rpc("RPC_AddScoreServer", ann.entityId, 2, 1, 0);
 		Assert.Equal(7, ann.Score);
 		this.rpc("RPC_SetWorldTime", 1, 5, 30);
@@ -180,7 +180,7 @@ public class SessionTests : GameTest
 		cl003e chest = (cl003e)world.GetTileEntity(new Vector3i(8, 10, 8));
 		chest.items[0] = new InventoryField(ItemBase.GetItem("corn"), 3);
 		this.rpc("RPC_DropContentOfLootContainer", 8, 10, 8, ann.entityId);
-		Assert.True(chest.items[0].md0003());
+		Assert.True(chest.items[0].IsEmpty());
 		Assert.Equal(3, world.GetEntities().OfType<EntityItem>().Single().itemStack.count);
 		this.rpc("RPC_TELockServer", 8, 10, 8, chest.entityId, ann.entityId);
 		Assert.Equal(ann.entityId, this.gameManager.GetTileEntityLockHolder(new Vector3i(8, 10, 8)));

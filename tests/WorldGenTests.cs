@@ -42,7 +42,7 @@ public class WorldGenTests : GameTest
 
 	private static byte[] spawnChunk(World _world)
 	{
-		return WorldGenTests.bytes(_world, World.md003e(_world.SpawnPosition.x), World.md003e(_world.SpawnPosition.z)).Skip(8).ToArray();
+		return WorldGenTests.bytes(_world, World.toChunkXZ(_world.SpawnPosition.x), World.toChunkXZ(_world.SpawnPosition.z)).Skip(8).ToArray();
 	}
 
 	[Fact]

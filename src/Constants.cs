@@ -1,7 +1,7 @@
-public class cl0010
+public class Constants
 {
 	/// <summary>
 	/// Seconds a dropped item lies in the world before it is removed.
 	/// </summary>
-	public static float fd0067 = 300f;
+	public static float DroppedItemLifetime = 300f;
 }
