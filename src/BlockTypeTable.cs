@@ -11,7 +11,7 @@ public class BlockTypeTable : ClassFactory
 	/// index. Adding or removing an entry must keep the pairs intact, or every later name maps to
 	/// the wrong type.
 	/// </summary>
-	private static object[] tabl00 = new object[]
+	private static object[] table = new object[]
 	{
 		typeof(cl0015),
 		new char[]
@@ -613,7 +613,7 @@ public class BlockTypeTable : ClassFactory
 			'=',
 			'='
 		},
-		typeof(cl0019),
+		typeof(ParticleBlock),
 		new char[]
 		{
 			'G',
@@ -904,6 +904,6 @@ public class BlockTypeTable : ClassFactory
 	/// </summary>
 	protected override object[] getTable()
 	{
-		return BlockTypeTable.tabl00;
+		return BlockTypeTable.table;
 	}
 }

@@ -38,8 +38,8 @@ public class DoorBlock : Block
 		{
 			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
 		}
-		// The cast assumes any tile entity found here is a cl0043.
-		cl0043 tileEntity = (cl0043)_world.GetTileEntity(_blockPos);
+		// The cast assumes any tile entity found here is an OwnedTileEntity.
+		OwnedTileEntity tileEntity = (OwnedTileEntity)_world.GetTileEntity(_blockPos);
 		if (tileEntity == null)
 		{
 			return;
@@ -57,7 +57,7 @@ public class DoorBlock : Block
 			_blockPos = new Vector3i(_blockPos.x, _blockPos.y - 1, _blockPos.z);
 			return this.GetActivationText(_world, _blockValue, _blockPos, _entityFocusing);
 		}
-		cl0044 tileEntity = (cl0044)_world.GetTileEntity(_blockPos);
+		SecureTileEntity tileEntity = (SecureTileEntity)_world.GetTileEntity(_blockPos);
 		if (tileEntity == null)
 		{
 			return string.Empty;

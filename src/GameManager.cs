@@ -595,7 +595,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void DropContentOfLootContainer(int _x, int _y, int _z, int _entityId)
 	{
-		cl003e container = this.World.GetTileEntity(new Vector3i(_x, _y, _z)) as cl003e;
+		LootContainerTileEntity container = this.World.GetTileEntity(new Vector3i(_x, _y, _z)) as LootContainerTileEntity;
 		if (container == null)
 		{
 			return;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class LockableContainerBlock : cl0019
+public class LockableContainerBlock : ParticleBlock
 {
 	public bool isOpen;
 
@@ -26,7 +26,7 @@ public class LockableContainerBlock : cl0019
 		base.OnBlockAdded(world, _chunk, _blockPos, _blockValue);
 		// The tile entity is created with the block and removed in OnBlockRemoved. Both use the
 		// chunk-local position.
-		_chunk.AddTileEntity(new cl003e(_chunk)
+		_chunk.AddTileEntity(new LootContainerTileEntity(_chunk)
 		{
 			localChunkPos = World.toBlock(_blockPos)
 		});
@@ -35,7 +35,7 @@ public class LockableContainerBlock : cl0019
 	public override void OnBlockRemoved(World2 world, Chunk _chunk, Vector3i _blockPos, BlockValue _blockValue)
 	{
 		base.OnBlockRemoved(world, _chunk, _blockPos, _blockValue);
-		_chunk.RemoveTileEntityAt<cl003e>(world, World.toBlock(_blockPos));
+		_chunk.RemoveTileEntityAt<LootContainerTileEntity>(world, World.toBlock(_blockPos));
 	}
 
 	public override byte GetLightValue(BlockValue _blockValue)
@@ -57,7 +57,7 @@ public class LockableContainerBlock : cl0019
 
 	public override bool OnBlockActivated(World2 _world, int _cIdx, Vector3i _blockPos, BlockValue _blockValue, Entity _player)
 	{
-		cl003e tileEntity = (cl003e)_world.GetTileEntity(_blockPos);
+		LootContainerTileEntity tileEntity = (LootContainerTileEntity)_world.GetTileEntity(_blockPos);
 		if (tileEntity == null)
 		{
 			return false;

@@ -1,6 +1,6 @@
 using System.IO;
 
-public class SecureDoorTileEntity : cl0044
+public class SecureDoorTileEntity : SecureTileEntity
 {
     public SecureDoorTileEntity(Chunk _chunk)
         : base(_chunk)

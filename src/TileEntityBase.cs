@@ -22,7 +22,7 @@ public class TileEntityBase
 		switch (_type)
 		{
 		case TileEntityType.Loot:
-			return new cl003e(_chunk);
+			return new LootContainerTileEntity(_chunk);
 		case TileEntityType.SecureDoor:
 			return new SecureDoorTileEntity(_chunk);
 		}

@@ -139,7 +139,7 @@ public class BlockTests : GameTest
 		EntityPlayer other = GameTest.Player(world, "Bob", Vector3.zero);
 		Block door = Block.list[6];
 		door.AssignOwner(world, 0, upper, world.GetBlock(upper), owner);
-		Assert.True(((cl0044)world.GetTileEntity(lower)).IsUserAllowed("alice"));
+		Assert.True(((SecureTileEntity)world.GetTileEntity(lower)).IsUserAllowed("alice"));
 		Assert.Equal("Press <{0}> to use", door.GetActivationText(world, world.GetBlock(upper), upper, owner));
 		Assert.Equal("No Access", door.GetActivationText(world, world.GetBlock(lower), lower, other));
 		Assert.Equal(string.Empty, door.GetActivationText(world, world.GetBlock(lower), new Vector3i(6, 10, 5), owner));
@@ -194,7 +194,7 @@ public class BlockTests : GameTest
 		Vector3i pos = new Vector3i(21, 10, 5);
 		world.ChunkCache.AddChunkSync(new Chunk(1, 0));
 		world.SetBlockRPC(pos, new BlockValue(8));
-		Assert.IsType<cl003e>(world.GetTileEntity(pos));
+		Assert.IsType<LootContainerTileEntity>(world.GetTileEntity(pos));
 		Assert.Equal(new Vector3i(5, 10, 5), world.GetTileEntity(pos).localChunkPos);
 		EntityPlayer player = GameTest.Player(world, "looter", Vector3.zero);
 		player.AimingGun = true;

@@ -177,7 +177,7 @@ public class SessionTests : GameTest
 		Assert.Null(world.GetEntity(item.entityId));
 		Assert.Equal(4, ann.bag[0].count);
 		world.SetBlockRPC(new Vector3i(8, 10, 8), new BlockValue(8));
-		cl003e chest = (cl003e)world.GetTileEntity(new Vector3i(8, 10, 8));
+		LootContainerTileEntity chest = (LootContainerTileEntity)world.GetTileEntity(new Vector3i(8, 10, 8));
 		chest.items[0] = new InventoryField(ItemBase.GetItem("corn"), 3);
 		this.rpc("RPC_DropContentOfLootContainer", 8, 10, 8, ann.entityId);
 		Assert.True(chest.items[0].IsEmpty());

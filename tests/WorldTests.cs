@@ -69,7 +69,7 @@ public class WorldTests : GameTest
 		block.parentoffset = BlockFace.West;
 		chunk.SetBlockRaw(4 + 6 * 16, 20, block);
 		chunk.SetDensity(4 + 6 * 16, 19, -12);
-		chunk.AddTileEntity(new cl003e(chunk) { localChunkPos = new Vector3i(4, 20, 6) });
+		chunk.AddTileEntity(new LootContainerTileEntity(chunk) { localChunkPos = new Vector3i(4, 20, 6) });
 		MemoryStream stream = new MemoryStream();
 		chunk.write(new BinaryWriter(stream));
 		stream.Position = 0;
@@ -79,7 +79,7 @@ public class WorldTests : GameTest
 		Assert.True(block.Equals(read.GetBlock(4, 20, 6)));
 		Assert.Equal(-12, read.GetDensity(4, 19, 6));
 		Assert.Equal(20, read.GetHeight(4, 6));
-		Assert.IsType<cl003e>(read.GetTileEntity(new Vector3i(4, 20, 6)));
+		Assert.IsType<LootContainerTileEntity>(read.GetTileEntity(new Vector3i(4, 20, 6)));
 		Assert.Equal(new Vector3i(-44, 20, 118), read.GetTileEntity(new Vector3i(4, 20, 6)).ToWorldPos());
 	}
 

@@ -2,7 +2,7 @@
 /// A block with a particle effect while its meta is not 0, kept by the game manager at the block's
 /// position; the definition's ParticleName property names the effect.
 /// </summary>
-public class cl0019 : Block
+public class ParticleBlock : Block
 {
 	public override void OnBlockAdded(World2 _world, Chunk _chunk, Vector3i _blockPos, BlockValue _blockValue)
 	{

@@ -4,11 +4,11 @@ using System.IO;
 /// <summary>
 /// An owned tile entity that only its owner and the users it allows may use.
 /// </summary>
-public class cl0044 : cl0043
+public class SecureTileEntity : OwnedTileEntity
 {
 	protected List<string> allowedUsers = new List<string>();
 
-	public cl0044(Chunk _chunk) : base(_chunk)
+	public SecureTileEntity(Chunk _chunk) : base(_chunk)
 	{
 	}
 

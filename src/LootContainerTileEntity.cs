@@ -3,13 +3,13 @@ using System.IO;
 /// <summary>
 /// The tile entity of a lockable container: its loot entity's id and what it holds.
 /// </summary>
-public class cl003e : TileEntityBase
+public class LootContainerTileEntity : TileEntityBase
 {
 	public int entityId = -1;
 
 	public InventoryField[] items = new InventoryField[16];
 
-	public cl003e(Chunk _chunk) : base(_chunk)
+	public LootContainerTileEntity(Chunk _chunk) : base(_chunk)
 	{
 	}
 

@@ -3,11 +3,11 @@ using System.IO;
 /// <summary>
 /// A tile entity with an owner, kept as the owner's player id.
 /// </summary>
-public class cl0043 : TileEntityBase
+public class OwnedTileEntity : TileEntityBase
 {
 	protected string owner = string.Empty;
 
-	public cl0043(Chunk _chunk) : base(_chunk)
+	public OwnedTileEntity(Chunk _chunk) : base(_chunk)
 	{
 	}
 
