@@ -23,7 +23,7 @@ public class BabyPlantBlock : Block
 		// The box is inset 0.2 on each side but keeps full height. For a block at x=3 it spans 3.2
 		// to 3.8.
 		float inset = 0.2f;
-		_result.Add(BoundsUtil.GetCube((float)_x + inset, (float)_y, (float)_z + inset, (float)(_x + 1) - inset, (float)(_y + 1), (float)(_z + 1) - inset));
+		_result.Add(BoundsUtil.GetCube(_x + inset, _y, _z + inset, _x + 1 - inset, _y + 1, _z + 1 - inset));
 	}
 
 	/// <summary>

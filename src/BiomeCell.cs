@@ -43,21 +43,21 @@ public class BiomeCell
 		this.Definition = _definition;
 		this.uniqueSeed = _random.Next();
 		this.Intensity.Temperature = (float)_random.NextDouble() * 255f;
-		this.Area = new Rect((float)(_cellX * size), (float)(_cellZ * size), (float)size, (float)size);
-		this.Center = this.Area.center + new Vector2((float)_random.Next(-16, 17), (float)_random.Next(-16, 17));
+		this.Area = new Rect(_cellX * size, _cellZ * size, size, size);
+		this.Center = this.Area.center + new Vector2(_random.Next(-16, 17), _random.Next(-16, 17));
 		float angle = (float)(_random.NextDouble() * Math.PI);
 		Vector2 along = new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle));
 		Vector2 across = new Vector2(-along.y, along.x);
 		bool highway = _random.Next(2) == 0;
 		BlockValue road = new BlockValue(Block.GetBlockByName(highway ? "asphalt" : "gravel").blockID);
-		this.addPath(highway ? BiomeCell.PathType.Highway : BiomeCell.PathType.CountryRoad, highway ? 4f : 2.5f, road, highway, this.Center - across * (float)_random.Next(8, 17), along);
+		this.addPath(highway ? BiomeCell.PathType.Highway : BiomeCell.PathType.CountryRoad, highway ? 4f : 2.5f, road, highway, this.Center - across * _random.Next(8, 17), along);
 		BlockValue water = new BlockValue(Block.GetBlockByName("water").blockID);
-		this.addPath(BiomeCell.PathType.River, 6f + (float)_random.Next(4), water, false, this.Center - along * (float)_random.Next(45, 56), across);
+		this.addPath(BiomeCell.PathType.River, 6f + _random.Next(4), water, false, this.Center - along * _random.Next(45, 56), across);
 		this.SpawnPoint = this.Center + across * 40f + along * 20f;
 		for (int i = 0; i < 2; i++)
 		{
-			float half = (float)_random.Next(8, 13);
-			Vector2 center = this.Center + across * (float)_random.Next(75, 86) + along * (float)(35 + i * 30);
+			float half = _random.Next(8, 13);
+			Vector2 center = this.Center + across * _random.Next(75, 86) + along * (35 + i * 30);
 			BiomeCell.Lot lot = new BiomeCell.Lot();
 			lot.Area = new Rect(center.x - half, center.y - half, 2f * half, 2f * half);
 			lot.Center = new Vector3(center.x, 0f, center.y);
@@ -78,7 +78,7 @@ public class BiomeCell
 		path.PathMaterial = _material;
 		path.HasPaintedLines = _paintedLines;
 		Vector2 normal = new Vector2(-_along.y, _along.x);
-		float length = (float)BiomeGrid.CellSize;
+		float length = BiomeGrid.CellSize;
 		foreach (float t in new float[] { -length, 0f, length })
 		{
 			path.Points.Add(new BiomeCell.PathPoint { Point = _center + _along * t, Normal = normal });

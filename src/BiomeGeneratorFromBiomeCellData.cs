@@ -125,6 +125,6 @@ public class BiomeGeneratorFromBiomeCellData : IBiomeProvider
     private Color UIntToColor(uint value)
     {
         // Channels keep their raw byte value of 0 to 255 and are not divided down to 0 to 1.
-        return new Color((float)((byte)(value & 0xff)), (float)((byte)((value >> 8) & 0xff)), (float)((byte)((value >> 0x10) & 0xff)), (float)((byte)((value >> 0x18) & 0xff)));
+        return new Color((byte)(value & 0xff), (byte)((value >> 8) & 0xff), (byte)((value >> 0x10) & 0xff), (byte)((value >> 0x18) & 0xff));
     }
 }

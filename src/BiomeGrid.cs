@@ -40,9 +40,9 @@ public class BiomeGrid
 
 	public BiomeCell GetBiomeCellByWorldPos(int _x, int _z)
 	{
-		int cellX = (int)Math.Floor((double)_x / (double)BiomeGrid.CellSize);
-		int cellZ = (int)Math.Floor((double)_z / (double)BiomeGrid.CellSize);
-		long key = ((long)cellZ << 32) | (long)(uint)cellX;
+		int cellX = (int)Math.Floor(_x / (double)BiomeGrid.CellSize);
+		int cellZ = (int)Math.Floor(_z / (double)BiomeGrid.CellSize);
+		long key = ((long)cellZ << 32) | (uint)cellX;
 		lock (this.cells)
 		{
 			BiomeCell cell;

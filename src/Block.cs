@@ -259,7 +259,7 @@ public class Block
 		{
 			Vector3 min = bounds.min;
 			Vector3 max = bounds.max;
-			_result.Add(BoundsUtil.GetCube((float)_x + min.x, (float)_y + min.y, (float)_z + min.z, (float)_x + max.x, (float)_y + max.y, (float)_z + max.z));
+			_result.Add(BoundsUtil.GetCube(_x + min.x, _y + min.y, _z + min.z, _x + max.x, _y + max.y, _z + max.z));
 		}
 	}
 

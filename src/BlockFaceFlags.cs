@@ -76,27 +76,27 @@ public class BlockFaceFlags
 	public static BlockFaceFlag FrontSidesFromPosition(Vector3i _blockPos, Vector3 _origin)
 	{
 		BlockFaceFlag sides = BlockFaceFlag.None;
-		if (_origin.x < (float)_blockPos.x)
+		if (_origin.x < _blockPos.x)
 		{
 			sides |= BlockFaceFlag.West;
 		}
-		else if (_origin.x >= (float)(_blockPos.x + 1))
+		else if (_origin.x >= _blockPos.x + 1)
 		{
 			sides |= BlockFaceFlag.East;
 		}
-		if (_origin.z < (float)_blockPos.z)
+		if (_origin.z < _blockPos.z)
 		{
 			sides |= BlockFaceFlag.South;
 		}
-		else if (_origin.z >= (float)(_blockPos.z + 1))
+		else if (_origin.z >= _blockPos.z + 1)
 		{
 			sides |= BlockFaceFlag.North;
 		}
-		if (_origin.y < (float)_blockPos.y)
+		if (_origin.y < _blockPos.y)
 		{
 			sides |= BlockFaceFlag.Bottom;
 		}
-		else if (_origin.y >= (float)(_blockPos.y + 1))
+		else if (_origin.y >= _blockPos.y + 1)
 		{
 			sides |= BlockFaceFlag.Top;
 		}

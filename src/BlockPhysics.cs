@@ -224,7 +224,7 @@ public class BlockPhysics
 			this.debugPositions.AddRange(currentLayer);
 			// The ratio is a debug colour only. Here support is at least 1, because the start was
 			// at 1..14 so some neighbour fed its value.
-			Color item = Color.Lerp(Color.blue, Color.red, (float)mass / (float)support);
+			Color item = Color.Lerp(Color.blue, Color.red, mass / (float)support);
 			for (int j = 0; j < currentLayer.Count; j++)
 			{
 				this.debugColors.Add(item);
@@ -414,7 +414,7 @@ public class BlockPhysics
 		}
 		using (Timer timer = new Timer(string.Empty))
 		{
-			while (this.fallingPositions.Any<Vector3i>() && timer.ElapsedMicroseconds < (long)this.timeBudgetMicroseconds)
+			while (this.fallingPositions.Any<Vector3i>() && timer.ElapsedMicroseconds < this.timeBudgetMicroseconds)
 			{
 				lock (this.fallingPositions)
 				{
@@ -427,13 +427,13 @@ public class BlockPhysics
 					}
 				}
 			}
-			while (this.pendingBlocks.Any<BlockPhysics.PendingBlock>() && timer.ElapsedMicroseconds < (long)this.timeBudgetMicroseconds)
+			while (this.pendingBlocks.Any<BlockPhysics.PendingBlock>() && timer.ElapsedMicroseconds < this.timeBudgetMicroseconds)
 			{
 				BlockPhysics.PendingBlock state = this.pendingBlocks.Dequeue();
 				BlockPhysics.PendingFall item = this.CreatePendingFall(state);
 				this.pendingFalls.Enqueue(item);
 			}
-			if (this.pendingFalls.Any<BlockPhysics.PendingFall>() && timer.ElapsedMicroseconds < (long)this.timeBudgetMicroseconds)
+			if (this.pendingFalls.Any<BlockPhysics.PendingFall>() && timer.ElapsedMicroseconds < this.timeBudgetMicroseconds)
 			{
 				foreach (BlockPhysics.PendingFall pendingFall in this.pendingFalls)
 				{

@@ -78,7 +78,7 @@ public class BlockShape
 	/// </summary>
 	public virtual Quaternion GetRotation(BlockValue _blockValue)
 	{
-		return Quaternion.AngleAxis(90f * (float)(_blockValue.rotation & 3), Vector3.up);
+		return Quaternion.AngleAxis(90f * (_blockValue.rotation & 3), Vector3.up);
 	}
 
 	public virtual Vector3 GetRotationOffset(BlockValue _blockValue)

@@ -8,7 +8,7 @@ public class BlockShapeRotatedAbstract : BlockShape
 {
 	public override Quaternion GetRotation(BlockValue _blockValue)
 	{
-		Quaternion turn = Quaternion.AngleAxis(90f * (float)(_blockValue.rotation & 3), Vector3.up);
+		Quaternion turn = Quaternion.AngleAxis(90f * (_blockValue.rotation & 3), Vector3.up);
 		if (_blockValue.rotation >= 4 && _blockValue.rotation <= 7)
 		{
 			return turn * Quaternion.AngleAxis(90f, Vector3.right);

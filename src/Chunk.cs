@@ -68,7 +68,7 @@ public class Chunk : IChunk
 
 	public static long MakeKey(int _chunkX, int _chunkZ)
 	{
-		return ((long)_chunkZ << 32) | (long)((uint)_chunkX);
+		return ((long)_chunkZ << 32) | (uint)_chunkX;
 	}
 
 	private static int index(int _x, int _y, int _z)

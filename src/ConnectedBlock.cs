@@ -26,7 +26,7 @@ public abstract class ConnectedBlock : Block
 		{
 			return -1;
 		}
-		int num = (int)_blockValue.meta;
+		int num = _blockValue.meta;
 		// Only this overload folds values of 8 and above to 0. The World2 overload returns the raw
 		// value.
 		if (num >= 8)

@@ -83,12 +83,12 @@ public class EntityView : UnityEngine.MonoBehaviour
 	{
 		if (this.posSteps > 0)
 		{
-			this.SetPosition(this.position + (this.targetPos - this.position) / (float)this.posSteps);
+			this.SetPosition(this.position + (this.targetPos - this.position) / this.posSteps);
 			this.posSteps--;
 		}
 		if (this.rotSteps > 0)
 		{
-			this.SetRotation(this.rotation + (this.targetRot - this.rotation) / (float)this.rotSteps);
+			this.SetRotation(this.rotation + (this.targetRot - this.rotation) / this.rotSteps);
 			this.rotSteps--;
 		}
 	}

@@ -119,7 +119,7 @@ public class GUIConsole
 		{
 			return new List<string> { "Usage: settime <time>" };
 		}
-		this.gameManager.SetWorldTime((int)(time >> 32), (int)(time & 0xFFFFFFFFUL), (int)this.gameManager.World.timeOfDayIncPerSec);
+		this.gameManager.SetWorldTime((int)(time >> 32), (int)(time & 0xFFFFFFFFUL), this.gameManager.World.timeOfDayIncPerSec);
 		return new List<string> { "Time set to " + time };
 	}
 }

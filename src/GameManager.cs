@@ -393,7 +393,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void SetWorldTime(int _worldTimeUpper, int _worldTimeLower, int _timeOfDayInc)
 	{
-		this.World.worldTime = ((ulong)(uint)_worldTimeUpper << 32) | (ulong)(uint)_worldTimeLower;
+		this.World.worldTime = ((ulong)(uint)_worldTimeUpper << 32) | (uint)_worldTimeLower;
 		this.World.timeOfDayIncPerSec = _timeOfDayInc;
 		this.toOthers("RPC_SetWorldTime", _worldTimeUpper, _worldTimeLower, _timeOfDayInc);
 	}
@@ -405,9 +405,9 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 			this.StartCoroutine(this.explodeLater(_clrIdx, _position, _blockPos, _rotation, _explosionData, _playerIdx, _delay, _bRemoveBlockAtExplPos));
 			return;
 		}
-		int radius = (_explosionData.Length > 0) ? (int)_explosionData[0] : 3;
-		int damage = (_explosionData.Length > 1) ? (int)_explosionData[1] : 50;
-		int expType = (_explosionData.Length > 2) ? (int)_explosionData[2] : 0;
+		int radius = (_explosionData.Length > 0) ? _explosionData[0] : 3;
+		int damage = (_explosionData.Length > 1) ? _explosionData[1] : 50;
+		int expType = (_explosionData.Length > 2) ? _explosionData[2] : 0;
 		List<Vector3i> changed = new List<Vector3i>();
 		for (int x = -radius; x <= radius; x++)
 		{
@@ -428,7 +428,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		foreach (EntityView view in this.World.GetEntities())
 		{
 			Entity entity = view as Entity;
-			if (entity != null && Vector3.Distance(entity.position, _position) <= (float)radius)
+			if (entity != null && Vector3.Distance(entity.position, _position) <= radius)
 			{
 				entity.Health -= damage;
 				if (entity.Health <= 0)
@@ -604,7 +604,7 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 		{
 			if (!container.items[i].IsEmpty())
 			{
-				this.DropEntityItemServer(container.items[i].itemValue.rawData, container.items[i].count, new Vector3((float)_x + 0.5f, (float)_y + 1f, (float)_z + 0.5f), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), Constants.DroppedItemLifetime, _entityId);
+				this.DropEntityItemServer(container.items[i].itemValue.rawData, container.items[i].count, new Vector3(_x + 0.5f, _y + 1f, _z + 0.5f), Vector3.zero, new Vector3(0.5f, 0f, 0.5f), Constants.DroppedItemLifetime, _entityId);
 				container.items[i] = default(InventoryField);
 			}
 		}

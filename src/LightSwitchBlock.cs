@@ -56,7 +56,7 @@ public class LightSwitchBlock : Block
 					// For a value of 3, b=0 and the result is 1.
 					byte b = (byte)(1 - ((_blockValue.meta & 2) >> 1));
 					_blockValue.meta &= 253;
-					_blockValue.meta |= (byte)((int)b << 1);
+					_blockValue.meta |= (byte)(b << 1);
 					// This assumes a child named "Light" with a LightLOD component.
 					entityBlockCreationData.transform.Find("Light").GetComponent<LightLOD>().SwitchOnOff((_blockValue.meta & 2) != 0);
 					_world.SetBlockRPC(_blockPos, _blockValue);

@@ -20,7 +20,7 @@ public struct Lighting
 	/// </summary>
 	public Color ToColor()
 	{
-		float v = (float)Mathf.Max((float)this.sun, (float)this.block) / 15f;
+		float v = (float)Mathf.Max(this.sun, this.block) / 15f;
 		return new Color(v, v, v, 1f);
 	}
 }

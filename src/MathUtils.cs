@@ -15,7 +15,7 @@ public class MathUtils
 	/// </summary>
 	public static int GetPickupCount(byte _meta, int _count)
 	{
-		return (int)_meta * _count;
+		return _meta * _count;
 	}
 
 	public static float FastClamp(float _v, float _min, float _max)
@@ -31,13 +31,13 @@ public class MathUtils
 	public static int FastFloor(float _f)
 	{
 		int i = (int)_f;
-		return (_f < (float)i) ? (i - 1) : i;
+		return (_f < i) ? (i - 1) : i;
 	}
 
 	public static int FastFloorD(double _d)
 	{
 		int i = (int)_d;
-		return (_d < (double)i) ? (i - 1) : i;
+		return (_d < i) ? (i - 1) : i;
 	}
 
 	/// <summary>

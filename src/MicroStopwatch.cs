@@ -27,7 +27,7 @@ public class MicroStopwatch : Stopwatch
 		{
 			get
 			{
-				return (long)((double)ElapsedTicks * microsecondsPerTick);
+				return (long)(ElapsedTicks * microsecondsPerTick);
 			}
 		}
 

@@ -49,7 +49,7 @@ public class NetPackage_Chunk : Package
 			return;
 		}
 		this.chunk.IsFromNetwork = true;
-		ChunkCluster chunkCluster = _world.ChunkClusters[(int)this.chunk.ClrIdx];
+		ChunkCluster chunkCluster = _world.ChunkClusters[this.chunk.ClrIdx];
 		if (chunkCluster == null)
 		{
 			Log.Error(base.GetType().Name + ": not existing idx=" + this.chunk.ClrIdx);

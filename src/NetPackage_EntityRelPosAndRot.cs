@@ -11,7 +11,7 @@ public class NetPackage_EntityRelPosAndRot : NetPackage_EntityRotation
 	public override void Read(BinaryReader _reader)
 	{
 		base.Read(_reader);
-		this.deltaPos = new Vector3i((int)_reader.ReadInt16(), (int)_reader.ReadInt16(), (int)_reader.ReadInt16());
+		this.deltaPos = new Vector3i(_reader.ReadInt16(), _reader.ReadInt16(), _reader.ReadInt16());
 		this.onGround = _reader.ReadBoolean();
 	}
 
@@ -41,7 +41,7 @@ public class NetPackage_EntityRelPosAndRot : NetPackage_EntityRotation
 		}
 		entity.netPos += this.deltaPos;
 		Vector3 pos = entity.netPos.ToVector3() / 32f;
-		Vector3 rot = new Vector3((float)this.rot.x * 360f / 256f, (float)this.rot.y * 360f / 256f, (float)this.rot.z * 360f / 256f);
+		Vector3 rot = new Vector3(this.rot.x * 360f / 256f, this.rot.y * 360f / 256f, this.rot.z * 360f / 256f);
 		entity.SetPosAndRotOverSteps(pos, rot, 3);
 		entity.onGround = this.onGround;
 	}

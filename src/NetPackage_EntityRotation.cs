@@ -11,7 +11,7 @@ public class NetPackage_EntityRotation : Package
 	public override void Read(BinaryReader _reader)
 	{
 		this.entityId = _reader.ReadInt32();
-		this.rot = new Vector3i((int)_reader.ReadInt16(), (int)_reader.ReadInt16(), (int)_reader.ReadInt16());
+		this.rot = new Vector3i(_reader.ReadInt16(), _reader.ReadInt16(), _reader.ReadInt16());
 	}
 
 	public override void Write(BinaryWriter _writer)
@@ -38,7 +38,7 @@ public class NetPackage_EntityRotation : Package
 		{
 			return;
 		}
-		Vector3 rot = new Vector3((float)this.rot.x * 360f / 256f, (float)this.rot.y * 360f / 256f, (float)this.rot.z * 360f / 256f);
+		Vector3 rot = new Vector3(this.rot.x * 360f / 256f, this.rot.y * 360f / 256f, this.rot.z * 360f / 256f);
 		entity.SetRotOverSteps(rot, 3);
 	}
 

@@ -36,15 +36,15 @@ public class NetPackage_PlayerStats : Package
 		killedPlayers = _reader.ReadInt16();
 		holdingItem.Read(_reader);
 		holdingItemIdx = _reader.ReadByte();
-		health = (int)_reader.ReadInt16();
-		teamNumber = (int)_reader.ReadByte();
+		health = _reader.ReadInt16();
+		teamNumber = _reader.ReadByte();
 		flashlightOn = _reader.ReadBoolean();
 		equipment = Equipment.Read(_reader);
 		byte b = _reader.ReadByte();
 		if (b > 0)
 		{
-			spawnPoints = new Vector3i[(int) b];
-			for (int i = 0; i < (int) b; i++)
+			spawnPoints = new Vector3i[b];
+			for (int i = 0; i < b; i++)
 			{
 				spawnPoints[i] = new Vector3i(_reader.ReadInt32(), _reader.ReadInt32(), _reader.ReadInt32());
 			}
@@ -132,11 +132,11 @@ public class NetPackage_PlayerStats : Package
 			entityAlive.SpecialAttack2 = specialAttack2;
 			entityAlive.IsBreakingBlocks = isBreakingBlocks;
 			entityAlive.Raging = raging;
-			entityAlive.Died = (int)died;
+			entityAlive.Died = died;
 			entityAlive.Score = score;
 			entityAlive.Credit = credit;
-			entityAlive.KilledZombies = (int)killedZombies;
-			entityAlive.KilledPlayers = (int)killedPlayers;
+			entityAlive.KilledZombies = killedZombies;
+			entityAlive.KilledPlayers = killedPlayers;
 			entityAlive.Health = health;
 			entityAlive.TeamNumber = teamNumber;
 			if (entityAlive.IsDead() && health > 0 && entityAlive is EntityPlayer)

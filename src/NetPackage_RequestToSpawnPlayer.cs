@@ -32,7 +32,7 @@ public class NetPackage_RequestToSpawnPlayer : Package
 		this._name = _reader.ReadString();
 		this._className = _reader.ReadString();
 		this._skinTexture = _reader.ReadString();
-		this._chunkViewDim = (int)_reader.ReadInt16();
+		this._chunkViewDim = _reader.ReadInt16();
 	}
 
 	public override void Write(BinaryWriter _writer)

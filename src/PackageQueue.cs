@@ -93,7 +93,7 @@ public class PackageQueue
 					{
 						BinaryReader reader = new BinaryReader(this.readerStream);
 						int length = reader.ReadInt32();
-						if (left - 4 >= (long)length)
+						if (left - 4 >= length)
 						{
 							data = reader.ReadBytes(length);
 						}

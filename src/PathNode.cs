@@ -80,15 +80,15 @@ public class PathNode
 
 	public float DistanceTo(PathNode _other)
 	{
-		float dx = (float)(_other.X - this.X);
-		float dy = (float)(_other.Y - this.Y);
-		float dz = (float)(_other.Z - this.Z);
+		float dx = _other.X - this.X;
+		float dy = _other.Y - this.Y;
+		float dz = _other.Z - this.Z;
 		return (float)Math.Sqrt((double)(dx * dx + dy * dy + dz * dz));
 	}
 
 	public float ManhattanDistanceTo(PathNode _other)
 	{
-		return (float)(Math.Abs(_other.X - this.X) + Math.Abs(_other.Y - this.Y) + Math.Abs(_other.Z - this.Z));
+		return Math.Abs(_other.X - this.X) + Math.Abs(_other.Y - this.Y) + Math.Abs(_other.Z - this.Z);
 	}
 
 	public bool IsInOpenSet()

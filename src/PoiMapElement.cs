@@ -23,7 +23,7 @@ public class PoiMapElement
 	{
 		foreach (PoiMapDecal decal in this.decals)
 		{
-			if (decal.prob > 0f && _random.NextDouble() < (double)decal.prob)
+			if (decal.prob > 0f && _random.NextDouble() < decal.prob)
 			{
 				return decal;
 			}
@@ -40,7 +40,7 @@ public class PoiMapElement
 	{
 		foreach (PoiMapBlock block in this.blocksOnTop)
 		{
-			if (_random.NextDouble() < (double)block.prob)
+			if (_random.NextDouble() < block.prob)
 			{
 				return block;
 			}

@@ -11,7 +11,7 @@ public class SlowingBlock : Block
 	{
 		// The box is inset 1/16 on the four sides and the top, so entities sink slightly into it.
 		float inset = 0.0625f;
-		_result.Add(BoundsUtil.GetCube((float)_x + inset, (float)_y, (float)_z + inset, (float)(_x + 1) - inset, (float)(_y + 1) - inset, (float)(_z + 1) - inset));
+		_result.Add(BoundsUtil.GetCube(_x + inset, _y, _z + inset, _x + 1 - inset, _y + 1 - inset, _z + 1 - inset));
 	}
 
 	public override IList<Bounds> GetBounds(BlockValue _blockValue, Vector3 _blockPos)

@@ -187,7 +187,7 @@ public class SteamMasterServer : MasterServerConnection
             SteamMasterServer.ToInt(IPAddress.Any.ToString()),
             (ushort)this.LocalGameInfo.GetValue(GameInfoInt.Port),
             (ushort)(this.LocalGameInfo.GetValue(GameInfoInt.Port) + 1),
-            (uint)0,
+            0,
             new Types.AppID(251570),
             "Alpha 9.2"))
         {

@@ -81,8 +81,8 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
                         terrainHeight = -1f;
                     }
 
-                    surrounding.LastLot.Height = (float)terrainHeight + baseHeight;
-                    surrounding.SetLotHeight((float)terrainHeight + baseHeight, surrounding.LastLot);
+                    surrounding.LastLot.Height = terrainHeight + baseHeight;
+                    surrounding.SetLotHeight(terrainHeight + baseHeight, surrounding.LastLot);
                 }
 
                 if (surrounding.LastLot.Township.Equals(BiomeCell.TownshipType.Wilderness))

@@ -10,7 +10,7 @@ public class TextureUtil
 	public static Rect GetUvForFace(int _meshIndex, BlockValue _blockValue, BlockFace _face)
 	{
 		int texture = Block.list[_blockValue.type].textureId;
-		return new Rect((float)(texture % 16) * TextureUtil.tile, (float)(texture / 16 % 16) * TextureUtil.tile, TextureUtil.tile, TextureUtil.tile);
+		return new Rect(texture % 16 * TextureUtil.tile, texture / 16 % 16 * TextureUtil.tile, TextureUtil.tile, TextureUtil.tile);
 	}
 
 	/// <summary>
@@ -18,6 +18,6 @@ public class TextureUtil
 	/// </summary>
 	public static Rect GetUvForDynamicPortion(BlockValue _blockValue)
 	{
-		return new Rect((float)(_blockValue.meta & 15) * TextureUtil.tile, 0f, TextureUtil.tile, TextureUtil.tile);
+		return new Rect((_blockValue.meta & 15) * TextureUtil.tile, 0f, TextureUtil.tile, TextureUtil.tile);
 	}
 }

@@ -72,7 +72,7 @@ public struct Vector3i : IEquatable<Vector3i>
 
 	public Vector3 ToVector3()
 	{
-		return new Vector3((float)this.x, (float)this.y, (float)this.z);
+		return new Vector3(this.x, this.y, this.z);
 	}
 
 	public bool Equals(Vector3i _other)

@@ -204,7 +204,7 @@ public class World : World2
 					}
 					if (!block.CanPassThrough(bv, BlockFace.None))
 					{
-						foreach (Bounds box in block.GetBounds(bv, new Vector3((float)bx, (float)by, (float)bz)))
+						foreach (Bounds box in block.GetBounds(bv, new Vector3(bx, by, bz)))
 						{
 							if (box.max.x > footprint.min.x && box.min.x < footprint.max.x && box.max.z > footprint.min.z && box.min.z < footprint.max.z)
 							{
@@ -214,7 +214,7 @@ public class World : World2
 					}
 					else if (block.IsSolidTop())
 					{
-						result.Add(BoundsUtil.GetCube((float)bx, (float)by + 1f, (float)bz, (float)bx + 1f, (float)by + 1f, (float)bz + 1f));
+						result.Add(BoundsUtil.GetCube(bx, by + 1f, bz, bx + 1f, by + 1f, bz + 1f));
 					}
 				}
 			}

@@ -90,7 +90,7 @@ public class World2
 	public float GetLightBrightness(Vector3i _blockPos)
 	{
 		Lighting lighting = this.GetLighting(_blockPos);
-		return Mathf.Max((float)lighting.sun, (float)lighting.block) / 15f;
+		return Mathf.Max(lighting.sun, lighting.block) / 15f;
 	}
 
 	/// <summary>
@@ -112,7 +112,7 @@ public class World2
 			BlockValue above = chunk.GetBlock(x, y, z);
 			if (above.type != 0)
 			{
-				sun -= (float)Block.list[above.type].GetLightAttenuation() / 17f;
+				sun -= Block.list[above.type].GetLightAttenuation() / 17f;
 			}
 		}
 		BlockValue bv = chunk.GetBlock(x, _blockPos.y, z);
@@ -201,7 +201,7 @@ public class World2
 		falling.width = 0.98f;
 		falling.depth = 0.98f;
 		falling.height = 0.98f;
-		falling.position = new Vector3((float)_x + 0.5f, (float)_y, (float)_z + 0.5f);
+		falling.position = new Vector3(_x + 0.5f, _y, _z + 0.5f);
 		((World)this).SpawnEntityInWorld(falling, true);
 	}
 

@@ -129,9 +129,9 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                     byte pathHeight = _chunk.GetHeight(i, j);
                                     // The surface block is written only where the height cell is
                                     // solid.
-                                    if (_chunk.GetDensity(i, (int)pathHeight, j) < 0)
+                                    if (_chunk.GetDensity(i, pathHeight, j) < 0)
                                     {
-                                        _chunk.SetBlock(_world, i, (int)pathHeight, j, info.path.PathMaterial);
+                                        _chunk.SetBlock(_world, i, pathHeight, j, info.path.PathMaterial);
                                     }
 
                                     byte pathType = info.path.Type.Equals(BiomeCell.PathType.CountryRoad) ? ((byte)0) : ((byte)1);
@@ -150,7 +150,7 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                         continue;
                                     }
 
-                                    int num2 = (int)pathHeight;
+                                    int num2 = pathHeight;
                                     if (num2 < 0)
                                     {
                                         num2 = chunk1.GetTerrainHeight(i, j);
@@ -519,7 +519,7 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
 
                                         if (bd.m_DecoBlocks[decoIdx].randomRotateMax > 0)
                                         {
-                                            blockValue.rotation = (byte)((gameRandom.NextDouble() * (double)bd.m_DecoBlocks[decoIdx].randomRotateMax) + 0.5);
+                                            blockValue.rotation = (byte)((gameRandom.NextDouble() * bd.m_DecoBlocks[decoIdx].randomRotateMax) + 0.5);
                                         }
 
                                         Vector3i vector;

@@ -195,7 +195,7 @@ public class SessionTests : GameTest
 		NetworkView.Call explosion = this.sent("RPC_ExplosionClient");
 		Assert.Equal(RPCMode.Others, explosion.Mode);
 		Assert.Equal(true, explosion.Args[3]);
-		this.rpc("RPC_ExplosionClient", explosion.Args.Select((object _a, int _i) => (_i == 7) ? (object)new BlockValue(2).rawData : _a).ToArray());
+		this.rpc("RPC_ExplosionClient", explosion.Args.Select((object _a, int _i) => (_i == 7) ? new BlockValue(2).rawData : _a).ToArray());
 		Assert.Equal(2, world.GetBlock((int)explosion.Args[4], (int)explosion.Args[5], (int)explosion.Args[6]).type);
 		Network.Disconnect();
 		this.rpc("RPC_RemoveEntityServer", ann.entityId, (byte)EnumRemoveEntityReason.Unloaded);

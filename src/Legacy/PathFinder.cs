@@ -53,7 +53,7 @@ namespace Legacy
         {
             // Adding 0.5 aims at the block centre. CalculatePath then subtracts half the entity's
             // width and depth, so x=10 with width 1 gives 10.5 - 0.5 = cell 10.
-            return CalculatePath(_entity, (float)_x + 0.5f, (float)_y + 0.5f, (float)_z + 0.5f, _distance, _shouldBreakWalls);
+            return CalculatePath(_entity, _x + 0.5f, _y + 0.5f, _z + 0.5f, _distance, _shouldBreakWalls);
         }
 
         public void Destruct()
@@ -98,7 +98,7 @@ namespace Legacy
                 this.avoidWater = false;
             }
             PathNode start = this.OpenNode(MathUtils.FastFloor(entity.boundingBox.center.x), startY, MathUtils.FastFloor(entity.boundingBox.center.z), BlockFace.None, 0f, null, 0f);
-            PathNode end = this.OpenNode(MathUtils.FastFloorD(targetX - (double)((float)entity.width / 2f)), MathUtils.FastFloorD(targetY), MathUtils.FastFloorD(targetZ - (double)((float)entity.depth / 2f)), BlockFace.None, 0f, null, 0f);
+            PathNode end = this.OpenNode(MathUtils.FastFloorD(targetX - (double)(entity.width / 2f)), MathUtils.FastFloorD(targetY), MathUtils.FastFloorD(targetZ - (double)(entity.depth / 2f)), BlockFace.None, 0f, null, 0f);
             if (start.Equals(end))
             {
                 this.avoidWater = savedAvoidWater;
@@ -632,11 +632,11 @@ namespace Legacy
             }
             bool result = false;
             BlockFace direction = BlockFaceFlags.OppositeFace(face);
-            Vector3 origin = new Vector3((float)current.X, (float)current.Y, (float)current.Z);
+            Vector3 origin = new Vector3(current.X, current.Y, current.Z);
             // Width 1 gives halfWidth 0, a single column; width 2 gives 1, three columns from x-1
             // to x+1.
-            int halfWidth = (int)Math.Floor((double)(entitySize.X - 1) / 2.0 + 0.5);
-            int halfDepth = (int)Math.Floor((double)(entitySize.Z - 1) / 2.0 + 0.5);
+            int halfWidth = (int)Math.Floor((entitySize.X - 1) / 2.0 + 0.5);
+            int halfDepth = (int)Math.Floor((entitySize.Z - 1) / 2.0 + 0.5);
             for (int bx = x - halfWidth; bx <= x + halfWidth; bx++)
             {
                 BlockFaceFlag xSides = BlockFaceFlag.None;
