@@ -137,7 +137,7 @@ public class BlockShapePole : BlockShapeEighth
         {
             return Vector3.zero;
         }
-        float num = GetStepHeight(blockDef, stepFace);
+        float height = GetStepHeight(blockDef, stepFace);
         // First case: the entity faces one of the sides the pole touches. The offset points half a
         // block out through that face, shifted 0.15 sideways toward the pole's corner.
         switch (blockDef.rotation)
@@ -145,65 +145,65 @@ public class BlockShapePole : BlockShapeEighth
             case 0:
                 if (orientFace == BlockFace.South)
                 {
-                    return new Vector3(0.15f, num, -0.5f);
+                    return new Vector3(0.15f, height, -0.5f);
                 }
                 if (orientFace == BlockFace.West)
                 {
-                    return new Vector3(-0.5f, num, 0.15f);
+                    return new Vector3(-0.5f, height, 0.15f);
                 }
                 break;
             case 1:
                 if (orientFace == BlockFace.North)
                 {
-                    return new Vector3(0.15f, num, 0.5f);
+                    return new Vector3(0.15f, height, 0.5f);
                 }
                 if (orientFace == BlockFace.West)
                 {
-                    return new Vector3(-0.5f, num, 0.15f);
+                    return new Vector3(-0.5f, height, 0.15f);
                 }
                 break;
             case 2:
                 if (orientFace == BlockFace.North)
                 {
-                    return new Vector3(-0.15f, num, 0.5f);
+                    return new Vector3(-0.15f, height, 0.5f);
                 }
                 if (orientFace == BlockFace.East)
                 {
-                    return new Vector3(0.5f, num, -0.15f);
+                    return new Vector3(0.5f, height, -0.15f);
                 }
                 break;
             case 3:
                 if (orientFace == BlockFace.South)
                 {
-                    return new Vector3(-0.15f, num, -0.5f);
+                    return new Vector3(-0.15f, height, -0.5f);
                 }
                 if (orientFace == BlockFace.East)
                 {
-                    return new Vector3(0.5f, num, 0.15f);
+                    return new Vector3(0.5f, height, 0.15f);
                 }
                 break;
             case 4:
                 if (orientFace == BlockFace.West)
                 {
-                    return new Vector3(-0.5f, num, 0f);
+                    return new Vector3(-0.5f, height, 0f);
                 }
                 break;
             case 5:
                 if (orientFace == BlockFace.North)
                 {
-                    return new Vector3(0f, num, 0.5f);
+                    return new Vector3(0f, height, 0.5f);
                 }
                 break;
             case 6:
                 if (orientFace == BlockFace.East)
                 {
-                    return new Vector3(0.5f, num, 0f);
+                    return new Vector3(0.5f, height, 0f);
                 }
                 break;
             case 7:
                 if (orientFace == BlockFace.South)
                 {
-                    return new Vector3(0f, num, -0.5f);
+                    return new Vector3(0f, height, -0.5f);
                 }
                 break;
         }
@@ -216,65 +216,65 @@ public class BlockShapePole : BlockShapeEighth
                 case 0:
                     if (orientFace == BlockFace.North)
                     {
-                        return new Vector3(0.15f, num, 0.5f);
+                        return new Vector3(0.15f, height, 0.5f);
                     }
                     if (orientFace == BlockFace.East)
                     {
-                        return new Vector3(0.5f, num, 0.15f);
+                        return new Vector3(0.5f, height, 0.15f);
                     }
                     break;
                 case 1:
                     if (orientFace == BlockFace.South)
                     {
-                        return new Vector3(0.15f, num, -0.5f);
+                        return new Vector3(0.15f, height, -0.5f);
                     }
                     if (orientFace == BlockFace.East)
                     {
-                        return new Vector3(0.5f, num, 0.15f);
+                        return new Vector3(0.5f, height, 0.15f);
                     }
                     break;
                 case 2:
                     if (orientFace == BlockFace.South)
                     {
-                        return new Vector3(-0.15f, num, -0.5f);
+                        return new Vector3(-0.15f, height, -0.5f);
                     }
                     if (orientFace == BlockFace.West)
                     {
-                        return new Vector3(-0.5f, num, -0.15f);
+                        return new Vector3(-0.5f, height, -0.15f);
                     }
                     break;
                 case 3:
                     if (orientFace == BlockFace.North)
                     {
-                        return new Vector3(-0.15f, num, 0.5f);
+                        return new Vector3(-0.15f, height, 0.5f);
                     }
                     if (orientFace == BlockFace.West)
                     {
-                        return new Vector3(-0.5f, num, 0.15f);
+                        return new Vector3(-0.5f, height, 0.15f);
                     }
                     break;
                 case 4:
                     if (orientFace == BlockFace.East)
                     {
-                        return new Vector3(0.5f, num, 0f);
+                        return new Vector3(0.5f, height, 0f);
                     }
                     break;
                 case 5:
                     if (orientFace == BlockFace.South)
                     {
-                        return new Vector3(0f, num, -0.5f);
+                        return new Vector3(0f, height, -0.5f);
                     }
                     break;
                 case 6:
                     if (orientFace == BlockFace.West)
                     {
-                        return new Vector3(-0.5f, num, 0f);
+                        return new Vector3(-0.5f, height, 0f);
                     }
                     break;
                 case 7:
                     if (orientFace == BlockFace.North)
                     {
-                        return new Vector3(0f, num, 0.5f);
+                        return new Vector3(0f, height, 0.5f);
                     }
                     break;
             }

@@ -26,14 +26,14 @@ public abstract class ConnectedBlock : Block
 		{
 			return -1;
 		}
-		int num = _blockValue.meta;
+		int meta = _blockValue.meta;
 		// Only this overload folds values of 8 and above to 0. The World2 overload returns the raw
 		// value.
-		if (num >= 8)
+		if (meta >= 8)
 		{
-			num = 0;
+			meta = 0;
 		}
-		return num;
+		return meta;
 	}
 
 	public override int GetLightAttenuation()

@@ -226,11 +226,11 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 		ClientInfo clientInfo = this.connectedClients[_clientId];
 		if (this.mapClientToEntity.ContainsKey(clientInfo.clientId))
 		{
-			int num = this.mapClientToEntity[clientInfo.clientId];
-			Log.Out(string.Format("Removing player with id clientId={1}, entityId={0}", num, _clientId));
+			int entityId = this.mapClientToEntity[clientInfo.clientId];
+			Log.Out(string.Format("Removing player with id clientId={1}, entityId={0}", entityId, _clientId));
 			if (!_bShutdown)
 			{
-				Entity entity = (Entity)this.gameManager.World.GetEntity(num);
+				Entity entity = (Entity)this.gameManager.World.GetEntity(entityId);
 				if (entity != null)
 				{
 					entity.bNetworkUpdatePlayerModifier = false;
@@ -239,7 +239,7 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 					{
 						this.gameManager.m_ChunkManager.RemoveChunkObserver((entity as EntityPlayer).ChunkObserver);
 					}
-					this.gameManager.RemoveEntityServer(num, EnumRemoveEntityReason.Unloaded);
+					this.gameManager.RemoveEntityServer(entityId, EnumRemoveEntityReason.Unloaded);
 					SingletonMonoBehaviour<Authenticator>.Instance.FreeUser(entity.EntityName);
 					if (this.gameManager.masterServer != null)
 					{
@@ -248,7 +248,7 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 				}
 			}
 			this.mapClientToEntity.Remove(clientInfo.clientId);
-			this.clientEntityIds.Remove(num);
+			this.clientEntityIds.Remove(entityId);
 		}
 		PackageQueue clientConnection = this.GetNetConnection(clientInfo.clientId, 1);
 		if (clientConnection != null)
@@ -738,13 +738,13 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 	[RPC]
 	public void RPC_ServerCommand(string _playerName, string _cmd, NetworkMessageInfo _networkInfo)
 	{
-		bool flag = false;
+		bool allowed = false;
 		if (this.gameManager == null)
 		{
 			return;
 		}
 		NetworkPlayer sender = _networkInfo.sender;
-		string text = string.Empty;
+		string entityName = string.Empty;
 		foreach (ClientInfo clientInfo in this.connectedClients.Values)
 		{
 			if (clientInfo.networkPlayer == sender)
@@ -753,17 +753,17 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 				{
 					if (this.gameManager.World.playerEntities.list[i].entityId == this.GetEntityIdForClientId(clientInfo.clientId))
 					{
-						text = this.gameManager.World.playerEntities.list[i].EntityName;
+						entityName = this.gameManager.World.playerEntities.list[i].EntityName;
 						break;
 					}
 				}
-				if (text.Length > 0)
+				if (entityName.Length > 0)
 				{
 					break;
 				}
 			}
 		}
-		string playerId = SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(text);
+		string playerId = SingletonMonoBehaviour<Authenticator>.Instance.GetPlayerId(entityName);
 		if (playerId.Length > 0)
 		{
 			string[] allowedCommandsList = this.gameManager.adminTools.GetAllowedCommandsList(playerId);
@@ -774,12 +774,12 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 					' '
 				})[0])
 				{
-					flag = true;
+					allowed = true;
 					break;
 				}
 			}
 		}
-		if (flag)
+		if (allowed)
 		{
 			ConsoleCommand command = this.gameManager.m_GUIConsole.getCommand(_cmd);
 			if (command != null && Network.isServer && command.IsExecuteOnClient)
@@ -792,18 +792,18 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 			}
 			else
 			{
-				this.gameManager.m_GUIConsole.ExecuteCmdFromClient(sender, text, _cmd);
+				this.gameManager.m_GUIConsole.ExecuteCmdFromClient(sender, entityName, _cmd);
 			}
-			this.gameManager.m_GUIConsole.SendResult(string.Format(Localization.Get("msgServer26"), _cmd, (text.Length <= 0) ? _playerName : text));
+			this.gameManager.m_GUIConsole.SendResult(string.Format(Localization.Get("msgServer26"), _cmd, (entityName.Length <= 0) ? _playerName : entityName));
 		}
 		else
 		{
 			this.gameManager.GetRPCNetworkView().RPC("RPC_Console", sender, new object[]
 			{
-				string.Format(Localization.Get("msgServer24"), _cmd, (text.Length <= 0) ? _playerName : text),
+				string.Format(Localization.Get("msgServer24"), _cmd, (entityName.Length <= 0) ? _playerName : entityName),
 				false
 			});
-			this.gameManager.m_GUIConsole.SendResult(string.Format(Localization.Get("msgServer25"), _cmd, (text.Length <= 0) ? _playerName : text));
+			this.gameManager.m_GUIConsole.SendResult(string.Format(Localization.Get("msgServer25"), _cmd, (entityName.Length <= 0) ? _playerName : entityName));
 		}
 	}
 

@@ -46,10 +46,10 @@ public class CropBlock : Block
 	private bool HasPlantAbove(World2 _world, int _x, int _y, int _z)
 	{
 		// With a radius of 0 only the single block directly above is checked.
-		int num = 0;
-		for (int i = _x - num; i <= _x + num; i++)
+		int radius = 0;
+		for (int i = _x - radius; i <= _x + radius; i++)
 		{
-			for (int j = _z - num; j <= _z + num; j++)
+			for (int j = _z - radius; j <= _z + radius; j++)
 			{
 				if (Block.list[_world.GetBlock(i, _y + 1, j).type].HasTag(BlockTags.GrowablePlant))
 				{

@@ -327,8 +327,8 @@ public class GameManager : MonoBehaviour, INetConnectionCallbacks
 
 	public void GameMessage(EnumGameMessages _type, Entity _mainEntity, Entity _otherEntity)
 	{
-		string text = (_type == EnumGameMessages.LeftGame) ? (_mainEntity.EntityName + " left the game") : _type.ToString();
-		this.ChatMessage(text, -1, string.Empty, false);
+		string message = (_type == EnumGameMessages.LeftGame) ? (_mainEntity.EntityName + " left the game") : _type.ToString();
+		this.ChatMessage(message, -1, string.Empty, false);
 	}
 
 	public void RemoveEntityServer(int _entityId, EnumRemoveEntityReason _reason)

@@ -72,15 +72,15 @@ public class LockableContainerBlock : ParticleBlock
 
 	protected override void checkParticles(World2 _world, int _clrIdx, Vector3i _blockPos, BlockValue _blockValue)
 	{
-		bool flag = _world.GetGameManager().HasBlockParticleEffect(_blockPos);
+		bool hasParticles = _world.GetGameManager().HasBlockParticleEffect(_blockPos);
 		// Particles are only added or removed when their presence disagrees with the value, so
 		// repeated calls never duplicate or double-remove them.
-		if (_blockValue.meta != 0 && !flag)
+		if (_blockValue.meta != 0 && !hasParticles)
 		{
 			this.addParticles(_world, _blockPos.x, _blockPos.y, _blockPos.z, _blockValue);
 			return;
 		}
-		if (_blockValue.meta == 0 && flag)
+		if (_blockValue.meta == 0 && hasParticles)
 		{
 			this.removeParticles(_world, _blockPos.x, _blockPos.y, _blockPos.z, _blockValue);
 		}
@@ -93,8 +93,7 @@ public class LockableContainerBlock : ParticleBlock
 
 	public override bool OnBlockActivated(int _indexInBlockActivationCommands, World2 _world, int _cIdx, Vector3i _blockPos, BlockValue _blockValue, Entity _player)
 	{
-		int num = _indexInBlockActivationCommands;
-		if (num != 0)
+		if (_indexInBlockActivationCommands != 0)
 		{
 			return false;
 		}

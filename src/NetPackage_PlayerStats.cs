@@ -92,13 +92,12 @@ public class NetPackage_PlayerStats : Package
 		_writer.Write((byte) ((this.spawnPoints != null) ? this.spawnPoints.Length : 0));
 		if (this.spawnPoints != null)
 		{
-			Vector3i[] array = this.spawnPoints;
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < this.spawnPoints.Length; i++)
 			{
-				Vector3i vector3i = array[i];
-				_writer.Write(vector3i.x);
-				_writer.Write(vector3i.y);
-				_writer.Write(vector3i.z);
+				Vector3i spawnPoint = this.spawnPoints[i];
+				_writer.Write(spawnPoint.x);
+				_writer.Write(spawnPoint.y);
+				_writer.Write(spawnPoint.z);
 			}
 		}
 		_writer.Write(attachedToEntityId);

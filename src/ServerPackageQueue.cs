@@ -38,9 +38,8 @@ public class ServerPackageQueue : BasePackageQueue
 		{
 			return;
 		}
-		int num = 0;
-		Queue<byte[]> queue = this.bufsToSend;
-		lock (queue)
+		int bytesSent = 0;
+		lock (this.bufsToSend)
 		{
 			while (this.bufsToSend.Count > 0)
 			{
@@ -54,14 +53,14 @@ public class ServerPackageQueue : BasePackageQueue
 				}
 				else
 				{
-					byte[] array = this.bufsToSend.Dequeue();
+					byte[] buffer = this.bufsToSend.Dequeue();
 					this.rpcNetworkView.RPC("RPC_RawData_Ch2", this.networkPlayer, new object[]
 					{
 						this.ClientId,
-						array
+						buffer
 					});
-					num += array.Length;
-					if (num > 3000)
+					bytesSent += buffer.Length;
+					if (bytesSent > 3000)
 					{
 						break;
 					}

@@ -243,8 +243,8 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
     {
         // Uses the fields from the last GetTerrainHeightAt call, not the given coordinates. The
         // result is negative (solid) below the surface and clamped to ±127 per block.
-        float num1 = _yWorld - (terrainHeight + (baseHeight + heightOffset));
-        sbyte dens = (sbyte)MathUtils.FastClamp(num1 * 127f, -128f, 127f);
+        float density = _yWorld - (terrainHeight + (baseHeight + heightOffset));
+        sbyte dens = (sbyte)MathUtils.FastClamp(density * 127f, -128f, 127f);
 
         return dens;
     }
@@ -262,8 +262,8 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
 
     protected override void fillDensityInBlock(Chunk _chunk, int _xzOffs, int y, BlockValue _blockValue)
     {
-        float num1 = y - (terrainHeight + (baseHeight + heightOffset));
-        if (num1 >= 0)
+        float density = y - (terrainHeight + (baseHeight + heightOffset));
+        if (density >= 0)
         {
             // terrainHeight can never be above 1 and below -1 at the same time, so this branch
             // never runs.
@@ -276,8 +276,8 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
                 {
                     calc3 = 1;
                 }
-                num1 = -1f * calc3;
-                sbyte dens = (sbyte)MathUtils.FastClamp(num1 * 127f, -128f, 127f);
+                density = -1f * calc3;
+                sbyte dens = (sbyte)MathUtils.FastClamp(density * 127f, -128f, 127f);
                 if (y < 255)
                 {
                     sbyte dens2 = _chunk.GetDensity(_xzOffs, y + 1);
@@ -298,16 +298,16 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
                     calc3 = 1;
                 }
 
-                num1 = -1f * calc3;
+                density = -1f * calc3;
             }
         }
 
-        sbyte num2 = (sbyte)MathUtils.FastClamp(num1 * 127f, -128f, 127f);
+        sbyte clamped = (sbyte)MathUtils.FastClamp(density * 127f, -128f, 127f);
         // A solid block whose density rounds to 0 is forced to -1 so it stays solid.
-        if (num1 < 0 && num2 == 0)
+        if (density < 0 && clamped == 0)
         {
-            num2 = -1;
+            clamped = -1;
         }
-        _chunk.SetDensity(_xzOffs, y, num2);
+        _chunk.SetDensity(_xzOffs, y, clamped);
     }
 }

@@ -38,18 +38,18 @@ public struct Vector3i : IEquatable<Vector3i>
 	{
 		get
 		{
-			Vector3i[] array = (Vector3i[])Vector3i.AllDirections.Clone();
+			Vector3i[] directions = (Vector3i[])Vector3i.AllDirections.Clone();
 			lock (Vector3i.shuffleRandom)
 			{
-				for (int i = array.Length - 1; i > 0; i--)
+				for (int i = directions.Length - 1; i > 0; i--)
 				{
 					int j = Vector3i.shuffleRandom.Next(i + 1);
-					Vector3i tmp = array[i];
-					array[i] = array[j];
-					array[j] = tmp;
+					Vector3i tmp = directions[i];
+					directions[i] = directions[j];
+					directions[j] = tmp;
 				}
 			}
-			return array;
+			return directions;
 		}
 	}
 

@@ -150,10 +150,10 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                         continue;
                                     }
 
-                                    int num2 = pathHeight;
-                                    if (num2 < 0)
+                                    int pathY = pathHeight;
+                                    if (pathY < 0)
                                     {
-                                        num2 = chunk1.GetTerrainHeight(i, j);
+                                        pathY = chunk1.GetTerrainHeight(i, j);
                                     }
 
                                     if (!pme.m_BlockValue.Equals(BlockValue.Air))
@@ -191,7 +191,7 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                         {
                                             if (_chunk.GetTerrainNormal(i, j).y > 0.98f)
                                             {
-                                                Vector3i other = new Vector3i(blockWorldPosX + i, num2, blockWorldPosZ + j);
+                                                Vector3i other = new Vector3i(blockWorldPosX + i, pathY, blockWorldPosZ + j);
                                                 other += new Vector3i(MathUtils.FaceToDirection(decal.face));
                                                 // The decal is attached only when the face it points
                                                 // into holds air.
@@ -205,17 +205,17 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                         }
 
                                         int worldIndex = ChunkIndexing.toChunkXZ(i, j);
-                                        chunk1.SetBlockRaw(worldIndex, num2, road);
+                                        chunk1.SetBlockRaw(worldIndex, pathY, road);
                                         int densIndex = ChunkDensityLayer.CalcOffset(i, j);
                                         if (!Block.list[road.type].blockMaterial.IsTerrain())
                                         {
-                                            chunk1.SetDensity(densIndex, num2, MarchingCubes.DensityAir);
+                                            chunk1.SetDensity(densIndex, pathY, MarchingCubes.DensityAir);
                                         }
                                         // Fills from the surface up to the absolute Y m_YPosFill.
                                         // Nothing is filled when the surface is already above it.
                                         if (pme.m_YPosFill > 0)
                                         {
-                                            for (int fillY = num2; fillY <= pme.m_YPosFill; fillY++)
+                                            for (int fillY = pathY; fillY <= pme.m_YPosFill; fillY++)
                                             {
                                                 chunk1.SetBlockRaw(worldIndex, fillY, road);
                                                 if (!Block.list[road.type].blockMaterial.IsTerrain())
@@ -228,7 +228,7 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                         PoiMapBlock pmb = pme.GetRandomBlockOnTop(gameRandom);
                                         if (pmb != null)
                                         {
-                                            if (_world.GetBlock(new Vector3i(blockWorldPosX + i, num2 + 1, blockWorldPosZ + j)).type == 0)
+                                            if (_world.GetBlock(new Vector3i(blockWorldPosX + i, pathY + 1, blockWorldPosZ + j)).type == 0)
                                             {
                                                 if (!_world.isEditor)
                                                 {
@@ -242,11 +242,11 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                                 // loot-replaced value goes through SetBlock.
                                                 if (road.Equals(pmb.blockValue))
                                                 {
-                                                    chunk1.SetBlockRaw(worldIndex, num2 + 1, road);
+                                                    chunk1.SetBlockRaw(worldIndex, pathY + 1, road);
                                                 }
                                                 else
                                                 {
-                                                    chunk1.SetBlock(_world, i, num2 + 1, j, road);
+                                                    chunk1.SetBlock(_world, i, pathY + 1, j, road);
                                                 }
                                             }
                                         }
@@ -257,7 +257,7 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                         Prefab prefab2 = prefabDecorator.GetPrefab(pme.m_sModelName);
                                         if (prefab2 != null)
                                         {
-                                            prefab2.CopyIntoLocal(_world.ChunkClusters[0], new Vector3i(blockWorldPosX + i, num2, blockWorldPosZ + j), false);
+                                            prefab2.CopyIntoLocal(_world.ChunkClusters[0], new Vector3i(blockWorldPosX + i, pathY, blockWorldPosZ + j), false);
                                         }
                                         chunk1.SetDecoAllowedAt(i, j, EnumDecoAllowed.NoBigNoSmall);
                                     }
