@@ -11,14 +11,14 @@ public class ClientPackageQueue : BasePackageQueue
 
 	public override bool IsConnected()
 	{
-		Thread thread = ThreadMaster.Create("thread_CommReader: Server", new ParameterizedThreadStart(this.mythread_CommReader));
-		MemoryStream memoryStream = new MemoryStream(new byte[3145728]);
-		memoryStream.SetLength(0L);
-		thread.Start(memoryStream);
-		Thread thread2 = ThreadMaster.Create("thread_CommWriter: Server", new ParameterizedThreadStart(this.mythread_CommWriter));
-		MemoryStream memoryStream2 = new MemoryStream(new byte[3145728]);
-		memoryStream2.SetLength(0L);
-		thread2.Start(memoryStream2);
+		Thread readerThread = ThreadMaster.Create("thread_CommReader: Server", new ParameterizedThreadStart(this.mythread_CommReader));
+		MemoryStream readerStream = new MemoryStream(new byte[3145728]);
+		readerStream.SetLength(0L);
+		readerThread.Start(readerStream);
+		Thread writerThread = ThreadMaster.Create("thread_CommWriter: Server", new ParameterizedThreadStart(this.mythread_CommWriter));
+		MemoryStream writerStream = new MemoryStream(new byte[3145728]);
+		writerStream.SetLength(0L);
+		writerThread.Start(writerStream);
 		return true;
 	}
 

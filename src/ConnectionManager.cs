@@ -106,10 +106,10 @@ public class ConnectionManager : SingletonMonoBehaviour<ConnectionManager>
 			this.ClientChannel1 = new ClientPackageQueue(base.networkView, ConnectionManager.LocalConnectionId, 1, _addSingleTask);
 			if (!this.ClientChannel1.IsConnected())
 			{
-				ErrorWindow errorWindow2 = (ErrorWindow)this.windowManager.GetWindow(ErrorWindow.windowID);
-				errorWindow2.Title = "Error:";
-				errorWindow2.Message = "Cannot connect to server " + GamePrefs.GetString(EnumGamePrefs.ConnectToServerIP) + "/" + (GamePrefs.GetInt(EnumGamePrefs.ConnectToServerPort) + 1);
-				this.windowManager.Open(errorWindow2, true);
+				ErrorWindow errorWindow = (ErrorWindow)this.windowManager.GetWindow(ErrorWindow.windowID);
+				errorWindow.Title = "Error:";
+				errorWindow.Message = "Cannot connect to server " + GamePrefs.GetString(EnumGamePrefs.ConnectToServerIP) + "/" + (GamePrefs.GetInt(EnumGamePrefs.ConnectToServerPort) + 1);
+				this.windowManager.Open(errorWindow, true);
 				return;
 			}
 		}

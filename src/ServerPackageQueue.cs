@@ -10,14 +10,14 @@ public class ServerPackageQueue : BasePackageQueue
 	public ServerPackageQueue(NetworkView _rpcNetworkView, int _clientId, int _channel, NetworkPlayer _networkPlayer, BasePackageQueue.AddSingleTaskHandler _addSingleTask) : base(_rpcNetworkView, _clientId, _channel, _addSingleTask)
 	{
 		this.networkPlayer = _networkPlayer;
-		Thread thread = ThreadMaster.Create("thread_CommReader: cl=" + _clientId + ", ch=" + _channel, new ParameterizedThreadStart(this.mythread_CommReader));
-		MemoryStream memoryStream = new MemoryStream(new byte[3145728]);
-		memoryStream.SetLength(0L);
-		thread.Start(memoryStream);
-		Thread thread2 = ThreadMaster.Create("thread_CommWriter: cl=" + _clientId + ", ch=" + _channel, new ParameterizedThreadStart(this.mythread_CommWriter));
-		MemoryStream memoryStream2 = new MemoryStream(new byte[3145728]);
-		memoryStream2.SetLength(0L);
-		thread2.Start(memoryStream2);
+		Thread readerThread = ThreadMaster.Create("thread_CommReader: cl=" + _clientId + ", ch=" + _channel, new ParameterizedThreadStart(this.mythread_CommReader));
+		MemoryStream readerStream = new MemoryStream(new byte[3145728]);
+		readerStream.SetLength(0L);
+		readerThread.Start(readerStream);
+		Thread writerThread = ThreadMaster.Create("thread_CommWriter: cl=" + _clientId + ", ch=" + _channel, new ParameterizedThreadStart(this.mythread_CommWriter));
+		MemoryStream writerStream = new MemoryStream(new byte[3145728]);
+		writerStream.SetLength(0L);
+		writerThread.Start(writerStream);
 	}
 
 	protected void mythread_CommReader(object _stream)

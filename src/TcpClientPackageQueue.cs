@@ -31,10 +31,10 @@ public class TcpClientPackageQueue : PackageQueue
 			this.serverStream = this.tcpClient.GetStream();
 			ClientIdHandshake.Write(this.serverStream, this.ClientId);
 			this.serverStream.Flush();
-			Thread thread = ThreadMaster.Create("thread_CommReader: " + this.tcpClient.Client.RemoteEndPoint.ToString(), new ParameterizedThreadStart(this.mythread_CommReader));
-			thread.Start(this.tcpClient.GetStream());
-			Thread thread2 = ThreadMaster.Create("thread_CommWriter: " + this.tcpClient.Client.RemoteEndPoint.ToString(), new ParameterizedThreadStart(this.mythread_CommWriter));
-			thread2.Start(this.tcpClient.GetStream());
+			Thread readerThread = ThreadMaster.Create("thread_CommReader: " + this.tcpClient.Client.RemoteEndPoint.ToString(), new ParameterizedThreadStart(this.mythread_CommReader));
+			readerThread.Start(this.tcpClient.GetStream());
+			Thread writerThread = ThreadMaster.Create("thread_CommWriter: " + this.tcpClient.Client.RemoteEndPoint.ToString(), new ParameterizedThreadStart(this.mythread_CommWriter));
+			writerThread.Start(this.tcpClient.GetStream());
 			return true;
 		}
 		catch(Exception ex) {

@@ -5,12 +5,12 @@ using System.Threading;
 public class TcpPackageQueue : PackageQueue {
 
 	public TcpPackageQueue(int _channel, NetServer _server, TcpClient _tcpClient) : base(0, _channel, true) {
-		Thread thread = ThreadMaster.Create("thread_CommReader: " + _tcpClient.Client.RemoteEndPoint.ToString(), new ParameterizedThreadStart(this.mythread_CommReader));
-		thread.Priority = ((this.channel == 1) ? ThreadPriority.AboveNormal : ThreadPriority.Lowest);
-		thread.Start(_tcpClient.GetStream());
-		Thread thread2 = ThreadMaster.Create("thread_CommWriter: " + _tcpClient.Client.RemoteEndPoint.ToString(), new ParameterizedThreadStart(mythread_CommWriter));
-		thread2.Priority = ((this.channel == 1) ? ThreadPriority.AboveNormal : ThreadPriority.Lowest);
-		thread2.Start(_tcpClient.GetStream());
+		Thread readerThread = ThreadMaster.Create("thread_CommReader: " + _tcpClient.Client.RemoteEndPoint.ToString(), new ParameterizedThreadStart(this.mythread_CommReader));
+		readerThread.Priority = ((this.channel == 1) ? ThreadPriority.AboveNormal : ThreadPriority.Lowest);
+		readerThread.Start(_tcpClient.GetStream());
+		Thread writerThread = ThreadMaster.Create("thread_CommWriter: " + _tcpClient.Client.RemoteEndPoint.ToString(), new ParameterizedThreadStart(mythread_CommWriter));
+		writerThread.Priority = ((this.channel == 1) ? ThreadPriority.AboveNormal : ThreadPriority.Lowest);
+		writerThread.Start(_tcpClient.GetStream());
 	}
 
 	protected void mythread_CommReader(object _stream) {
