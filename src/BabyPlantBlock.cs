@@ -84,7 +84,7 @@ public class BabyPlantBlock : Block
 		}
 
 		int top = _blockPos.y + 1;
-		while (top < 256 && _world.GetBlock(x, top, z).type == this.blockID)
+		while (top < Chunk.Height && _world.GetBlock(x, top, z).type == this.blockID)
 		{
 			top++;
 			count++;
@@ -122,7 +122,7 @@ public class BabyPlantBlock : Block
 
 			// Above the placed block, matching blocks and blocks of the placed type are cleared
 			// upward. Clearing stops at the first other block or at y=256.
-			while (y < 256)
+			while (y < Chunk.Height)
 			{
 				BlockValue block = _world.GetBlock(_blockPos.x, y, _blockPos.z);
 				if (block.type != this.blockID && block.type != babyPlant.type)

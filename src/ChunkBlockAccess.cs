@@ -52,7 +52,7 @@ public class ChunkBlockAccess : IBlockAccess
         {
             return BlockValue.Air;
         }
-        if (_y >= 256)
+        if (_y >= Chunk.Height)
         {
             return BlockValue.Air;
         }

@@ -47,15 +47,15 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
 
                 Chunk chunk = _chunk;
                 // Index 16 belongs to a neighbour chunk. World.toBlockXZ wraps it to local 0.
-                if (i < 16 && j < 16)
+                if (i < Chunk.Width && j < Chunk.Width)
                 {
                     chunk = _chunk;
                 }
-                else if (i >= 16 && j < 16)
+                else if (i >= Chunk.Width && j < Chunk.Width)
                 {
                     chunk = cXp1Z;
                 }
-                else if (i < 16 && j >= 16)
+                else if (i < Chunk.Width && j >= Chunk.Width)
                 {
                     chunk = cXZp1;
                 }
@@ -70,9 +70,9 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
             }
         }
 
-        for (int i = 0; i < 16; i++)
+        for (int i = 0; i < Chunk.Width; i++)
         {
-            for (int j = 0; j < 16; j++)
+            for (int j = 0; j < Chunk.Width; j++)
             {
                 BiomeCell surrounding = BiomeGrid.Instance.GetBiomeCellByWorldPos(_world.Seed, blockWorldPosX + i, blockWorldPosZ + j);
                 if (surrounding != null)
@@ -317,7 +317,7 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                     Vector3i size = prefabModelDecorator.GetSize();
                     // Prefabs whose half size reaches past the chunk edge are skipped, so
                     // placement stays within this chunk's origin area.
-                    if (i + size.x / 2 >= 16 || j + size.z / 2 >= 16)
+                    if (i + size.x / 2 >= Chunk.Width || j + size.z / 2 >= Chunk.Width)
                     {
                         continue;
                     }
@@ -330,15 +330,15 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                             Chunk chunk = _chunk;
                             int tx = i + x2;
                             int tz = j + z2;
-                            if (tx < 16 && tz < 16)
+                            if (tx < Chunk.Width && tz < Chunk.Width)
                             {
                                 chunk = _chunk;
                             }
-                            else if (tx >= 16 && tz < 16)
+                            else if (tx >= Chunk.Width && tz < Chunk.Width)
                             {
                                 chunk = cXp1Z;
                             }
-                            else if (tx < 16 && tz >= 16)
+                            else if (tx < Chunk.Width && tz >= Chunk.Width)
                             {
                                 chunk = cXZp1;
                             }
@@ -393,9 +393,9 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
         // Final pass: at most one deco block per column. The loop breaks after a placement or
         // after an air loot result.
         chunk1 = _chunk;
-        for (int i3 = 0; i3 < 16; i3++)
+        for (int i3 = 0; i3 < Chunk.Width; i3++)
         {
-            for (int j3 = 0; j3 < 16; j3++)
+            for (int j3 = 0; j3 < Chunk.Width; j3++)
             {
                 int height2 = chunk1.GetTerrainHeight(i3, j3) + 1;
                 if (height2 < 255)
@@ -434,7 +434,7 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                         int heightCheck2 = MathUtils.FastMax(height3, heightCheck1);
                                         if (heightCheck2 > 0)
                                         {
-                                            if (i3 + heightCheck2 >= 16 || j3 + heightCheck2 >= 16)
+                                            if (i3 + heightCheck2 >= Chunk.Width || j3 + heightCheck2 >= Chunk.Width)
                                             {
                                                 continue;
                                             }
@@ -450,27 +450,27 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                                     int z2 = j3 + heightCheck2 + heightZ;
 
                                                     Chunk chunk = null;
-                                                    if (x2 < 16 && z2 < 16)
+                                                    if (x2 < Chunk.Width && z2 < Chunk.Width)
                                                     {
                                                         chunk = _chunk;
                                                     }
-                                                    else if (x2 >= 16 && z2 < 16)
+                                                    else if (x2 >= Chunk.Width && z2 < Chunk.Width)
                                                     {
                                                         chunk = cXp1Z;
                                                         // Neighbour-chunk coordinates are wrapped into that
                                                         // chunk.
-                                                        x2 -= 16;
+                                                        x2 -= Chunk.Width;
                                                     }
-                                                    else if (x2 < 16 && z2 >= 16)
+                                                    else if (x2 < Chunk.Width && z2 >= Chunk.Width)
                                                     {
                                                         chunk = cXZp1;
-                                                        z2 -= 16;
+                                                        z2 -= Chunk.Width;
                                                     }
                                                     else
                                                     {
                                                         chunk = cXp1Zp1;
-                                                        x2 -= 16;
-                                                        z2 -= 16;
+                                                        x2 -= Chunk.Width;
+                                                        z2 -= Chunk.Width;
                                                     }
 
                                                     EnumDecoAllowed decoAllowed3 = chunk.GetDecoAllowedAt(x2, z2);
@@ -533,15 +533,15 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
 
                                             int tmpi3 = i3 + heightCheck2;
                                             int tmpj3 = j3 + heightCheck2;
-                                            if (tmpi3 < 16 && tmpj3 < 16)
+                                            if (tmpi3 < Chunk.Width && tmpj3 < Chunk.Width)
                                             {
                                                 chunk = _chunk;
                                             }
-                                            else if (tmpi3 >= 16 && tmpj3 < 16)
+                                            else if (tmpi3 >= Chunk.Width && tmpj3 < Chunk.Width)
                                             {
                                                 chunk = cXp1Z;
                                             }
-                                            else if (tmpi3 < 16 && tmpj3 >= 16)
+                                            else if (tmpi3 < Chunk.Width && tmpj3 >= Chunk.Width)
                                             {
                                                 chunk = cXZp1;
                                             }
@@ -565,15 +565,15 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
 
                                                     tmpi3 = i3 + heightCheck2 + addHeightX;
                                                     tmpj3 = j3 + heightCheck2 + addHeightZ;
-                                                    if (tmpi3 < 16 && tmpj3 < 16)
+                                                    if (tmpi3 < Chunk.Width && tmpj3 < Chunk.Width)
                                                     {
                                                         chunk = _chunk;
                                                     }
-                                                    else if (tmpi3 >= 16 && tmpj3 < 16)
+                                                    else if (tmpi3 >= Chunk.Width && tmpj3 < Chunk.Width)
                                                     {
                                                         chunk = cXp1Z;
                                                     }
-                                                    else if (tmpi3 < 16 && tmpj3 >= 16)
+                                                    else if (tmpi3 < Chunk.Width && tmpj3 >= Chunk.Width)
                                                     {
                                                         chunk = cXZp1;
                                                     }
