@@ -269,14 +269,13 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
             // never runs.
             if (y - 1 < terrainHeight + (baseHeight + heightOffset) && 1 < terrainHeight && -1 > terrainHeight)
             {
-                float calc = terrainHeight + (baseHeight + heightOffset) - y;
-                float calc2 = terrainHeight;
-                float calc3 = calc / calc2;
-                if (calc3 > 1)
+                float depth = terrainHeight + (baseHeight + heightOffset) - y;
+                float fraction = depth / terrainHeight;
+                if (fraction > 1)
                 {
-                    calc3 = 1;
+                    fraction = 1;
                 }
-                density = -1f * calc3;
+                density = -1f * fraction;
                 sbyte dens = (sbyte)MathUtils.FastClamp(density * 127f, -128f, 127f);
                 if (y < 255)
                 {
@@ -289,16 +288,15 @@ public class TerrainFromBiomeCellData : TerrainGeneratorWithBiomeResource
         {
             if (1 < terrainHeight && -1 > terrainHeight)
             {
-                float calc = terrainHeight + (baseHeight + heightOffset) - y;
-                float calc2 = terrainHeight;
-                float calc3 = calc / calc2;
+                float depth = terrainHeight + (baseHeight + heightOffset) - y;
+                float fraction = depth / terrainHeight;
 
-                if (calc3 > 1)
+                if (fraction > 1)
                 {
-                    calc3 = 1;
+                    fraction = 1;
                 }
 
-                density = -1f * calc3;
+                density = -1f * fraction;
             }
         }
 

@@ -254,10 +254,10 @@ public class WorldDecoratorFromBiomeCellData : IWorldDecorator
                                     }
                                     else if (pme.m_sModelName != null && pme.m_sModelName.Length > 0 && prefabDecorator != null)
                                     {
-                                        Prefab prefab2 = prefabDecorator.GetPrefab(pme.m_sModelName);
-                                        if (prefab2 != null)
+                                        Prefab modelPrefab = prefabDecorator.GetPrefab(pme.m_sModelName);
+                                        if (modelPrefab != null)
                                         {
-                                            prefab2.CopyIntoLocal(_world.ChunkClusters[0], new Vector3i(blockWorldPosX + i, pathY, blockWorldPosZ + j), false);
+                                            modelPrefab.CopyIntoLocal(_world.ChunkClusters[0], new Vector3i(blockWorldPosX + i, pathY, blockWorldPosZ + j), false);
                                         }
                                         chunk1.SetDecoAllowedAt(i, j, EnumDecoAllowed.NoBigNoSmall);
                                     }
