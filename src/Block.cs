@@ -178,9 +178,9 @@ public class Block
 	/// <summary>
 	/// Set by a block that needs the world's block ticks.
 	/// </summary>
-	public void SetNeedsTicks(bool _b)
+	public void SetNeedsTicks(bool _needsTicks)
 	{
-		this.needsTicks = _b;
+		this.needsTicks = _needsTicks;
 	}
 
 	public Color GetColorForFace(BlockValue _blockValue, BlockFace _side)
